@@ -1,9 +1,6 @@
 using UnityEngine;
 using PathologicalGames;
-using tk2dRuntime;
-using tk2dRuntime.TileMap;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 /// <summary>
 /// Scrollable panel that lists every goal with its description, star reward, progress and an

@@ -138,7 +138,7 @@ public class OptionsBehaviour : NorvitiaPanel
 			GoItemGameCenter = null;
 		}
 
-		if (NorvitiaPlatform.platformType != NorvitiaPlatform.PlatformType.IOS && 
+		if (NorvitiaPlatform.platformType != NorvitiaPlatform.PlatformType.iOS && 
 			NorvitiaPlatform.platformType != NorvitiaPlatform.PlatformType.MacAppStore &&
 			NorvitiaPlatform.platformType != NorvitiaPlatform.PlatformType.PC)
 		{

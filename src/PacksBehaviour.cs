@@ -199,7 +199,7 @@ public class PacksBehaviour : NorvitiaPanel
 			for (int i = 0; i < CustomPhotoPackDataGroup.ListChildren.Count; i++)
 			{
 				PackDataBase pdb = CustomPhotoPackDataGroup.ListChildren[i];
-				if ((pdb != null) && (pdb is PackDataItem)) ((pdb as PackDataItem).Save());
+				if ((pdb != null) && (pdb is PackDataItem)) (pdb as PackDataItem).Save();
 			}
 		}
 		if (DailyPackDataGroup != null)
@@ -207,7 +207,7 @@ public class PacksBehaviour : NorvitiaPanel
 			for (int i = 0; i < DailyPackDataGroup.ListChildren.Count; i++)
 			{
 				PackDataBase pdb = DailyPackDataGroup.ListChildren[i];
-				if ((pdb != null) && (pdb is PackDataItem)) ((pdb as PackDataItem).Save());
+				if ((pdb != null) && (pdb is PackDataItem)) (pdb as PackDataItem).Save();
 			}
 		}
 		if (PremiumDailyPackDataGroup != null)
@@ -215,7 +215,7 @@ public class PacksBehaviour : NorvitiaPanel
 			for (int i = 0; i < PremiumDailyPackDataGroup.ListChildren.Count; i++)
 			{
 				PackDataBase pdb = PremiumDailyPackDataGroup.ListChildren[i];
-				if ((pdb != null) && (pdb is PackDataItem)) ((pdb as PackDataItem).Save());
+				if ((pdb != null) && (pdb is PackDataItem)) (pdb as PackDataItem).Save();
 			}
 		}
 	}

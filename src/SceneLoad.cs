@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Com.VelnoTix.ShenzhenLink;
 using VoxelBusters.EssentialKit;
 using System.Threading.Tasks;
 using Unity.Services.Core.Environments;

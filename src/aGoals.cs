@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using PathologicalGames;
-using tk2dRuntime;
-using tk2dRuntime.TileMap;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using VoxelBusters.EssentialKit;
 
 /// <summary>

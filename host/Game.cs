@@ -1,0 +1,110 @@
+// The host's typed commands, the stand-in for mouse and keyboard (one a line):
+//   press Type.Method   a button handler of a scene component, as its tk2dUIItem would call it
+//   tap NAME | tap X Y  a tk2dUIItem by its object's name, or a tap at a world point
+//   drag X1 Y1 X2 Y2    a drag in world units
+//   key NAME            a key (Escape, Space, Menu)
+//   type TEXT           text into the focused text input
+//   resize W H          the window's new size
+//   wait N              N seconds of frames
+//   show                the panels now showing and the texts of their active labels
+//   quit
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Game
+{
+    public const float Step = 1f / 30f;
+
+    /// A fresh start of the program: the engine and every static of the game and its plug-ins reset.
+    public static void Start()
+    {
+        EngineLoop.Reset();
+        foreach (Assembly a in new[] { typeof(SceneMain).Assembly, typeof(tk2dCamera).Assembly })
+            foreach (Type t in a.GetTypes())
+                if (!(t.Namespace ?? "").StartsWith("UnityEngine") && !t.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute)) && !t.ContainsGenericParameters)
+                {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                    t.TypeInitializer?.Invoke(null, null);
+                }
+        SceneBuilder.Register();
+        SceneManager.LoadScene("SceneLoad");
+        EngineLoop.Run(3, Step);
+    }
+
+    public static void Quit() => EngineLoop.Shutdown();
+
+    public static string Command(string line)
+    {
+        string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0) return "";
+        string rest = line.Trim().Substring(w[0].Length).Trim();
+        try
+        {
+            switch (w[0])
+            {
+                case "press": Press(rest); break;
+                case "tap" when w.Length == 3: FingerGestures.SimulateTap(ToScreen(F(w[1]), F(w[2]))); break;
+                case "tap": Tap(rest); break;
+                case "drag": FingerGestures.SimulateDrag(ToScreen(F(w[1]), F(w[2])), ToScreen(F(w[3]), F(w[4])), 10); break;
+                case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
+                case "type": if (!tk2dUITextInput.SimulateTyping(rest)) return "no text input has focus\n"; break;
+                case "resize": Screen.SetResolution(int.Parse(w[1]), int.Parse(w[2]), false); break;
+                case "wait": EngineLoop.Run(F(w[1]), Step); return "";
+                case "show": return Show();
+                case "quit": Application.Quit(); return "";
+                default: return "unknown command: " + w[0] + "\n";
+            }
+        }
+        catch (Exception e) when (!(e is TargetInvocationException))
+        {
+            return "cannot: " + e.Message + "\n";
+        }
+        EngineLoop.Run(1, Step);
+        return "";
+    }
+
+    static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+    static Vector2 ToScreen(float x, float y) => SceneMain.Instance.CameraGame.WorldToScreenPoint(new Vector3(x, y, 0));
+
+    static void Press(string target)
+    {
+        int dot = target.LastIndexOf('.');
+        string typeName = target.Substring(0, dot), method = target.Substring(dot + 1);
+        Type type = typeof(SceneMain).Assembly.GetType(typeName) ?? throw new ArgumentException("no type " + typeName);
+        UnityEngine.Object[] found = UnityEngine.Object.FindObjectsOfType(type, true);
+        Component c = (Component)(found.FirstOrDefault(o => ((Component)o).gameObject.activeInHierarchy) ?? found.FirstOrDefault())
+            ?? throw new ArgumentException("no " + typeName + " in the scene");
+        MethodInfo m = type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            ?? throw new ArgumentException("no " + target);
+        m.Invoke(c, m.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue : null).ToArray());
+    }
+
+    static void Tap(string name)
+    {
+        tk2dUIItem item = UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().FirstOrDefault(i => i.name == name || i.transform.parent?.name == name)
+            ?? throw new ArgumentException("no button " + name + " showing");
+        item.SimulateClick();
+    }
+
+    public static string Show()
+    {
+        var sb = new StringBuilder();
+        foreach (NorvitiaPanel p in UnityEngine.Object.FindObjectsOfType<NorvitiaPanel>())
+        {
+            Transform t = p.GetPanelTransform();
+            if (!p.IsActive || t == null || !t.gameObject.activeInHierarchy) continue;
+            sb.Append('[').Append(p.GetType().Name).Append("]\n");
+            foreach (tk2dTextMesh label in t.GetComponentsInChildren<tk2dTextMesh>())
+                if (!string.IsNullOrEmpty(label.text)) sb.Append("  ").Append(label.name).Append(": ").Append(label.text.Replace("\n", " / ")).Append('\n');
+        }
+        return sb.ToString();
+    }
+}
