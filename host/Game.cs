@@ -9,6 +9,7 @@
 //   show                the panels now showing and the texts of their active labels
 //   quit
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -21,18 +22,34 @@ public static class Game
 {
     public const float Step = 1f / 30f;
 
-    /// A fresh start of the program: the engine and every static of the game and its plug-ins reset.
-    public static void Start()
+    static Dictionary<FieldInfo, object> statics;
+
+    /// Records the statics of the game and its plug-ins as their types first set them (once, before any use).
+    public static void RecordStatics()
     {
-        EngineLoop.Reset();
+        if (statics != null) return;
+        statics = new Dictionary<FieldInfo, object>();
         foreach (Assembly a in new[] { typeof(SceneMain).Assembly, typeof(tk2dCamera).Assembly })
             foreach (Type t in a.GetTypes())
-                if (!(t.Namespace ?? "").StartsWith("UnityEngine") && !t.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute)) && !t.ContainsGenericParameters)
+                if (!(t.Namespace ?? "").StartsWith("UnityEngine") && !t.ContainsGenericParameters)
                 {
+                    System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                    t.TypeInitializer?.Invoke(null, null);
+                        if (!f.IsLiteral) statics[f] = Copy(f.GetValue(null));
                 }
+    }
+
+    static object Copy(object v) => v is Array a ? a.Clone() : v is ICollection && v.GetType().IsGenericType ? Activator.CreateInstance(v.GetType(), v) : v;
+
+    /// A fresh start of the program: the engine and the statics of the game and its plug-ins as at first.
+    public static void Start()
+    {
+        RecordStatics();
+        EngineLoop.Reset();
+        foreach (var s in statics)
+            if (!s.Key.IsInitOnly) s.Key.SetValue(null, Copy(s.Value));
+            else if (s.Key.GetValue(null) is IList l && !(l is Array)) { l.Clear(); foreach (object o in (IList)s.Value) l.Add(o); }
+            else if (s.Key.GetValue(null) is IDictionary d) { d.Clear(); foreach (DictionaryEntry e in (IDictionary)s.Value) d.Add(e.Key, e.Value); }
         SceneBuilder.Register();
         SceneManager.LoadScene("SceneLoad");
         EngineLoop.Run(3, Step);

@@ -7,6 +7,7 @@ public static class Program
 {
     public static void Main(string[] args)
     {
+        Game.RecordStatics();
         Application.logMessageReceived += (message, stack, type) => Console.WriteLine((type == LogType.Log ? "" : type + ": ") + message);
         Game.Start();
         string line;

@@ -93,7 +93,7 @@ public static class SceneBuilder
         SceneMain sm = main.AddComponent<SceneMain>();
         // the scene's singletons first, so that every field of their type points at the one object
         foreach (FieldInfo f in Fields(typeof(SceneMain)))
-            if (f.FieldType.IsSubclassOf(typeof(MonoBehaviour)) && f.FieldType.Assembly == typeof(SceneMain).Assembly && !SameObject.ContainsKey("SceneMain." + f.Name))
+            if (f.FieldType.IsSubclassOf(typeof(MonoBehaviour)) && !f.FieldType.IsAbstract && f.FieldType.Assembly == typeof(SceneMain).Assembly && !SameObject.ContainsKey("SceneMain." + f.Name))
                 singletons[f.FieldType] = Make(main.transform, f.Name, f.FieldType);
         sm.FingerGesturesDragRecognizer = main.AddComponent<DragRecognizer>();
         main.AddComponent<TapRecognizer>();
@@ -113,9 +113,19 @@ public static class SceneBuilder
          .Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField)));
 
     /// Fills the component's serialized reference fields as the scene would.
+    static readonly Stack<Type> filling = new Stack<Type>();
+
     static void Fill(Component c)
     {
         Type type = c.GetType();
+        filling.Push(type);
+        try { FillFields(c, type); }
+        finally { filling.Pop(); }
+        if (c is OptionsBehaviour ob) FillOptions(ob);
+    }
+
+    static void FillFields(Component c, Type type)
+    {
         foreach (FieldInfo f in Fields(type))
         {
             string key = type.Name + "." + f.Name;
@@ -139,7 +149,7 @@ public static class SceneBuilder
                 f.SetValue(c, Make(c.transform, f.Name, typeof(Transform)).gameObject);
             else if (ft == typeof(Material))
                 f.SetValue(c, new Material((Shader)null) { name = f.Name });
-            else if (ft.IsArray && typeof(Component).IsAssignableFrom(ft.GetElementType()))
+            else if (ft.IsArray && ft.GetArrayRank() == 1 && typeof(Component).IsAssignableFrom(ft.GetElementType()))
             {
                 ArrayLengths.TryGetValue(key, out int n);
                 Array a = Array.CreateInstance(ft.GetElementType(), n);
@@ -149,7 +159,6 @@ public static class SceneBuilder
             else if (typeof(Component).IsAssignableFrom(ft))
                 f.SetValue(c, New(c, f.Name, ft));
         }
-        if (c is OptionsBehaviour ob) FillOptions(ob);
     }
 
     static GameObject Get(Component c, string field)
@@ -164,7 +173,7 @@ public static class SceneBuilder
     {
         if (singletons.TryGetValue(t, out Component s)) return s;
         if (t == typeof(tk2dBaseSprite)) t = typeof(tk2dSprite);
-        if (t.IsAbstract) return null;
+        if (t.IsAbstract || filling.Contains(t)) return null;
         Component made = Make(owner.transform, name, t);
         if (made is tk2dUIScrollableArea area)
             area.contentContainer = Make(area.transform, "Content", typeof(Transform)).gameObject;

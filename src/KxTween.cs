@@ -124,7 +124,7 @@ namespace KxTween
 
         protected override void Apply(float k)
         {
-            TheGameObject.transform.localPosition = From + (To - From) * k;
+            TheGameObject.transform.localPosition = (k >= 1f) ? To : From + (To - From) * k;
         }
     }
 
@@ -151,7 +151,7 @@ namespace KxTween
 
         protected override void Apply(float k)
         {
-            TheGameObject.transform.localScale = From + (To - From) * k;
+            TheGameObject.transform.localScale = (k >= 1f) ? To : From + (To - From) * k;
         }
     }
 
@@ -185,7 +185,7 @@ namespace KxTween
         {
             if (Sprite != null)
             {
-                Sprite.color = Color.Lerp(From, To, k);
+                Sprite.color = (k >= 1f) ? To : Color.Lerp(From, To, k);
             }
         }
     }
@@ -220,7 +220,7 @@ namespace KxTween
         {
             if (Label != null)
             {
-                Label.colorCommit = Color.Lerp(From, To, k);
+                Label.colorCommit = (k >= 1f) ? To : Color.Lerp(From, To, k);
             }
         }
     }
