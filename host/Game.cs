@@ -4,6 +4,7 @@
 //   drag X1 Y1 X2 Y2    a drag in world units
 //   key NAME            a key (Escape, Space, Menu)
 //   type TEXT           text into the focused text input
+//   set NAME VALUE      a scrollbar (by its object's name) dragged to VALUE (0 to 1)
 //   resize W H          the window's new size
 //   wait N              N seconds of frames
 //   show                the panels now showing and the texts of their active labels
@@ -72,6 +73,7 @@ public static class Game
                 case "drag": FingerGestures.SimulateDrag(ToScreen(F(w[1]), F(w[2])), ToScreen(F(w[3]), F(w[4])), 10); break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
                 case "type": if (!tk2dUITextInput.SimulateTyping(rest)) return "no text input has focus\n"; break;
+                case "set": Find<tk2dUIScrollbar>(w[1]).Value = F(w[2]); break;
                 case "resize": Screen.SetResolution(int.Parse(w[1]), int.Parse(w[2]), false); break;
                 case "wait": EngineLoop.Run(F(w[1]), Step); return "";
                 case "show": return Show();
@@ -104,12 +106,12 @@ public static class Game
         m.Invoke(c, m.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue : null).ToArray());
     }
 
-    static void Tap(string name)
-    {
-        tk2dUIItem item = UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().FirstOrDefault(i => i.name == name || i.transform.parent?.name == name)
-            ?? throw new ArgumentException("no button " + name + " showing");
-        item.SimulateClick();
-    }
+    static void Tap(string name) => Find<tk2dUIItem>(name).SimulateClick();
+
+    /// The active T on the object of that name (or on its child).
+    static T Find<T>(string name) where T : Component =>
+        UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(i => i.name == name || i.transform.parent?.name == name)
+            ?? throw new ArgumentException("no " + name + " showing");
 
     public static string Show()
     {

@@ -54,6 +54,14 @@ public static class SceneBuilder
         ["SceneMain.TransformPanelNorvitiaAdInterstitial"] = "TheNorvitiaAdInterstitial",
     };
 
+    /// Fields the scene leaves empty (the code sets them while it runs).
+    static readonly HashSet<string> Empty = new HashSet<string>
+    {
+        "PacksBehaviour.ScrollableAreaFeatured", "GuiAnchor.CameraGame", "GuiAnchor.tk2dCamera", "GuiAnchor.AnchoriPhoneX",
+        "GameMenuBehaviour.LastActiveButton", "OptionsBehaviour.CurrentPieceSetItem", "OptionsBehaviour.CurrentBackgroundItem",
+        "OptionsBehaviour.AskBackgroundItem", "OptionsBehaviour.DownloadingBackgroundItem",
+    };
+
     /// Objects that stand at the root of the scene (kept across loads by their own code).
     static readonly HashSet<string> Roots = new HashSet<string> { "SceneLoad.ThePackDownloadManager" };
 
@@ -65,6 +73,8 @@ public static class SceneBuilder
 
     /// The options' bundled backgrounds and the piece-set rows (the scene's data).
     static readonly string[] Backgrounds = { "ScBackground-01", "ScBackground-02", "ScBackground-03" };
+    /// The options' backgrounds that are downloaded from the asset host (stubs/cdn) when chosen.
+    static readonly string[] DownloadableBackgrounds = { "ScBackground-04" };
 
     static Dictionary<Type, Component> singletons;
     static GameObject prefabRoot;
@@ -99,6 +109,18 @@ public static class SceneBuilder
         main.AddComponent<TapRecognizer>();
         foreach (Component c in singletons.Values.ToArray()) Fill(c);
         Fill(sm);
+        // the panels wait hidden until shown
+        foreach (FieldInfo f in typeof(SceneMain).GetFields().Where(f => f.Name.StartsWith("TransformPanel")))
+        {
+            var panel = (Transform)f.GetValue(sm);
+            panel.localPosition = new Vector3(0, NorvitiaPanel.HIDDEN_Y, 0);
+            panel.gameObject.SetActive(false);
+        }
+        // the background collection: one material, and the backgrounds' art size (missing art: blank)
+        sm.ScDataBackground.materials = new[] { new Material((Shader)null) };
+        foreach (string name in Backgrounds) sm.ScDataBackground.AddPlaceholder(name, new Vector3(2048, 1536, 0));
+        foreach (tk2dSprite sprite in new[] { sm.SpriteBackground, sm.SpriteUiBackground, sm.SpriteLoadingBackground })
+            sprite.SetSprite(sm.ScDataBackground, 0);
     }
 
     static Component Make(Transform parent, string name, Type type)
@@ -130,7 +152,7 @@ public static class SceneBuilder
         {
             string key = type.Name + "." + f.Name;
             object value = f.GetValue(c);
-            if (value is UnityEngine.Object o ? o : value != null) continue;
+            if ((value is UnityEngine.Object o ? o : value != null) || Empty.Contains(key)) continue;
             Type ft = f.FieldType;
             if (Prefabs.TryGetValue(key, out Type holds))
             {
@@ -157,7 +179,10 @@ public static class SceneBuilder
                 f.SetValue(c, a);
             }
             else if (typeof(Component).IsAssignableFrom(ft))
+            {
                 f.SetValue(c, New(c, f.Name, ft));
+                if (Roots.Contains(key)) ((Component)f.GetValue(c)).transform.SetParent(null, false);
+            }
         }
     }
 
@@ -175,6 +200,7 @@ public static class SceneBuilder
         if (t == typeof(tk2dBaseSprite)) t = typeof(tk2dSprite);
         if (t.IsAbstract || filling.Contains(t)) return null;
         Component made = Make(owner.transform, name, t);
+        if (made is tk2dUIToggleControl) made.gameObject.AddComponent<tk2dUIItem>();
         if (made is tk2dUIScrollableArea area)
             area.contentContainer = Make(area.transform, "Content", typeof(Transform)).gameObject;
         if (t.Assembly == typeof(SceneMain).Assembly) Fill(made);
@@ -183,11 +209,18 @@ public static class SceneBuilder
 
     static void FillOptions(OptionsBehaviour ob)
     {
+        for (int i = 0; i < 3; i++)
+        {
+            var row = (PieceSetItem)Make(ob.ScrollableAreaPieceSet.contentContainer.transform, "PieceSet" + i, typeof(PieceSetItem));
+            row.PieceSet = i;
+            Fill(row);
+        }
         ob.ListBackgroundItems = new List<BackgroundItem>();
-        foreach (string name in Backgrounds)
+        foreach (string name in Backgrounds.Concat(DownloadableBackgrounds))
         {
             var item = (BackgroundItem)New(ob, name, typeof(BackgroundItem));
             item.Background = name;
+            item.IsDownloadable = DownloadableBackgrounds.Contains(name);
             ob.ListBackgroundItems.Add(item);
         }
     }

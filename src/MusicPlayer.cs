@@ -1,12 +1,34 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays the music at the options' volume. Declared for the build; a later issue fills it.
+/// Plays the music in a loop at the options' music volume; at volume 0 the music stops.
 /// </summary>
 public class MusicPlayer : MonoBehaviour
 {
-    public void UpdateVolume()
-    {
-        throw new System.NotImplementedException();
-    }
+	public AudioSource AudioSourceMusic;
+
+	private void Start()
+	{
+		AudioSourceMusic.loop = true;
+		AudioSourceMusic.spatialBlend = 0;
+
+		UpdateVolume();
+	}
+
+	public void UpdateVolume()
+	{
+		AudioSourceMusic.volume = Globals.options.MusicVolume;
+
+		if (AudioSourceMusic.volume > 0)
+		{
+			if (!AudioSourceMusic.isPlaying)
+			{
+				AudioSourceMusic.Play();
+			}
+		}
+		else
+		{
+			AudioSourceMusic.Stop();
+		}
+	}
 }

@@ -6,14 +6,18 @@ using UnityEngine;
 /// </summary>
 public class NorvitiaImagePicker : MonoBehaviour
 {
+    /// <summary>
+    /// Custom photos live where PackDataItem.GetDownloadUrl and PackDownloadManager.GetCachedPath
+    /// put the "custom" group's files: puzzles/custom/ID.bin and ID-preview.bin.
+    /// </summary>
     public static string GetCustomFolder()
     {
-        throw new System.NotImplementedException();
+        return Application.persistentDataPath + "/puzzles/custom";
     }
 
     public void Setup()
     {
-        throw new System.NotImplementedException();
+        PackDownloadManager.CreateCustomFolder();
     }
 
     public void SelectImageAlbum()

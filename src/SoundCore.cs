@@ -1,21 +1,45 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
-/// The sound effects and the pool of audio sources that plays them. Declared for the build; a
-/// later issue fills it.
+/// The sound effects and the audio sources on this object that play them in turn, so a new sound
+/// takes the source that has played longest. Sounds play at the options' sound volume.
 /// </summary>
 public class SoundCore : MonoBehaviour
 {
-    public AudioClip SoundGotStar;
-    public AudioClip SoundPlacedPiece;
+	public const int NUM_AUDIO_SOURCES = 8;
 
-    public AudioSource GetNextAudioSource()
-    {
-        throw new System.NotImplementedException();
-    }
+	public AudioClip SoundGotStar;
+	public AudioClip SoundPlacedPiece;
 
-    public void PlaySound(AudioSource source)
-    {
-        throw new System.NotImplementedException();
-    }
+	private List<AudioSource> ListAudioSources = new List<AudioSource>();
+	private int nextAudioSource = 0;
+
+	public AudioSource GetNextAudioSource()
+	{
+		if (ListAudioSources.Count == 0)
+		{
+			ListAudioSources.AddRange(GetComponents<AudioSource>());
+			while (ListAudioSources.Count < NUM_AUDIO_SOURCES)
+			{
+				ListAudioSources.Add(gameObject.AddComponent<AudioSource>());
+			}
+		}
+
+		AudioSource src = ListAudioSources[nextAudioSource];
+		nextAudioSource = (nextAudioSource + 1) % ListAudioSources.Count;
+		src.Stop();
+
+		return src;
+	}
+
+	public void PlaySound(AudioSource source)
+	{
+		source.volume = Globals.options.SoundVolume;
+
+		if (source.volume > 0)
+		{
+			source.Play();
+		}
+	}
 }

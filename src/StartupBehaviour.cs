@@ -1,28 +1,136 @@
 using UnityEngine;
 
 /// <summary>
-/// The start screen and the first-launch tutorial puzzle. Declared for the build; the start issue
-/// fills it.
+/// The start screen, shown whenever no puzzle is playing and no other main panel is open. Play
+/// opens the puzzles; on the first launch the tutorial message waits here for that touch, and Play
+/// starts the tutorial puzzle instead. Continue resumes the puzzle left in progress.
 /// </summary>
 public class StartupBehaviour : NorvitiaPanel
 {
-    public override Transform GetPanelTransform()
-    {
-        throw new System.NotImplementedException();
-    }
+	public const int TUTORIAL_PUZZLE_SIZE = 3;
 
-    public override PANEL_TYPE GetPanelType()
-    {
-        throw new System.NotImplementedException();
-    }
+	public tk2dTextMesh LabelTutorialMessage;
+	public GameObject GoButtonContinue;
+	public tk2dTextMesh LabelButtonPlay;
+	public tk2dTextMesh LabelButtonContinue;
 
-    public void Setup()
-    {
-        throw new System.NotImplementedException();
-    }
+	public override Transform GetPanelTransform()
+	{
+		return SceneMain.Instance.TransformPanelMainStartup;
+	}
 
-    public void ShowTutorialMessage()
-    {
-        throw new System.NotImplementedException();
-    }
+	public override PANEL_TYPE GetPanelType()
+	{
+		return PANEL_TYPE.MAIN;
+	}
+
+	public override void OnShow()
+	{
+		Setup();
+	}
+
+	/// <summary>
+	/// Texts in the current language, Continue only when there is a puzzle to continue, and the
+	/// tutorial message while it waits for its touch.
+	/// </summary>
+	public void Setup()
+	{
+		SetLabel(LabelButtonPlay, Globals.textManager.GetText("PLAY PUZZLE", ""));
+		SetLabel(LabelButtonContinue, Globals.textManager.GetText("continue", ""));
+
+		bool canContinue = HasPuzzleInProgress();
+		GoButtonContinue.SetActive(canContinue);
+		LabelButtonContinue.gameObject.SetActive(canContinue);
+
+		LabelTutorialMessage.gameObject.SetActive(SceneMain.Instance.TheTutorial.TutorialTouchMessage);
+	}
+
+	public void ShowTutorialMessage()
+	{
+		SceneMain.Instance.TheTutorial.TutorialTouchMessage = true;
+
+		SetLabel(LabelTutorialMessage, Globals.textManager.GetText("TUTORIAL START", ""));
+		LabelTutorialMessage.gameObject.SetActive(true);
+	}
+
+	private void SetLabel(tk2dTextMesh label, string text)
+	{
+		label.text = text;
+		label.maxChars = text.Length;
+		label.Commit();
+	}
+
+	/// <summary>
+	/// The same test SceneMain uses to resume a puzzle on start.
+	/// </summary>
+	private bool HasPuzzleInProgress()
+	{
+		return !string.IsNullOrEmpty(Globals.options.PreviousProgress) &&
+			Globals.options.InProgress.Contains(Globals.options.PreviousProgress + "|");
+	}
+
+	public void ButtonPlay()
+	{
+		if (SceneMain.Instance.TheTutorial.TutorialTouchMessage)
+		{
+			StartTutorialPuzzle();
+		}
+		else
+		{
+			SceneMain.Instance.ButtonPuzzles();
+		}
+	}
+
+	/// <summary>
+	/// Resumes the last puzzle as SceneMain.LateStart does on start.
+	/// </summary>
+	public void ButtonContinue()
+	{
+		PacksBehaviour packs = SceneMain.Instance.ThePacksBehaviour;
+
+		if (HasPuzzleInProgress())
+		{
+			packs.UpdateCustomPhotoGroup();
+			packs.UpdateProgressGroup();
+			packs.CurrentPackDataGroup = packs.ProgressPackDataGroup;
+			packs.CurrentPackDataItem = packs.FindItemInPackDataBaseList(packs.ProgressPackDataGroup.ListChildren, Globals.options.PreviousProgress) as PackDataItem;
+
+			if (packs.CurrentPackDataItem != null)
+			{
+				packs.DownloadTextureMain();
+				packs.StartGame(true);
+				packs.CurrentPackDataGroup = null;
+				return;
+			}
+
+			packs.CurrentPackDataGroup = null;
+		}
+
+		Setup();
+	}
+
+	/// <summary>
+	/// The tutorial puzzle: small, without rotation, started as FinishedMenuBehaviour.ButtonNext
+	/// starts a puzzle. As an item of the tutorial group its picture is
+	/// puzzles/tutorial/tutorial(-2x).jpg, which PackDownloadManager finds among the bundled
+	/// resources. TutorialPlayMessage tells the puzzle to show the tutorial's playing message.
+	/// </summary>
+	private void StartTutorialPuzzle()
+	{
+		SceneMain.Instance.TheTutorial.TutorialTouchMessage = false;
+		SceneMain.Instance.TheTutorial.TutorialPlayMessage = true;
+		LabelTutorialMessage.gameObject.SetActive(false);
+
+		PacksBehaviour packs = SceneMain.Instance.ThePacksBehaviour;
+		packs.TutorialPackDataItem.Parent = packs.TutorialPackDataGroup;
+		packs.TutorialPackDataItem.ParentFolder = packs.TutorialPackDataGroup.ID;
+		packs.CurrentPackDataGroup = packs.TutorialPackDataGroup;
+		packs.CurrentPackDataItem = packs.TutorialPackDataItem;
+
+		Globals.options.LastUsedPuzzleSize = TUTORIAL_PUZZLE_SIZE;
+		Globals.options.LastUsedRotation = false;
+		packs.SetPuzzleOptions();
+		packs.DownloadTextureMain();
+		packs.StartLoadingGame(true);
+	}
 }
