@@ -4,6 +4,7 @@
 //   drag X1 Y1 X2 Y2    a drag in world units
 //   key NAME            a key (Escape, Space, Menu)
 //   type TEXT           text into the focused text input
+//   pick PATH           the picture file chosen in the system file picker (stubs/Picker)
 //   set NAME VALUE      a scrollbar (by its object's name) dragged to VALUE (0 to 1)
 //   resize W H          the window's new size
 //   wait N              N seconds of frames
@@ -73,6 +74,7 @@ public static class Game
                 case "drag": FingerGestures.SimulateDrag(ToScreen(F(w[1]), F(w[2])), ToScreen(F(w[3]), F(w[4])), 10); break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
                 case "type": if (!tk2dUITextInput.SimulateTyping(rest)) return "no text input has focus\n"; break;
+                case "pick": FilePicker.Choose(rest); break;
                 case "set": Find<tk2dUIScrollbar>(w[1]).Value = F(w[2]); break;
                 case "resize": Screen.SetResolution(int.Parse(w[1]), int.Parse(w[2]), false); break;
                 case "wait": EngineLoop.Run(F(w[1]), Step); return "";

@@ -109,6 +109,7 @@ public static class SceneBuilder
         main.AddComponent<TapRecognizer>();
         foreach (Component c in singletons.Values.ToArray()) Fill(c);
         Fill(sm);
+        Fill(sm.TransformPanelMainNorvitiaAccounts.gameObject.AddComponent<NorvitiaAccountsBehavior>());
         // the panels wait hidden until shown
         foreach (FieldInfo f in typeof(SceneMain).GetFields().Where(f => f.Name.StartsWith("TransformPanel")))
         {
