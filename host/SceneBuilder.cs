@@ -109,7 +109,7 @@ public static class SceneBuilder
         main.AddComponent<TapRecognizer>();
         foreach (Component c in singletons.Values.ToArray()) Fill(c);
         Fill(sm);
-        Fill(sm.TransformPanelMainNorvitiaAccounts.gameObject.AddComponent<NorvitiaAccountsBehavior>());
+        Make(main.transform, "NorvitiaAccounts", typeof(NorvitiaAccountsBehavior)); // awake on an active object; its panel is TransformPanelMainNorvitiaAccounts
         // the panels wait hidden until shown
         foreach (FieldInfo f in typeof(SceneMain).GetFields().Where(f => f.Name.StartsWith("TransformPanel")))
         {

@@ -1,27 +1,86 @@
+using System.Collections;
 using UnityEngine;
+using UnityEngine.Networking;
 
 /// <summary>
-/// The panel of the maker's account service (an outside server, not rebuilt): sign-in and the
-/// account's copy of the save. Declared for the build; the accounts issue fills it.
+/// The panel of the maker's account service (an outside server at OnlineOptions.krxaccaddress,
+/// not rebuilt): sign-in and the account's copy of the save. It stands on an active object of
+/// SceneMain's scene and registers itself in Globals on Awake. Sign-in succeeds only when the
+/// service answers; a refusal leaves hasAccount false and says so in the message box. The
+/// account's copy of the save is NorvitiaSave's NorvitiaAccounts save type.
 /// </summary>
 public class NorvitiaAccountsBehavior : NorvitiaPanel
 {
-    public bool hasAccount = false;
-    public System.Action<bool> CallbackGameplayHasBeenFetched;
-    public System.Action CallbackBeforeGameplayHasBeenFetched;
+	public bool hasAccount = false;
+	public System.Action<bool> CallbackGameplayHasBeenFetched;
+	public System.Action CallbackBeforeGameplayHasBeenFetched;
 
-    public override Transform GetPanelTransform()
-    {
-        throw new System.NotImplementedException();
-    }
+	private void Awake()
+	{
+		Globals.norvitiaAccountsBehavior = this;
+	}
 
-    public override PANEL_TYPE GetPanelType()
-    {
-        throw new System.NotImplementedException();
-    }
+	public override Transform GetPanelTransform()
+	{
+		return SceneMain.Instance.TransformPanelMainNorvitiaAccounts;
+	}
 
-    public void ServerGetSave()
-    {
-        throw new System.NotImplementedException();
-    }
+	public override PANEL_TYPE GetPanelType()
+	{
+		return PANEL_TYPE.MAIN;
+	}
+
+	public override bool HasAds()
+	{
+		return false;
+	}
+
+	public override void OnShow()
+	{
+		tk2dUIScrollableArea.ActiveSwipeList = null;
+
+		SceneMain.Instance.TransformPanelBarBackMenu.gameObject.SetActive(true);
+		SceneMain.Instance.TransformPanelBarGameMenu.gameObject.SetActive(false);
+		SceneMain.Instance.OnPanelBarBackClicked = ButtonBack;
+	}
+
+	public void ButtonBack()
+	{
+		SceneMain.Instance.TheOptionsBehaviour.Activate(-1f);
+	}
+
+	public void ButtonSignIn()
+	{
+		StartCoroutine(SignIn());
+	}
+
+	public void ServerGetSave()
+	{
+		if (hasAccount && CallbackBeforeGameplayHasBeenFetched != null)
+		{
+			CallbackBeforeGameplayHasBeenFetched();
+		}
+		if (CallbackGameplayHasBeenFetched != null)
+		{
+			CallbackGameplayHasBeenFetched(hasAccount);
+		}
+	}
+
+	private IEnumerator SignIn()
+	{
+		UnityWebRequest request = UnityWebRequest.Get(OnlineOptions.krxaccaddress);
+		yield return request.SendWebRequest();
+
+		hasAccount = (OnlineOptions.krxaccenabled == 1) && string.IsNullOrEmpty(request.error);
+		request.Dispose();
+		if (hasAccount)
+		{
+			ServerGetSave();
+		}
+		else
+		{
+			// The service's messages have no text of their own in the language files.
+			SceneMain.Instance.TheMessageBoxBehaviour.Show(MessageBoxBehaviour.MSGBOX_TYPE.OK, "Signing in failed. Please try again later.", Globals.textManager.GetText("OK", ""));
+		}
+	}
 }

@@ -1361,8 +1361,8 @@ public class Puzzle : MonoBehaviour
                 PuzzlePiece p = ArrayPieces[h, v];
                 Vector3 position = (p.TweenFly is TweenXYZ) ? (p.TweenFly as TweenXYZ).To : p.trans.localPosition;
                 pieces.Append(p.GetPieceTypeString()).Append(',')
-                    .Append(position.x.ToString("0.###", CultureInfo.InvariantCulture)).Append(',')
-                    .Append(position.y.ToString("0.###", CultureInfo.InvariantCulture)).Append(',')
+                    .Append(position.x.ToString("R", CultureInfo.InvariantCulture)).Append(',')
+                    .Append(position.y.ToString("R", CultureInfo.InvariantCulture)).Append(',')
                     .Append(p.Rotation).Append(',').Append(p.IsLocked ? 1 : 0).Append(';');
             }
         }

@@ -32,10 +32,10 @@ public class PacksTests
         File.WriteAllBytes(Path.Combine(data, file), new byte[] { 1 });
     }
 
-    // Frames pass until the condition holds, the local server given real time to answer.
+    // Frames pass until the condition holds, the local server given up to 20 s of real time to answer.
     static void Until(Func<bool> done)
     {
-        for (int i = 0; i < 300 && !done(); i++) { Game.Command("wait 0.1"); Thread.Sleep(5); }
+        for (DateTime end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; Thread.Sleep(5)) Game.Command("wait 0.1");
         Assert.True(done());
     }
 

@@ -100,6 +100,9 @@ namespace UnityEngine
         private static List<MonoBehaviour> deferred;
         internal static string pendingScene;
         internal static AsyncOperation pendingSceneOperation;
+        /// Web requests still running: a frame waits for them (10 s at most), so that a request to this
+        /// machine takes no game time and runs come out the same each time.
+        internal static int requestsInFlight;
         /// Set by Application.Quit.
         public static bool quitRequested;
 
@@ -182,6 +185,9 @@ namespace UnityEngine
         /// One frame of dt seconds.
         public static void Frame(float dt)
         {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (System.Threading.Volatile.Read(ref requestsInFlight) > 0 && clock.ElapsedMilliseconds < 10000)
+                System.Threading.Thread.Sleep(1);
             Time.Advance(dt);
             Input.BeginFrame();
             foreach (MonoBehaviour mb in Live())

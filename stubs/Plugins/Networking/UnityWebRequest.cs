@@ -58,6 +58,7 @@ namespace UnityEngine.Networking
             operation = new UnityWebRequestAsyncOperation(this);
             cancel = new CancellationTokenSource();
             CancellationToken token = cancel.Token;
+            Interlocked.Increment(ref EngineLoop.requestsInFlight);
             Task.Run(() => RunAsync(token));
             return operation;
         }
@@ -117,6 +118,7 @@ namespace UnityEngine.Networking
             downloadHandler?.ReceiveData(body);
             errorText = err;
             done = true;
+            Interlocked.Decrement(ref EngineLoop.requestsInFlight);
         }
 
         /// <summary>Aborts a request still running and frees it.</summary>
