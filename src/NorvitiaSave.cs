@@ -69,35 +69,24 @@ public static class NorvitiaSave
     public static int GetInt(string key, int defaultValue, SaveType saveType = SaveType.Local, OverwriteWith overwriteWith = OverwriteWith.CurrentSavetype)
     {
         int local = PlayerPrefs.GetInt(key, defaultValue);
-        if (!HasSavedCopy(key, saveType))
-        {
-            return local;
-        }
-        int saved = PlayerPrefs.GetInt(GetCopyKey(key, saveType), defaultValue);
-        switch (overwriteWith)
-        {
-            case OverwriteWith.Lowest:
-                return Mathf.Min(local, saved);
-            case OverwriteWith.Highest:
-                return Mathf.Max(local, saved);
-        }
-        return saved;
+        return HasSavedCopy(key, saveType) ? Merge(local, PlayerPrefs.GetInt(GetCopyKey(key, saveType), defaultValue), overwriteWith) : local;
     }
 
     public static float GetFloat(string key, float defaultValue, SaveType saveType = SaveType.Local, OverwriteWith overwriteWith = OverwriteWith.CurrentSavetype)
     {
         float local = PlayerPrefs.GetFloat(key, defaultValue);
-        if (!HasSavedCopy(key, saveType))
-        {
-            return local;
-        }
-        float saved = PlayerPrefs.GetFloat(GetCopyKey(key, saveType), defaultValue);
+        return HasSavedCopy(key, saveType) ? Merge(local, PlayerPrefs.GetFloat(GetCopyKey(key, saveType), defaultValue), overwriteWith) : local;
+    }
+
+    /// Lowest and Highest keep the lower or higher of the local value and the saved copy; otherwise the copy wins.
+    private static T Merge<T>(T local, T saved, OverwriteWith overwriteWith) where T : System.IComparable<T>
+    {
         switch (overwriteWith)
         {
             case OverwriteWith.Lowest:
-                return Mathf.Min(local, saved);
+                return local.CompareTo(saved) <= 0 ? local : saved;
             case OverwriteWith.Highest:
-                return Mathf.Max(local, saved);
+                return local.CompareTo(saved) >= 0 ? local : saved;
         }
         return saved;
     }
