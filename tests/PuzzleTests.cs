@@ -38,7 +38,7 @@ public class PuzzleTests
     // The options of a pack's puzzle, opened by a tap on its tile.
     static void Choose(string pack, int index)
     {
-        Do("press GameMenuBehaviour.ButtonPuzzles");
+        if (Packs.PanelState != NorvitiaPanel.PANEL_STATE.SHOWING) Do("press GameMenuBehaviour.ButtonPuzzles");
         PackDataGroup group = Packs.FindItemInAnyPackDataGroupList(pack);
         Packs.ShowList(group);
         group.ListChildren[index].ThePackBase.UiItem.SimulateClick();

@@ -74,8 +74,7 @@ public class StartTests
         string shown = Game.Show();
         Assert.DoesNotContain("[GoalList]", shown);
         Assert.Contains("[StartupBehaviour]", shown);
-        Run.Do("press OptionsBehaviour.ButtonLanguage");
-        Run.Do("key Escape");
+        Run.Do("press SceneMain.ButtonMenu", "press GameMenuBehaviour.ButtonOptions", "press OptionsBehaviour.ButtonLanguage", "key Escape");
         Assert.DoesNotContain("[MessageBoxBehaviour]", Game.Show());
         var log = new List<string>();
         Application.logMessageReceived += (m, s, t) => log.Add(m);

@@ -3,6 +3,8 @@
 // built, and sizes are estimated from the font's line height.
 using UnityEngine;
 
+// A text mesh draws through a MeshRenderer; callers read its bounds.
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dTextMesh : MonoBehaviour
 {
 	public string text = "";
@@ -29,12 +31,6 @@ public class tk2dTextMesh : MonoBehaviour
 	{
 		get { return color; }
 		set { color = value; Commit(); }
-	}
-
-	private void Awake()
-	{
-		// A text mesh draws through a MeshRenderer; callers read its bounds.
-		if (GetComponent<Renderer>() == null) gameObject.AddComponent<MeshRenderer>();
 	}
 
 	/// Rebuilds the mesh in 2D Toolkit; here the fields above are the whole state, so nothing is left to do.
