@@ -7,9 +7,9 @@ using KxTween;
 /// <summary>
 /// The game board: cuts the picture into pieces, scatters them, and runs dragging, joining,
 /// rotating, the menu tools, saving progress and finishing.
-/// Units: TransformPieces' local space is the picture's pixels, centred on the origin, scaled by
-/// MaxZoomOut to the screen. A piece's position is the top-left corner of its sprite, which is its
-/// cell plus room for the arms (PIECE_MARGIN of a cell on each side, cut at the picture's border).
+/// TransformPieces' local space is the picture's pixels, centred on the origin and scaled by
+/// MaxZoomOut to the screen. A piece's position is the top-left corner of its sprite: its cell plus
+/// room for the arms (PIECE_MARGIN of a cell on each side, cut at the picture's border).
 /// </summary>
 public class Puzzle : MonoBehaviour
 {
@@ -54,7 +54,7 @@ public class Puzzle : MonoBehaviour
     private List<ConnectionsItem> listConnections = new List<ConnectionsItem>();
     private List<PieceDrag> listDrags = new List<PieceDrag>();
     private float puzzleTime = 0f;
-    private int lastShownTime = -1;
+    private int shownTime = -1;
     private int pieceSet = 0;
     private bool largeArea = false;
     private bool isTutorial = false;
@@ -69,13 +69,11 @@ public class Puzzle : MonoBehaviour
     private float cellWidth = 1f;
     private float cellHeight = 1f;
     private Tween tweenPuzzleMenuButton;
-
-    private const float SMALL_PREVIEW_SIZE = 200f;
-    private const float SHADOW_OFFSET = 8f;
+    private PackDataItem boardItem;
 
     private void Awake()
     {
-        // The preview sprites live with the pieces, in picture pixels; the small one in its window.
+        // The preview sprites lie with the pieces, in picture pixels; the small one in its window.
         SpritePreview.transform.SetParent(TransformPieces, false);
         SpriteFullPreview.transform.SetParent(TransformPieces, false);
         SpriteSmallPreview.transform.SetParent(TransformSmallPreview, false);
@@ -89,20 +87,20 @@ public class Puzzle : MonoBehaviour
 
     /// <summary>
     /// Builds the board for CurrentPackDataItem from TexturePuzzle: the saved game when it comes
-    /// through the progress group, otherwise a new one. The loading panel calls it.
+    /// through the progress group, else a new one. The loading panel calls it.
     /// </summary>
     public void CreatePuzzle()
     {
         isGenerating = true;
-        SaveProgress();
         ClearPuzzle();
+        boardItem = CurrentPackDataItem;
 
         PacksBehaviour packs = SceneMain.Instance.ThePacksBehaviour;
         string id = (CurrentPackDataItem != null) ? CurrentPackDataItem.ID : "";
         string key = "s.s." + id + ".";
         isTutorial = (CurrentPackDataItem == packs.TutorialPackDataItem) || (id == PacksBehaviour.ID_TUTORIAL);
-        bool resume = !isTutorial && (CurrentPackDataGroup != null) && (CurrentPackDataGroup.GroupType == PackDataGroup.GROUP_TYPE.PROGRESS) && IsInProgress(id) && !string.IsNullOrEmpty(NorvitiaSave.GetString(key + "pieces", ""));
-
+        string saved = NorvitiaSave.GetString(key + "pieces", "");
+        bool resume = !isTutorial && (CurrentPackDataGroup != null) && (CurrentPackDataGroup.GroupType == PackDataGroup.GROUP_TYPE.PROGRESS) && IsInProgress(id) && saved != "";
         if (resume)
         {
             puzzleWidth = NorvitiaSave.GetInt(key + "size", Globals.options.LastUsedPuzzleSize);
@@ -113,41 +111,38 @@ public class Puzzle : MonoBehaviour
         }
         else
         {
-            if (!isTutorial)
-            {
-                packs.ClearPackDataItemSaveProgress(id);
-            }
+            if (!isTutorial) packs.ClearPackDataItemSaveProgress(id);
             puzzleWidth = isTutorial ? TUTORIAL_SIZE : Globals.options.LastUsedPuzzleSize;
             rotationEnabled = !isTutorial && Globals.options.LastUsedRotation;
             pieceSet = Globals.options.PieceSet;
             largeArea = Globals.options.LargePuzzleArea;
             puzzleTime = 0f;
-            if (Globals.goalManager != null)
-            {
-                Globals.goalManager.SetPlayedPuzzle();
-            }
+            if (Globals.goalManager != null) Globals.goalManager.SetPlayedPuzzle();
         }
-        if (puzzleWidth < 2)
-        {
-            puzzleWidth = 2;
-        }
+        puzzleWidth = Mathf.Max(2, puzzleWidth);
         puzzleHeight = puzzleWidth;
 
-        // The piece shapes: saved, or new with matching arms and holes between neighbours.
+        // The shapes: saved, or border walls and matching arms and holes between neighbours.
+        string[] savedPieces = saved.Split(';');
         ArrayPieces = new PuzzlePiece[puzzleWidth, puzzleHeight];
-        string[] savedPieces = resume ? NorvitiaSave.GetString(key + "pieces", "").Split(';') : null;
         for (int v = 0; v < puzzleHeight; v++)
         {
             for (int h = 0; h < puzzleWidth; h++)
             {
-                PuzzlePiece piece = CreatePiece(h, v);
-                if (savedPieces != null && savedPieces.Length > h + v * puzzleWidth)
+                GameObject go = new GameObject("Piece-" + h + "-" + v);
+                go.transform.SetParent(TransformPieces, false);
+                PuzzlePiece piece = go.AddComponent<PuzzlePiece>();
+                piece.SpritePiece = go.AddComponent<tk2dSprite>();
+                piece.TheCollider = go.AddComponent<BoxCollider>();
+                piece.ArrayX = h;
+                piece.ArrayY = v;
+                if (resume && savedPieces.Length > h + v * puzzleWidth)
                 {
-                    string type = savedPieces[h + v * puzzleWidth].Split(',')[0];
-                    piece.SideLeft = GetSideType(type, 0);
-                    piece.SideTop = GetSideType(type, 1);
-                    piece.SideRight = GetSideType(type, 2);
-                    piece.SideBottom = GetSideType(type, 3);
+                    string type = savedPieces[h + v * puzzleWidth] + "wwww";
+                    piece.SideLeft = (PuzzlePiece.SIDE_TYPE)Mathf.Max(0, "nwah".IndexOf(type[0]));
+                    piece.SideTop = (PuzzlePiece.SIDE_TYPE)Mathf.Max(0, "nwah".IndexOf(type[1]));
+                    piece.SideRight = (PuzzlePiece.SIDE_TYPE)Mathf.Max(0, "nwah".IndexOf(type[2]));
+                    piece.SideBottom = (PuzzlePiece.SIDE_TYPE)Mathf.Max(0, "nwah".IndexOf(type[3]));
                 }
                 else
                 {
@@ -156,35 +151,31 @@ public class Puzzle : MonoBehaviour
                     piece.SideRight = (h == puzzleWidth - 1) ? PuzzlePiece.SIDE_TYPE.WALL : GetRandomSide();
                     piece.SideBottom = (v == puzzleHeight - 1) ? PuzzlePiece.SIDE_TYPE.WALL : GetRandomSide();
                 }
+                piece.IsEdgePiece = (h == 0) || (v == 0) || (h == puzzleWidth - 1) || (v == puzzleHeight - 1);
                 ArrayPieces[h, v] = piece;
             }
         }
-
         CutPieces();
 
-        // Every piece starts in a group of its own, at its place; a new game scatters on show.
-        for (int v = 0; v < puzzleHeight; v++)
+        // Each piece starts in a group of its own at its place; a new game scatters when shown.
+        foreach (PuzzlePiece piece in ArrayPieces)
         {
-            for (int h = 0; h < puzzleWidth; h++)
-            {
-                PuzzlePiece piece = ArrayPieces[h, v];
-                ConnectionsItem ci = new ConnectionsItem();
-                ci.ListPieces.Add(piece);
-                ci.NumberOfEdgePieces = piece.IsEdgePiece ? 1 : 0;
-                listConnections.Add(ci);
-                piece.trans.localPosition = piece.OriginalPosition;
-            }
+            ConnectionsItem ci = new ConnectionsItem();
+            ci.ListPieces.Add(piece);
+            ci.NumberOfEdgePieces = piece.IsEdgePiece ? 1 : 0;
+            listConnections.Add(ci);
+            piece.trans.localPosition = piece.OriginalPosition;
         }
         if (resume)
         {
             LoadProgress(key, savedPieces);
         }
 
-        float boardSize = Mathf.Min(ScreenExtents().width, ScreenExtents().height) * (largeArea ? BOARD_SIZE_LARGE_AREA : BOARD_SIZE);
-        MaxZoomOut = boardSize / Mathf.Max(TexturePuzzle.width, TexturePuzzle.height);
+        // The board takes part of the screen, smaller until the pieces' cells fit around it.
+        Rect screen = ScreenExtents();
+        MaxZoomOut = Mathf.Min(screen.width, screen.height) * (largeArea ? BOARD_SIZE_LARGE_AREA : BOARD_SIZE) / Mathf.Max(TexturePuzzle.width, TexturePuzzle.height);
         TransformPieces.localPosition = Vector3.zero;
         TransformPieces.localScale = new Vector3(MaxZoomOut, MaxZoomOut, 1f);
-        // Smaller until the pieces' cells fit around the puzzle's place.
         for (int tries = 0; tries < 10 && GetGridPlaces().Count < puzzleWidth * puzzleHeight; tries++)
         {
             MaxZoomOut *= 0.9f;
@@ -193,17 +184,11 @@ public class Puzzle : MonoBehaviour
         TransformPieces.gameObject.SetActive(true);
 
         createdShadow = false;
-        if (Globals.options.PieceShadow)
-        {
-            CreatePieceShadow();
-        }
+        if (Globals.options.PieceShadow) CreatePieceShadow();
 
         if (!isTutorial && CurrentPackDataItem != null)
         {
-            if (!IsInProgress(id))
-            {
-                Globals.options.InProgress += id + "|";
-            }
+            if (!IsInProgress(id)) Globals.options.InProgress += id + "|";
             Globals.options.PreviousProgress = id;
         }
         Globals.saveManager.Save(false, true);
@@ -213,104 +198,73 @@ public class Puzzle : MonoBehaviour
         PuzzleState = PUZZLE_STATE.PLAYING;
         isGenerating = false;
         SetPuzzlePreviewState(false);
-        if (resume)
-        {
-            SaveProgress();
-        }
-    }
-
-    private PuzzlePiece CreatePiece(int h, int v)
-    {
-        GameObject go = new GameObject("Piece-" + h + "-" + v);
-        go.transform.SetParent(TransformPieces, false);
-        PuzzlePiece piece = go.AddComponent<PuzzlePiece>();
-        piece.SpritePiece = go.AddComponent<tk2dSprite>();
-        piece.TheCollider = go.AddComponent<BoxCollider>();
-        piece.ArrayX = h;
-        piece.ArrayY = v;
-        return piece;
+        SaveProgress();
     }
 
     /// <summary>
-    /// Each piece gets a sprite definition cut from TexturePuzzle: its cell plus the arm margin,
-    /// found in pixels through PieceSprite. The piece set's shape of the same type (GetPieceTypeString)
-    /// is looked up in CollectionPieceSet, where missing art is a blank placeholder of that size.
+    /// Each piece gets a sprite definition cut from TexturePuzzle, its cell plus the arm margin,
+    /// measured in pixels through PieceSprite. The piece set's shape of its type (by
+    /// GetPieceTypeString) is kept in CollectionPieceSet; missing art is a blank placeholder.
     /// </summary>
     private void CutPieces()
     {
-        int textureWidth = TexturePuzzle.width;
-        int textureHeight = TexturePuzzle.height;
-        cellWidth = (float)textureWidth / puzzleWidth;
-        cellHeight = (float)textureHeight / puzzleHeight;
+        int width = TexturePuzzle.width;
+        int height = TexturePuzzle.height;
+        cellWidth = (float)width / puzzleWidth;
+        cellHeight = (float)height / puzzleHeight;
         float margin = (pieceSet == 2) ? 0f : PIECE_MARGIN;
         string setName = SceneMain.Instance.GetPieceSetString(pieceSet);
         CollectionPieceSet.name = setName;
-
         Material material = new Material(Shader.Find("tk2d/BlendVertexColor"));
-        material.name = "Material-Puzzle";
         material.mainTexture = TexturePuzzle;
         tk2dSpriteDefinition[] definitions = new tk2dSpriteDefinition[puzzleWidth * puzzleHeight + 1];
-        PieceSprite totalSprite = new PieceSprite(null, textureWidth, textureHeight);
+        PieceSprite total = new PieceSprite(null, width, height);
 
-        for (int v = 0; v < puzzleHeight; v++)
+        foreach (PuzzlePiece piece in ArrayPieces)
         {
-            for (int h = 0; h < puzzleWidth; h++)
+            string type = piece.GetPieceTypeString();
+            if (CollectionPieceSet.GetSpriteIdByName(type, -1) == -1)
             {
-                PuzzlePiece piece = ArrayPieces[h, v];
-                string type = piece.GetPieceTypeString();
-                piece.IsEdgePiece = (h == 0) || (v == 0) || (h == puzzleWidth - 1) || (v == puzzleHeight - 1);
-                if (CollectionPieceSet.GetSpriteIdByName(type, -1) == -1)
-                {
-                    CollectionPieceSet.AddPlaceholder(type, new Vector3(cellWidth * (1f + margin * 2f), cellHeight * (1f + margin * 2f), 0f));
-                }
-
-                // Pixel rows run from the top; uvs from the bottom.
-                float left = (h - margin) * cellWidth;
-                float right = (h + 1 + margin) * cellWidth;
-                float top = (v - margin) * cellHeight;
-                float bottom = (v + 1 + margin) * cellHeight;
-                tk2dSpriteDefinition sd = new tk2dSpriteDefinition();
-                sd.name = setName + "-" + type;
-                sd.material = material;
-                sd.uvs = new Vector2[] {
-                    new Vector2(left / textureWidth, 1f - bottom / textureHeight),
-                    new Vector2(right / textureWidth, 1f - bottom / textureHeight),
-                    new Vector2(left / textureWidth, 1f - top / textureHeight),
-                    new Vector2(right / textureWidth, 1f - top / textureHeight)
-                };
-                PieceSprite pieceSprite = new PieceSprite(sd, textureWidth, textureHeight);
-                pieceSprite.CalculatePosition();
-                totalSprite.UpdateTotalSize(pieceSprite.minX, pieceSprite.maxX, pieceSprite.minY, pieceSprite.maxY);
-                SetSpriteGeometry(sd, pieceSprite.maxX - pieceSprite.minX, pieceSprite.minY - pieceSprite.maxY);
-                definitions[h + v * puzzleWidth] = sd;
-
-                piece.OriginalPosition = new Vector3(pieceSprite.minX - textureWidth / 2f, textureHeight / 2f - pieceSprite.maxY, 0f);
-                piece.SpritePiece.SetSprite(CollectionPieces, h + v * puzzleWidth);
-                piece.TheCollider.size = sd.boundsData[1];
-                piece.TheCollider.center = sd.boundsData[0];
+                CollectionPieceSet.AddPlaceholder(type, new Vector3(cellWidth * (1f + margin * 2f), cellHeight * (1f + margin * 2f), 0f));
             }
+            // Pixel rows run from the top, uvs from the bottom.
+            float left = (piece.ArrayX - margin) * cellWidth / width;
+            float right = (piece.ArrayX + 1 + margin) * cellWidth / width;
+            float top = 1f - (piece.ArrayY - margin) * cellHeight / height;
+            float bottom = 1f - (piece.ArrayY + 1 + margin) * cellHeight / height;
+            tk2dSpriteDefinition sd = new tk2dSpriteDefinition();
+            sd.name = setName + "-" + type;
+            sd.material = material;
+            sd.uvs = new Vector2[] { new Vector2(left, bottom), new Vector2(right, bottom), new Vector2(left, top), new Vector2(right, top) };
+            PieceSprite pieceSprite = new PieceSprite(sd, width, height);
+            pieceSprite.CalculatePosition();
+            total.UpdateTotalSize(pieceSprite.minX, pieceSprite.maxX, pieceSprite.minY, pieceSprite.maxY);
+            SetSpriteGeometry(sd, pieceSprite.maxX - pieceSprite.minX, pieceSprite.minY - pieceSprite.maxY);
+            int index = piece.ArrayX + piece.ArrayY * puzzleWidth;
+            definitions[index] = sd;
+            piece.OriginalPosition = new Vector3(pieceSprite.minX - width / 2f, height / 2f - pieceSprite.maxY, 0f);
+            piece.SpritePiece.SetSprite(CollectionPieces, index);
+            piece.TheCollider.size = sd.boundsData[1];
+            piece.TheCollider.center = sd.boundsData[0];
         }
 
         // The whole picture, for the previews and the finished puzzle.
-        tk2dSpriteDefinition sdPreview = new tk2dSpriteDefinition();
-        sdPreview.name = "puzzle-preview";
-        sdPreview.material = material;
-        sdPreview.uvs = new Vector2[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) };
-        SetSpriteGeometry(sdPreview, totalSprite.totalMaxX - totalSprite.totalMinX, totalSprite.totalMinY - totalSprite.totalMaxY);
-        definitions[definitions.Length - 1] = sdPreview;
-
+        tk2dSpriteDefinition whole = new tk2dSpriteDefinition();
+        whole.name = "puzzle-preview";
+        whole.material = material;
+        whole.uvs = new Vector2[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) };
+        SetSpriteGeometry(whole, total.totalMaxX - total.totalMinX, total.totalMinY - total.totalMaxY);
+        int last = definitions.Length - 1;
+        definitions[last] = whole;
         CollectionPieces.spriteDefinitions = definitions;
         CollectionPieces.materials = new Material[] { material };
-        Vector3 topLeft = new Vector3(-textureWidth / 2f, textureHeight / 2f, 0f);
-        SpritePreview.SetSprite(CollectionPieces, definitions.Length - 1);
-        SpritePreview.transform.localPosition = new Vector3(topLeft.x, topLeft.y, 1f);
-        SpritePreview.color = new Color(1f, 1f, 1f, 0.3f);
-        SpriteFullPreview.SetSprite(CollectionPieces, definitions.Length - 1);
-        SpriteFullPreview.transform.localPosition = new Vector3(topLeft.x, topLeft.y, -1000f);
-        SpriteSmallPreview.SetSprite(CollectionPieces, definitions.Length - 1);
-        float previewScale = SMALL_PREVIEW_SIZE / Mathf.Max(textureWidth, textureHeight);
-        SpriteSmallPreview.scale = new Vector3(previewScale, previewScale, 1f);
-        SpriteSmallPreview.transform.localPosition = new Vector3(-SMALL_PREVIEW_SIZE / 2f, SMALL_PREVIEW_SIZE / 2f, 0f);
+        SpritePreview.SetSprite(CollectionPieces, last);
+        SpritePreview.transform.localPosition = new Vector3(-width / 2f, height / 2f, 1f);
+        SpriteFullPreview.SetSprite(CollectionPieces, last);
+        SpriteFullPreview.transform.localPosition = new Vector3(-width / 2f, height / 2f, -1000f);
+        SpriteSmallPreview.SetSprite(CollectionPieces, last);
+        SpriteSmallPreview.scale = Vector3.one * (200f / Mathf.Max(width, height));
+        SpriteSmallPreview.transform.localPosition = new Vector3(-100f, 100f, 0f);
     }
 
     /// <summary>
@@ -320,10 +274,8 @@ public class Puzzle : MonoBehaviour
     {
         sd.positions = new Vector3[] { new Vector3(0f, -height, 0f), new Vector3(width, -height, 0f), Vector3.zero, new Vector3(width, 0f, 0f) };
         sd.indices = new int[] { 0, 3, 1, 2, 3, 0 };
-        sd.boundsData[0] = new Vector3(width / 2f, -height / 2f, 0f);
-        sd.boundsData[1] = new Vector3(width, height, 0f);
-        sd.untrimmedBoundsData[0] = sd.boundsData[0];
-        sd.untrimmedBoundsData[1] = sd.boundsData[1];
+        sd.boundsData[0] = sd.untrimmedBoundsData[0] = new Vector3(width / 2f, -height / 2f, 0f);
+        sd.boundsData[1] = sd.untrimmedBoundsData[1] = new Vector3(width, height, 0f);
     }
 
     private void ClearPuzzle()
@@ -336,21 +288,12 @@ public class Puzzle : MonoBehaviour
         {
             SceneMain.Instance.TheFinishedMenuBehaviour.Activate();
         }
-        if (TweenFinishedFade != null)
-        {
-            TweenFinishedFade.Stop();
-            TweenFinishedFade = null;
-        }
+        if (TweenFinishedFade != null) TweenFinishedFade.Stop();
+        TweenFinishedFade = null;
         foreach (PuzzlePiece piece in TransformPieces.GetComponentsInChildren<PuzzlePiece>(true))
         {
-            if (piece.TweenFly != null)
-            {
-                piece.TweenFly.Stop();
-            }
-            if (piece.TweenFade != null)
-            {
-                piece.TweenFade.Stop();
-            }
+            if (piece.TweenFly != null) piece.TweenFly.Stop();
+            if (piece.TweenFade != null) piece.TweenFade.Stop();
             piece.trans.SetParent(null, false);
             Destroy(piece.gameObject);
         }
@@ -359,15 +302,8 @@ public class Puzzle : MonoBehaviour
         listDrags.Clear();
         ListRotation.Clear();
         PuzzleState = PUZZLE_STATE.NONE;
-        scatteringPieces = false;
-        savePending = false;
-        showEdges = false;
-        showFullPreview = false;
-        showPreviewWindow = false;
-        isPaused = false;
-        isLockedBoard = false;
+        scatteringPieces = savePending = showEdges = showFullPreview = showPreviewWindow = isPaused = isLockedBoard = false;
         topOrder = 0;
-        lastShownTime = -1;
         SpritePreview.gameObject.SetActive(false);
         SpriteFullPreview.gameObject.SetActive(false);
         TransformSmallPreview.gameObject.SetActive(false);
@@ -377,38 +313,15 @@ public class Puzzle : MonoBehaviour
 
     private PuzzlePiece.SIDE_TYPE GetRandomSide()
     {
-        if (pieceSet == 2)
-        {
-            return PuzzlePiece.SIDE_TYPE.NONE;
-        }
+        if (pieceSet == 2) return PuzzlePiece.SIDE_TYPE.NONE;
         return (Random.Range(0, 2) == 0) ? PuzzlePiece.SIDE_TYPE.ARM : PuzzlePiece.SIDE_TYPE.HOLE;
     }
 
     private PuzzlePiece.SIDE_TYPE GetOppositeSide(PuzzlePiece.SIDE_TYPE side)
     {
-        if (side == PuzzlePiece.SIDE_TYPE.ARM)
-        {
-            return PuzzlePiece.SIDE_TYPE.HOLE;
-        }
-        if (side == PuzzlePiece.SIDE_TYPE.HOLE)
-        {
-            return PuzzlePiece.SIDE_TYPE.ARM;
-        }
+        if (side == PuzzlePiece.SIDE_TYPE.ARM) return PuzzlePiece.SIDE_TYPE.HOLE;
+        if (side == PuzzlePiece.SIDE_TYPE.HOLE) return PuzzlePiece.SIDE_TYPE.ARM;
         return side;
-    }
-
-    private PuzzlePiece.SIDE_TYPE GetSideType(string type, int index)
-    {
-        switch ((type.Length > index) ? type[index] : 'w')
-        {
-            case 'a':
-                return PuzzlePiece.SIDE_TYPE.ARM;
-            case 'h':
-                return PuzzlePiece.SIDE_TYPE.HOLE;
-            case 'n':
-                return PuzzlePiece.SIDE_TYPE.NONE;
-        }
-        return PuzzlePiece.SIDE_TYPE.WALL;
     }
 
     #endregion
@@ -416,15 +329,12 @@ public class Puzzle : MonoBehaviour
     #region --------------- showing ---------------
 
     /// <summary>
-    /// Shows the board again when the panel over it goes. flag is true when a new board has just
-    /// been built: the pieces then fly from their places to scattered ones.
+    /// Shows the board again when the panel over it goes. flag is true right after building: a
+    /// new board then scatters, and the tutorial puzzle shows its message.
     /// </summary>
     public void Show(bool flag)
     {
-        if (PuzzleState == PUZZLE_STATE.NONE || isGenerating)
-        {
-            return;
-        }
+        if (PuzzleState == PUZZLE_STATE.NONE || isGenerating) return;
         gameObject.SetActive(true);
         if (flag && isTutorial)
         {
@@ -453,24 +363,19 @@ public class Puzzle : MonoBehaviour
         SaveProgress();
         listDrags.Clear();
         gameObject.SetActive(false);
-        SceneMain.Instance.GoButtonMenu.SetActive(false);
-        SceneMain.Instance.GoButtonPuzzleMenu.SetActive(false);
-        SceneMain.Instance.GoTutorialPuzzleMenu.SetActive(false);
-        SceneMain.Instance.TextTime.gameObject.SetActive(false);
-        SceneMain.Instance.TextTimeShadow.gameObject.SetActive(false);
+        UpdateMenuButtons();
     }
 
     private void UpdateMenuButtons()
     {
-        bool playing = PuzzleState == PUZZLE_STATE.PLAYING;
-        bool visible = PuzzleState != PUZZLE_STATE.NONE && gameObject.activeSelf;
-        bool tutorial = SceneMain.Instance.TheTutorial.TutorialPlayMessage;
-        SceneMain.Instance.GoButtonMenu.SetActive(visible && !tutorial);
-        SceneMain.Instance.GoButtonPuzzleMenu.SetActive(visible && playing && !tutorial);
-        SceneMain.Instance.GoTutorialPuzzleMenu.SetActive(visible && playing && !tutorial && !isTutorial && !Globals.options.TutorialPuzzleMenuClicked);
+        bool visible = PuzzleState != PUZZLE_STATE.NONE && gameObject.activeSelf && !SceneMain.Instance.TheTutorial.TutorialPlayMessage;
+        bool playing = visible && PuzzleState == PUZZLE_STATE.PLAYING;
+        SceneMain.Instance.GoButtonMenu.SetActive(visible);
+        SceneMain.Instance.GoButtonPuzzleMenu.SetActive(playing);
+        SceneMain.Instance.GoTutorialPuzzleMenu.SetActive(playing && !isTutorial && !Globals.options.TutorialPuzzleMenuClicked);
         SceneMain.Instance.TextTime.gameObject.SetActive(visible && Globals.options.ShowTime);
         SceneMain.Instance.TextTimeShadow.gameObject.SetActive(visible && Globals.options.ShowTime);
-        lastShownTime = -1;
+        shownTime = -1;
     }
 
     private void PulsePuzzleMenuButton()
@@ -486,11 +391,8 @@ public class Puzzle : MonoBehaviour
 
     public void StopTweenPuzzleMenuButton()
     {
-        if (tweenPuzzleMenuButton != null)
-        {
-            tweenPuzzleMenuButton.Stop();
-            tweenPuzzleMenuButton = null;
-        }
+        if (tweenPuzzleMenuButton != null) tweenPuzzleMenuButton.Stop();
+        tweenPuzzleMenuButton = null;
         SceneMain.Instance.GoButtonPuzzleMenu.transform.localScale = Vector3.one;
     }
 
@@ -503,38 +405,38 @@ public class Puzzle : MonoBehaviour
     /// </summary>
     public void ScatterPieces()
     {
-        if (PuzzleState != PUZZLE_STATE.PLAYING || scatteringPieces)
-        {
-            return;
-        }
+        if (PuzzleState != PUZZLE_STATE.PLAYING || scatteringPieces) return;
         firstTimeRotation = true;
         Scatter(0f);
     }
 
     /// <summary>
-    /// Sends every free group (visible in the edges view) to a place on the screen, off the
-    /// puzzle's place where there is room: in rows, edge pieces first, with the organized scatter
-    /// option, else at random. A group stays inside GetExtentsArea, a single piece inside the screen.
+    /// Sends every free group (shown in the edges view) around the puzzle's place: onto a grid,
+    /// edge pieces first, with the organized scatter option, else at random. A group's middle stays
+    /// in GetExtentsArea and a single piece inside the screen (ClampPositionWithinScreen).
     /// </summary>
     private void Scatter(float delay)
     {
         List<ConnectionsItem> groups = new List<ConnectionsItem>();
         foreach (ConnectionsItem ci in listConnections)
         {
-            if (!ci.ListPieces[0].IsLocked && ci.ListPieces[0].gameObject.activeSelf)
+            if (!ci.ListPieces[0].IsLocked && ci.ListPieces[0].gameObject.activeSelf) groups.Insert(Random.Range(0, groups.Count + 1), ci);
+        }
+        if (groups.Count == 0) return;
+        bool organized = Globals.options.OrganizedScatter;
+        if (organized) groups.Sort((a, b) => b.NumberOfEdgePieces.CompareTo(a.NumberOfEdgePieces));
+        List<Vector3> places = organized ? GetGridPlaces() : new List<Vector3>();
+        Rect screen = ScreenExtents();
+        Rect board = GetBoardRect();
+        while (places.Count < groups.Count)
+        {
+            Vector3 place = Vector3.zero;
+            for (int tries = 0; tries < 20 && (tries == 0 || board.Contains(place)); tries++)
             {
-                groups.Insert(Random.Range(0, groups.Count + 1), ci);
+                place = new Vector3(Random.Range(screen.xMin, screen.xMax), Random.Range(screen.yMin, screen.yMax), 0f);
             }
+            places.Add(place);
         }
-        if (groups.Count == 0)
-        {
-            return;
-        }
-        if (Globals.options.OrganizedScatter)
-        {
-            groups.Sort((a, b) => b.NumberOfEdgePieces.CompareTo(a.NumberOfEdgePieces));
-        }
-        List<Vector3> places = GetScatterPlaces(groups.Count, Globals.options.OrganizedScatter);
         scatteringPieces = true;
         for (int i = 0; i < groups.Count; i++)
         {
@@ -542,23 +444,14 @@ public class Puzzle : MonoBehaviour
             PieceDrag theDrag = new PieceDrag(-1, pieces[0], pieces);
             theDrag.CalculateSize(Vector3.zero, pieces[0].Rotation, MaxZoomOut);
             Rect area = theDrag.GetExtentsArea();
-            Vector3 center = places[i];
-            center.x = Mathf.Clamp(center.x, area.xMin, area.xMax);
-            center.y = Mathf.Clamp(center.y, area.yMin, area.yMax);
+            Vector3 center = new Vector3(Mathf.Clamp(places[i].x, area.xMin, area.xMax), Mathf.Clamp(places[i].y, area.yMin, area.yMax), 0f);
             Vector3 move = (center - theDrag.PieceSize.center) * (1f / MaxZoomOut);
             move.z = 0f;
-            for (int j = 0; j < pieces.Count; j++)
+            foreach (PuzzlePiece piece in pieces)
             {
-                PuzzlePiece piece = pieces[j];
                 Vector3 target = piece.trans.localPosition + move;
-                if (pieces.Count == 1 && piece.Rotation == 0)
-                {
-                    ClampPositionWithinScreen(ref target, Vector2.zero, Vector2.zero);
-                }
-                if (piece.TweenFly != null)
-                {
-                    piece.TweenFly.Stop();
-                }
+                if (pieces.Count == 1 && piece.Rotation == 0) ClampPositionWithinScreen(ref target, Vector2.zero, Vector2.zero);
+                if (piece.TweenFly != null) piece.TweenFly.Stop();
                 piece.TweenFly = TweenXYZ.Add(piece.gameObject, 0.5f, target).Delay(delay + 0.3f * i / groups.Count).EaseOutSine().Then(piece.TweenCompletedFly);
             }
         }
@@ -566,39 +459,8 @@ public class Puzzle : MonoBehaviour
     }
 
     /// <summary>
-    /// World points for the groups' centres: a grid of cells off the puzzle's place (organized),
-    /// else random points, off the place where the screen has room.
-    /// </summary>
-    private List<Vector3> GetScatterPlaces(int count, bool organized)
-    {
-        List<Vector3> places = organized ? GetGridPlaces() : new List<Vector3>();
-        if (places.Count > count)
-        {
-            places.RemoveRange(count, places.Count - count);
-        }
-        Rect screen = ScreenExtents();
-        Rect board = GetBoardRect();
-        float halfWidth = cellWidth * (0.5f + PIECE_MARGIN) * MaxZoomOut;
-        float halfHeight = cellHeight * (0.5f + PIECE_MARGIN) * MaxZoomOut;
-        while (places.Count < count)
-        {
-            Vector3 place = Vector3.zero;
-            for (int tries = 0; tries < 20; tries++)
-            {
-                place = new Vector3(Random.Range(screen.xMin + halfWidth, screen.xMax - halfWidth), Random.Range(screen.yMin + halfHeight, screen.yMax - halfHeight), 0f);
-                if (!board.Contains(place))
-                {
-                    break;
-                }
-            }
-            places.Add(place);
-        }
-        return places;
-    }
-
-    /// <summary>
-    /// The middles of a grid of piece cells covering the screen but not the puzzle's place, in
-    /// rows from the top; a piece there lies wholly inside the screen.
+    /// The middles of a grid of piece cells over the screen, off the puzzle's place, in rows from
+    /// the top; a piece there lies wholly inside the screen.
     /// </summary>
     private List<Vector3> GetGridPlaces()
     {
@@ -606,12 +468,10 @@ public class Puzzle : MonoBehaviour
         Rect board = GetBoardRect();
         float stepX = cellWidth * MaxZoomOut;
         float stepY = cellHeight * MaxZoomOut;
-        float marginX = cellWidth * PIECE_MARGIN * MaxZoomOut;
-        float marginY = cellHeight * PIECE_MARGIN * MaxZoomOut;
         List<Vector3> places = new List<Vector3>();
-        for (float y = screen.yMax - marginY - stepY / 2f; y - stepY / 2f >= screen.yMin + marginY; y -= stepY)
+        for (float y = screen.yMax - stepY * (PIECE_MARGIN + 0.5f); y >= screen.yMin + stepY * (PIECE_MARGIN + 0.5f); y -= stepY)
         {
-            for (float x = screen.xMin + marginX + stepX / 2f; x + stepX / 2f <= screen.xMax - marginX; x += stepX)
+            for (float x = screen.xMin + stepX * (PIECE_MARGIN + 0.5f); x <= screen.xMax - stepX * (PIECE_MARGIN + 0.5f); x += stepX)
             {
                 if (x + stepX / 2f <= board.xMin || x - stepX / 2f >= board.xMax || y + stepY / 2f <= board.yMin || y - stepY / 2f >= board.yMax)
                 {
@@ -638,19 +498,17 @@ public class Puzzle : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps a piece's position (TransformPieces' space, its unturned top-left corner) so the
-    /// piece lies inside the screen; offsetMin and offsetMax, in world units, keep it further in
-    /// from the left/bottom and right/top edges.
+    /// Keeps a piece's position (TransformPieces' space, its unturned top-left corner) such that
+    /// the piece lies inside the screen, offsetMin and offsetMax (world units) further in from the
+    /// left/bottom and right/top edges.
     /// </summary>
     public void ClampPositionWithinScreen(ref Vector3 position, Vector2 offsetMin, Vector2 offsetMax)
     {
         Rect screen = ScreenExtents();
         Vector3 min = TransformPieces.InverseTransformPoint(new Vector3(screen.xMin + offsetMin.x, screen.yMin + offsetMin.y, 0f));
         Vector3 max = TransformPieces.InverseTransformPoint(new Vector3(screen.xMax - offsetMax.x, screen.yMax - offsetMax.y, 0f));
-        float pieceWidth = cellWidth * (1f + PIECE_MARGIN * 2f);
-        float pieceHeight = cellHeight * (1f + PIECE_MARGIN * 2f);
-        position.x = Mathf.Clamp(position.x, min.x, Mathf.Max(min.x, max.x - pieceWidth));
-        position.y = Mathf.Clamp(position.y, Mathf.Min(max.y, min.y + pieceHeight), max.y);
+        position.x = Mathf.Clamp(position.x, min.x, Mathf.Max(min.x, max.x - cellWidth * (1f + PIECE_MARGIN * 2f)));
+        position.y = Mathf.Clamp(position.y, Mathf.Min(max.y, min.y + cellHeight * (1f + PIECE_MARGIN * 2f)), max.y);
     }
 
     #endregion
@@ -659,32 +517,20 @@ public class Puzzle : MonoBehaviour
 
     private bool CanPlay()
     {
-        return PuzzleState == PUZZLE_STATE.PLAYING && !isGenerating && gameObject.activeInHierarchy && !isPaused && !isLockedBoard
+        return PuzzleState == PUZZLE_STATE.PLAYING && gameObject.activeInHierarchy && !isPaused && !isLockedBoard
             && SceneMain.Instance.CurrentMainPanel == null && !SceneMain.Instance.TheMessageBoxBehaviour.IsActive;
     }
 
     /// <summary>
-    /// A tap turns the piece under it, with its group, a quarter clockwise when rotation is on.
+    /// With rotation on, a tap turns the piece under it, with its group, a quarter clockwise.
     /// </summary>
     public void OnTap(TapGesture gesture)
     {
-        if (!CanPlay() || !rotationEnabled || scatteringPieces)
-        {
-            return;
-        }
+        if (!CanPlay() || !rotationEnabled || scatteringPieces) return;
         PuzzlePiece piece = FindPieceAt(gesture.Position);
-        if (piece == null)
-        {
-            return;
-        }
+        if (piece == null) return;
         ConnectionsItem ci = FindConnectionsItem(piece);
-        foreach (PuzzlePiece p in ci.ListPieces)
-        {
-            if (p.IsRotating || p.IsLocked || p.TweenFly != null)
-            {
-                return;
-            }
-        }
+        if (ci.ListPieces.Exists(p => p.IsRotating || p.TweenFly != null)) return;
         PieceDrag theDrag = new PieceDrag(-1, piece, ci.ListPieces);
         theDrag.CalculateSize(Vector3.zero, piece.Rotation, MaxZoomOut);
         Vector3 aroundPoint = TransformPieces.TransformPoint(theDrag.PieceSize.center * (1f / MaxZoomOut));
@@ -697,9 +543,9 @@ public class Puzzle : MonoBehaviour
     }
 
     /// <summary>
-    /// A drag picks the piece under the finger with its group, moves them (the group's middle
-    /// stays in GetExtentsArea) and drops them: next to a matching neighbour at the same rotation
-    /// they join; at their place, unturned, they lock.
+    /// A drag picks the piece under the finger with its group, moves them (the group's middle kept
+    /// in GetExtentsArea) and drops them: next to a matching neighbour at the same rotation they
+    /// join; at their place, unturned, they lock.
     /// </summary>
     public void OnDrag(DragGesture gesture)
     {
@@ -710,91 +556,55 @@ public class Puzzle : MonoBehaviour
             listDrags.Clear();
             return;
         }
-        switch (gesture.Phase)
+        if (gesture.Phase == ContinuousGesturePhase.Started)
         {
-            case ContinuousGesturePhase.Started:
-                if (theDrag != null)
-                {
-                    DropPieces(theDrag);
-                }
-                if (scatteringPieces)
-                {
-                    return;
-                }
-                PuzzlePiece piece = FindPieceAt(gesture.StartPosition);
-                if (piece == null || piece.IsLocked || piece.IsRotating || piece.TweenFly != null)
-                {
-                    return;
-                }
-                List<PuzzlePiece> group = FindConnectionsItem(piece).ListPieces;
-                foreach (PuzzlePiece p in group)
-                {
-                    if (p.IsRotating || p.TweenFly != null)
-                    {
-                        return;
-                    }
-                }
-                topOrder++;
-                foreach (PuzzlePiece p in group)
-                {
-                    p.DragStartPosition = new Vector3(p.trans.localPosition.x, p.trans.localPosition.y, -topOrder * 0.01f);
-                    p.trans.localPosition = p.DragStartPosition;
-                }
-                listDrags.Add(new PieceDrag(fingerID, piece, group));
-                break;
-            case ContinuousGesturePhase.Updated:
-                if (theDrag != null)
-                {
-                    MovePieces(theDrag, gesture);
-                }
-                break;
-            case ContinuousGesturePhase.Ended:
-                if (theDrag != null)
-                {
-                    MovePieces(theDrag, gesture);
-                    DropPieces(theDrag);
-                }
-                break;
+            if (theDrag != null) DropPieces(theDrag);
+            PuzzlePiece piece = scatteringPieces ? null : FindPieceAt(gesture.StartPosition);
+            if (piece == null) return;
+            List<PuzzlePiece> group = FindConnectionsItem(piece).ListPieces;
+            if (group.Exists(p => p.IsRotating || p.TweenFly != null)) return;
+            topOrder++;
+            foreach (PuzzlePiece p in group)
+            {
+                p.DragStartPosition = new Vector3(p.trans.localPosition.x, p.trans.localPosition.y, -topOrder * 0.01f);
+                p.trans.localPosition = p.DragStartPosition;
+            }
+            listDrags.Add(new PieceDrag(fingerID, piece, group));
+        }
+        else if (theDrag != null)
+        {
+            MovePieces(theDrag, gesture);
+            if (gesture.Phase == ContinuousGesturePhase.Ended) DropPieces(theDrag);
         }
     }
 
-    private Vector3 ScreenToWorld(Vector2 screen)
+    private Vector3 ScreenToLocal(Vector2 screen)
     {
-        return SceneMain.Instance.CameraGame.ScreenToWorldPoint(new Vector3(screen.x, screen.y, 0f));
+        return TransformPieces.InverseTransformPoint(SceneMain.Instance.CameraGame.ScreenToWorldPoint(new Vector3(screen.x, screen.y, 0f)));
     }
 
     private void MovePieces(PieceDrag theDrag, DragGesture gesture)
     {
-        Vector3 move = TransformPieces.InverseTransformPoint(ScreenToWorld(gesture.Position)) - TransformPieces.InverseTransformPoint(ScreenToWorld(gesture.StartPosition));
+        Vector3 move = ScreenToLocal(gesture.Position) - ScreenToLocal(gesture.StartPosition);
         move.z = 0f;
-        foreach (PuzzlePiece p in theDrag.ListMovePieces)
-        {
-            p.trans.localPosition = p.DragStartPosition + move;
-        }
+        foreach (PuzzlePiece p in theDrag.ListMovePieces) p.trans.localPosition = p.DragStartPosition + move;
         theDrag.CalculateSize(Vector3.zero, theDrag.ThePuzzlePiece.Rotation, MaxZoomOut);
         Rect area = theDrag.GetExtentsArea();
         Vector3 center = theDrag.PieceSize.center;
         Vector3 clamp = new Vector3(Mathf.Clamp(center.x, area.xMin, area.xMax) - center.x, Mathf.Clamp(center.y, area.yMin, area.yMax) - center.y, 0f) * (1f / MaxZoomOut);
-        foreach (PuzzlePiece p in theDrag.ListMovePieces)
-        {
-            p.trans.localPosition += clamp;
-        }
+        foreach (PuzzlePiece p in theDrag.ListMovePieces) p.trans.localPosition += clamp;
     }
 
     private void DropPieces(PieceDrag theDrag)
     {
         listDrags.Remove(theDrag);
-        ConnectionsItem ci = FindConnectionsItem(theDrag.ThePuzzlePiece);
         PuzzlePiece piece = theDrag.ThePuzzlePiece;
-        bool placed = false;
-        if (piece.Rotation == 0 && Distance2D(piece.trans.localPosition, piece.OriginalPosition) < SnapDistance())
+        ConnectionsItem ci = FindConnectionsItem(piece);
+        bool placed = piece.Rotation == 0 && Distance2D(piece.trans.localPosition, piece.OriginalPosition) < SnapDistance();
+        if (placed)
         {
-            foreach (PuzzlePiece p in ci.ListPieces)
-            {
-                p.trans.localPosition = p.OriginalPosition;
-            }
+            foreach (PuzzlePiece p in ci.ListPieces) p.trans.localPosition = p.OriginalPosition;
             LockGroup(ci);
-            placed = true;
         }
         if (JoinNeighbours(ci) || placed)
         {
@@ -810,28 +620,18 @@ public class Puzzle : MonoBehaviour
     /// </summary>
     private PuzzlePiece FindPieceAt(Vector2 screen)
     {
-        if (ArrayPieces == null)
-        {
-            return null;
-        }
-        Vector3 world = ScreenToWorld(screen);
+        if (ArrayPieces == null) return null;
+        Vector3 world = SceneMain.Instance.CameraGame.ScreenToWorldPoint(new Vector3(screen.x, screen.y, 0f));
         PuzzlePiece found = null;
         bool foundInCell = false;
         foreach (PuzzlePiece piece in ArrayPieces)
         {
-            if (piece.IsLocked || !piece.gameObject.activeSelf)
-            {
-                continue;
-            }
+            if (piece.IsLocked || !piece.gameObject.activeSelf) continue;
             Vector3 local = piece.trans.InverseTransformPoint(world);
             Vector3 size = piece.SpritePiece.CurrentSprite.boundsData[1];
-            if (local.x < 0f || local.x > size.x || local.y > 0f || local.y < -size.y)
-            {
-                continue;
-            }
-            float cellX = (piece.ArrayX * cellWidth - TexturePuzzle.width / 2f) - piece.OriginalPosition.x;
-            float cellY = (TexturePuzzle.height / 2f - piece.ArrayY * cellHeight) - piece.OriginalPosition.y;
-            bool inCell = local.x >= cellX && local.x <= cellX + cellWidth && local.y <= cellY && local.y >= cellY - cellHeight;
+            if (local.x < 0f || local.x > size.x || local.y > 0f || local.y < -size.y) continue;
+            Vector3 cell = new Vector3(piece.ArrayX * cellWidth - TexturePuzzle.width / 2f, TexturePuzzle.height / 2f - piece.ArrayY * cellHeight, 0f) - piece.OriginalPosition;
+            bool inCell = local.x >= cell.x && local.x <= cell.x + cellWidth && local.y <= cell.y && local.y >= cell.y - cellHeight;
             if (found == null || (inCell && !foundInCell) || (inCell == foundInCell && piece.trans.localPosition.z < found.trans.localPosition.z))
             {
                 found = piece;
@@ -847,18 +647,15 @@ public class Puzzle : MonoBehaviour
 
     public ConnectionsItem FindConnectionsItem(PuzzlePiece piece)
     {
-        foreach (ConnectionsItem ci in listConnections)
+        ConnectionsItem found = listConnections.Find(ci => ci.ListPieces.Contains(piece));
+        if (found == null)
         {
-            if (ci.ListPieces.Contains(piece))
-            {
-                return ci;
-            }
+            found = new ConnectionsItem();
+            found.ListPieces.Add(piece);
+            found.NumberOfEdgePieces = piece.IsEdgePiece ? 1 : 0;
+            listConnections.Add(found);
         }
-        ConnectionsItem single = new ConnectionsItem();
-        single.ListPieces.Add(piece);
-        single.NumberOfEdgePieces = piece.IsEdgePiece ? 1 : 0;
-        listConnections.Add(single);
-        return single;
+        return found;
     }
 
     /// <summary>
@@ -868,84 +665,50 @@ public class Puzzle : MonoBehaviour
     {
         foreach (PuzzlePiece p in pieceGroup)
         {
-            if (p != piece)
-            {
-                Vector3 position = piece.trans.localPosition + piece.GetConnectionVector3(p.OriginalPosition - piece.OriginalPosition);
-                p.trans.localPosition = new Vector3(position.x, position.y, p.trans.localPosition.z);
-            }
+            if (p == piece) continue;
+            Vector3 position = piece.trans.localPosition + piece.GetConnectionVector3(p.OriginalPosition - piece.OriginalPosition);
+            p.trans.localPosition = new Vector3(position.x, position.y, p.trans.localPosition.z);
         }
     }
 
     /// <summary>
-    /// Joins the group with every shown neighbour that lies where it belongs (within the snap
-    /// distance) at the same rotation. The dragged group moves onto the other, unless it is the
-    /// locked one. Returns whether any joined.
+    /// Joins the group with each shown neighbour lying where it belongs (within the snap distance)
+    /// at the same rotation. The group moves onto the other one, unless it is the locked one.
     /// </summary>
     private bool JoinNeighbours(ConnectionsItem ci)
     {
         bool joined = false;
-        bool again = true;
-        while (again)
+        for (int i = 0; i < ci.ListPieces.Count; i++)
         {
-            again = false;
-            foreach (PuzzlePiece p in ci.ListPieces)
+            PuzzlePiece p = ci.ListPieces[i];
+            foreach (PuzzlePiece q in new PuzzlePiece[] { GetPiece(p.ArrayX - 1, p.ArrayY), GetPiece(p.ArrayX + 1, p.ArrayY), GetPiece(p.ArrayX, p.ArrayY - 1), GetPiece(p.ArrayX, p.ArrayY + 1) })
             {
-                foreach (PuzzlePiece q in GetNeighbours(p))
+                if (q == null || ci.ListPieces.Contains(q) || !q.gameObject.activeSelf || q.IsRotating || q.TweenFly != null || q.Rotation != p.Rotation) continue;
+                Vector3 expected = p.trans.localPosition + p.GetConnectionVector3(q.OriginalPosition - p.OriginalPosition);
+                if (Distance2D(expected, q.trans.localPosition) >= SnapDistance()) continue;
+                ConnectionsItem other = FindConnectionsItem(q);
+                if (p.IsLocked) MovePiecesIntoPlace(p, other.ListPieces);
+                else MovePiecesIntoPlace(q, ci.ListPieces);
+                bool locked = p.IsLocked || q.IsLocked;
+                ci.ListPieces.AddRange(other.ListPieces);
+                ci.NumberOfEdgePieces += other.NumberOfEdgePieces;
+                listConnections.Remove(other);
+                if (locked) LockGroup(ci);
+                foreach (PuzzlePiece r in ci.ListPieces)
                 {
-                    if (q == null || ci.ListPieces.Contains(q) || !q.gameObject.activeSelf || q.IsRotating || q.TweenFly != null || q.Rotation != p.Rotation)
-                    {
-                        continue;
-                    }
-                    Vector3 expected = p.trans.localPosition + p.GetConnectionVector3(q.OriginalPosition - p.OriginalPosition);
-                    if (Distance2D(expected, q.trans.localPosition) >= SnapDistance())
-                    {
-                        continue;
-                    }
-                    ConnectionsItem other = FindConnectionsItem(q);
-                    if (p.IsLocked)
-                    {
-                        MovePiecesIntoPlace(p, other.ListPieces);
-                    }
-                    else
-                    {
-                        MovePiecesIntoPlace(q, ci.ListPieces);
-                    }
-                    bool locked = p.IsLocked || q.IsLocked;
-                    ci.ListPieces.AddRange(other.ListPieces);
-                    ci.NumberOfEdgePieces += other.NumberOfEdgePieces;
-                    listConnections.Remove(other);
-                    if (locked)
-                    {
-                        LockGroup(ci);
-                    }
-                    else
-                    {
-                        foreach (PuzzlePiece r in ci.ListPieces)
-                        {
-                            r.trans.localPosition = new Vector3(r.trans.localPosition.x, r.trans.localPosition.y, -topOrder * 0.01f);
-                        }
-                    }
-                    joined = true;
-                    again = true;
-                    break;
+                    r.trans.localPosition = new Vector3(r.trans.localPosition.x, r.trans.localPosition.y, locked ? 1f : -topOrder * 0.01f);
                 }
-                if (again)
-                {
-                    break;
-                }
+                joined = true;
+                i = -1;
+                break;
             }
         }
         return joined;
     }
 
-    private List<PuzzlePiece> GetNeighbours(PuzzlePiece p)
+    private PuzzlePiece GetPiece(int h, int v)
     {
-        List<PuzzlePiece> list = new List<PuzzlePiece>();
-        if (p.ArrayX > 0) list.Add(ArrayPieces[p.ArrayX - 1, p.ArrayY]);
-        if (p.ArrayY > 0) list.Add(ArrayPieces[p.ArrayX, p.ArrayY - 1]);
-        if (p.ArrayX < puzzleWidth - 1) list.Add(ArrayPieces[p.ArrayX + 1, p.ArrayY]);
-        if (p.ArrayY < puzzleHeight - 1) list.Add(ArrayPieces[p.ArrayX, p.ArrayY + 1]);
-        return list;
+        return (h >= 0 && v >= 0 && h < puzzleWidth && v < puzzleHeight) ? ArrayPieces[h, v] : null;
     }
 
     private void LockGroup(ConnectionsItem ci)
@@ -979,41 +742,32 @@ public class Puzzle : MonoBehaviour
             savePending = false;
             SaveProgress();
         }
-        if (PuzzleState == PUZZLE_STATE.PLAYING && !isPaused && !isGenerating && SceneMain.Instance.CurrentMainPanel == null)
+        if (PuzzleState == PUZZLE_STATE.PLAYING && !isPaused && SceneMain.Instance.CurrentMainPanel == null)
         {
             puzzleTime += Time.deltaTime;
-            if (Globals.options.ShowTime && (int)puzzleTime != lastShownTime)
+            if (Globals.options.ShowTime && (int)puzzleTime != shownTime)
             {
-                lastShownTime = (int)puzzleTime;
-                SceneMain.Instance.TextTime.text = string.Format("{0:00}:{1:00}", lastShownTime / 60, lastShownTime % 60);
-                SceneMain.Instance.TextTime.maxChars = SceneMain.Instance.TextTime.text.Length;
-                SceneMain.Instance.TextTime.Commit();
-                SceneMain.Instance.TextTimeShadow.text = SceneMain.Instance.TextTime.text;
-                SceneMain.Instance.TextTimeShadow.maxChars = SceneMain.Instance.TextTime.text.Length;
-                SceneMain.Instance.TextTimeShadow.Commit();
+                shownTime = (int)puzzleTime;
+                foreach (tk2dTextMesh label in new tk2dTextMesh[] { SceneMain.Instance.TextTime, SceneMain.Instance.TextTimeShadow })
+                {
+                    label.text = string.Format("{0:00}:{1:00}", shownTime / 60, shownTime % 60);
+                    label.maxChars = label.text.Length;
+                    label.Commit();
+                }
             }
         }
     }
 
     /// <summary>
-    /// Turns the queued pieces clockwise around their points over TimeLeft; when a group is done
-    /// it is put exactly in shape and may join its neighbours.
+    /// Turns the queued pieces clockwise around their points over TimeLeft. A group done turning
+    /// is put exactly in shape and may join its neighbours.
     /// </summary>
     private void UpdateRotation()
     {
-        if (ListRotation.Count == 0)
-        {
-            return;
-        }
         List<ConnectionsItem> finished = new List<ConnectionsItem>();
         for (int i = ListRotation.Count - 1; i >= 0; i--)
         {
             RotationItem item = ListRotation[i];
-            if (item.TheTransform == null || item.Piece == null)
-            {
-                ListRotation.RemoveAt(i);
-                continue;
-            }
             float angle = (Time.deltaTime >= item.TimeLeft) ? item.AngleAmount : item.AngleAmount * Time.deltaTime / item.TimeLeft;
             item.TimeLeft -= Time.deltaTime;
             item.AngleAmount -= angle;
@@ -1026,23 +780,14 @@ public class Puzzle : MonoBehaviour
                 item.TheTransform.localEulerAngles = new Vector3(0f, 0f, item.TargetAngle);
                 item.Piece.IsRotating = false;
                 ConnectionsItem ci = item.ConnectionsItem ?? FindConnectionsItem(item.Piece);
-                if (!finished.Contains(ci))
-                {
-                    finished.Add(ci);
-                }
+                if (!finished.Contains(ci)) finished.Add(ci);
             }
         }
         foreach (ConnectionsItem ci in finished)
         {
-            if (!listConnections.Contains(ci) || ci.ListPieces.Exists(p => p.IsRotating))
-            {
-                continue;
-            }
+            if (!listConnections.Contains(ci) || ci.ListPieces.Exists(p => p.IsRotating)) continue;
             MovePiecesIntoPlace(ci.ListPieces[0], ci.ListPieces);
-            if (JoinNeighbours(ci))
-            {
-                SceneMain.Instance.PlaySoundClip(SceneMain.Instance.TheSoundCore.SoundPlacedPiece);
-            }
+            if (JoinNeighbours(ci)) SceneMain.Instance.PlaySoundClip(SceneMain.Instance.TheSoundCore.SoundPlacedPiece);
             CheckFinished();
             savePending = true;
         }
@@ -1050,15 +795,11 @@ public class Puzzle : MonoBehaviour
 
     private bool IsAnyPieceFlying()
     {
-        if (ArrayPieces == null)
+        if (ArrayPieces != null)
         {
-            return false;
-        }
-        foreach (PuzzlePiece piece in ArrayPieces)
-        {
-            if (piece.TweenFly != null)
+            foreach (PuzzlePiece piece in ArrayPieces)
             {
-                return true;
+                if (piece.TweenFly != null) return true;
             }
         }
         return false;
@@ -1067,14 +808,6 @@ public class Puzzle : MonoBehaviour
     private void OnApplicationQuit()
     {
         SaveProgress();
-    }
-
-    private void OnApplicationPause(bool paused)
-    {
-        if (paused)
-        {
-            SaveProgress();
-        }
     }
 
     #endregion
@@ -1086,26 +819,17 @@ public class Puzzle : MonoBehaviour
     /// </summary>
     private void CheckFinished()
     {
-        if (PuzzleState != PUZZLE_STATE.PLAYING || listConnections.Count != 1 || ListRotation.Count > 0)
-        {
-            return;
-        }
+        if (PuzzleState != PUZZLE_STATE.PLAYING || listConnections.Count != 1 || ListRotation.Count > 0) return;
         ConnectionsItem ci = listConnections[0];
-        if (ci.ListPieces.Count != puzzleWidth * puzzleHeight || ci.ListPieces.Exists(p => p.Rotation != 0))
-        {
-            return;
-        }
-        foreach (PuzzlePiece p in ci.ListPieces)
-        {
-            p.trans.localPosition = p.OriginalPosition;
-        }
+        if (ci.ListPieces.Count != puzzleWidth * puzzleHeight || ci.ListPieces.Exists(p => p.Rotation != 0)) return;
+        foreach (PuzzlePiece p in ci.ListPieces) p.trans.localPosition = p.OriginalPosition;
         LockGroup(ci);
         FinishPuzzle();
     }
 
     /// <summary>
-    /// Stars by size (and rotation), new ones into the item and the stars count; the goals; the
-    /// progress is cleared; the pieces fade into the picture; the finished bar.
+    /// Stars by size (and rotation), the new ones into the item and the stars count; the goals;
+    /// the progress cleared; the pieces fade into the picture; the finished bar.
     /// </summary>
     private void FinishPuzzle()
     {
@@ -1117,43 +841,29 @@ public class Puzzle : MonoBehaviour
         if (CurrentPackDataItem != null)
         {
             bool[] stars = { packs.Get1stStar(puzzleWidth), packs.Get2ndStar(puzzleWidth), packs.Get3rdStar(puzzleWidth, rotationEnabled) };
-            int count = 0;
             for (int i = 0; i < 3; i++)
             {
-                if (stars[i] && !CurrentPackDataItem.CompletedStars[i])
+                newStars[i] = stars[i] && !CurrentPackDataItem.CompletedStars[i];
+                if (newStars[i])
                 {
                     CurrentPackDataItem.CompletedStars[i] = true;
-                    newStars[i] = true;
-                    count++;
+                    Globals.options.StarsCount += 1;
                 }
             }
             CurrentPackDataItem.Completed = true;
             CurrentPackDataItem.Save();
-            if (count > 0)
-            {
-                Globals.options.StarsCount += count;
-            }
-            if (!isTutorial)
-            {
-                packs.ClearPackDataItemSaveProgress(CurrentPackDataItem.ID);
-            }
-            if (Globals.options.PreviousProgress == CurrentPackDataItem.ID)
-            {
-                Globals.options.PreviousProgress = "";
-            }
+            if (!isTutorial) packs.ClearPackDataItemSaveProgress(CurrentPackDataItem.ID);
+            if (Globals.options.PreviousProgress == CurrentPackDataItem.ID) Globals.options.PreviousProgress = "";
         }
-        if (Globals.goalManager != null)
-        {
-            Globals.goalManager.SetCompletedPuzzle(CurrentPackDataItem, time);
-        }
+        if (Globals.goalManager != null) Globals.goalManager.SetCompletedPuzzle(CurrentPackDataItem, time);
         Globals.saveManager.Save(false, true);
 
         showFullPreview = false;
         SpriteFullPreview.gameObject.SetActive(false);
+        SpritePreview.gameObject.SetActive(Globals.options.FadeOutPiecesWhenCompleted);
         if (Globals.options.FadeOutPiecesWhenCompleted)
         {
             SpritePreview.color = new Color(1f, 1f, 1f, 0f);
-            SpritePreview.gameObject.SetActive(true);
             TweenFinishedFade = TweenTKSpriteCA.Add(SpritePreview.gameObject, 1f, Color.white).Then(TweenCompletedFinishedFade);
             foreach (PuzzlePiece p in ArrayPieces)
             {
@@ -1161,14 +871,7 @@ public class Puzzle : MonoBehaviour
                 p.TweenFade = TweenTKSpriteCA.Add(p.gameObject, 1f, new Color(1f, 1f, 1f, 0f)).Then(p.TweenCompletedFade);
             }
         }
-        else
-        {
-            SpritePreview.gameObject.SetActive(false);
-        }
-        if (isTutorial)
-        {
-            SceneMain.Instance.TheTutorial.FinishedTutorialPuzzle();
-        }
+        if (isTutorial) SceneMain.Instance.TheTutorial.FinishedTutorialPuzzle();
         UpdateMenuButtons();
         SceneMain.Instance.ShowPanelFinished(newStars, isTutorial, time);
     }
@@ -1187,18 +890,11 @@ public class Puzzle : MonoBehaviour
     /// </summary>
     public void ActivateEdgePieces()
     {
-        if (PuzzleState != PUZZLE_STATE.PLAYING)
-        {
-            return;
-        }
+        if (PuzzleState != PUZZLE_STATE.PLAYING) return;
         showEdges = !showEdges;
         foreach (ConnectionsItem ci in listConnections)
         {
-            bool show = !showEdges || ci.NumberOfEdgePieces > 0 || ci.ListPieces[0].IsLocked;
-            foreach (PuzzlePiece p in ci.ListPieces)
-            {
-                p.gameObject.SetActive(show);
-            }
+            foreach (PuzzlePiece p in ci.ListPieces) p.gameObject.SetActive(!showEdges || ci.NumberOfEdgePieces > 0 || p.IsLocked);
         }
         SetMenuButtonColor(SceneMain.Instance.ThePuzzleMenuBehaviour.SpriteButtonShowEdges, showEdges);
     }
@@ -1208,12 +904,8 @@ public class Puzzle : MonoBehaviour
     /// </summary>
     public void ActivateFullPreview()
     {
-        if (PuzzleState != PUZZLE_STATE.PLAYING)
-        {
-            return;
-        }
+        if (PuzzleState != PUZZLE_STATE.PLAYING) return;
         showFullPreview = !showFullPreview;
-        SpriteFullPreview.color = Color.white;
         SpriteFullPreview.gameObject.SetActive(showFullPreview);
         SetMenuButtonColor(SceneMain.Instance.ThePuzzleMenuBehaviour.SpriteButtonFullPreview, showFullPreview);
     }
@@ -1223,10 +915,7 @@ public class Puzzle : MonoBehaviour
     /// </summary>
     public void ActivatePreviewWindow()
     {
-        if (PuzzleState == PUZZLE_STATE.NONE)
-        {
-            return;
-        }
+        if (PuzzleState == PUZZLE_STATE.NONE) return;
         showPreviewWindow = !showPreviewWindow;
         TransformSmallPreview.gameObject.SetActive(showPreviewWindow);
         SetMenuButtonColor(SceneMain.Instance.ThePuzzleMenuBehaviour.SpriteButtonWindowPreview, showPreviewWindow);
@@ -1237,10 +926,7 @@ public class Puzzle : MonoBehaviour
     /// </summary>
     public void ActivatePause()
     {
-        if (PuzzleState != PUZZLE_STATE.PLAYING)
-        {
-            return;
-        }
+        if (PuzzleState != PUZZLE_STATE.PLAYING) return;
         isPaused = !isPaused;
         TransformPieces.gameObject.SetActive(!isPaused);
         LabelPaused.text = Globals.textManager.GetText("PAUSED");
@@ -1252,14 +938,11 @@ public class Puzzle : MonoBehaviour
     }
 
     /// <summary>
-    /// Locking keeps the pieces from being moved or turned by touches.
+    /// Locking keeps touches from moving or turning the pieces.
     /// </summary>
     public void ActivateLock()
     {
-        if (PuzzleState != PUZZLE_STATE.PLAYING)
-        {
-            return;
-        }
+        if (PuzzleState != PUZZLE_STATE.PLAYING) return;
         isLockedBoard = !isLockedBoard;
         listDrags.Clear();
         SetMenuButtonColor(SceneMain.Instance.ThePuzzleMenuBehaviour.SpriteButtonLock, isLockedBoard);
@@ -1267,30 +950,21 @@ public class Puzzle : MonoBehaviour
 
     private void SetMenuButtonColor(tk2dBaseSprite sprite, bool active)
     {
-        if (sprite != null)
-        {
-            sprite.color = active ? PuzzleMenuBehaviour.COLOR_ACTIVE : PuzzleMenuBehaviour.COLOR_NOTACTIVE;
-        }
+        sprite.color = active ? PuzzleMenuBehaviour.COLOR_ACTIVE : PuzzleMenuBehaviour.COLOR_NOTACTIVE;
     }
 
     /// <summary>
-    /// Gives each piece a shadow: the piece set's shape for its type, dark, a little down-right.
+    /// Gives each piece a shadow: the piece set's shape of its type, dark, a little down-right.
     /// </summary>
     public void CreatePieceShadow()
     {
-        if (ArrayPieces == null)
-        {
-            return;
-        }
+        if (ArrayPieces == null) return;
         foreach (PuzzlePiece piece in ArrayPieces)
         {
-            if (piece.TransformPieceShadow != null)
-            {
-                continue;
-            }
+            if (piece.TransformPieceShadow != null) continue;
             GameObject go = new GameObject("Shadow");
             go.transform.SetParent(piece.trans, false);
-            go.transform.localPosition = new Vector3(SHADOW_OFFSET, -SHADOW_OFFSET, 0.005f);
+            go.transform.localPosition = new Vector3(8f, -8f, 0.005f);
             piece.SpritePieceShadow = go.AddComponent<tk2dSprite>();
             piece.SpritePieceShadow.SetSprite(CollectionPieceSet, CollectionPieceSet.GetSpriteIdByName(piece.GetPieceTypeString(), 0));
             piece.SpritePieceShadow.color = new Color(0f, 0f, 0f, 0.35f);
@@ -1301,33 +975,24 @@ public class Puzzle : MonoBehaviour
     }
 
     /// <summary>
-    /// Shadows show with the piece shadow option, or when state asks for them.
+    /// The shadows show with the piece shadow option, or when state asks for them.
     /// </summary>
     public void SetPieceShadowState(bool state)
     {
-        if (!createdShadow || ArrayPieces == null)
-        {
-            return;
-        }
+        if (!createdShadow || ArrayPieces == null) return;
         foreach (PuzzlePiece piece in ArrayPieces)
         {
-            if (piece.TransformPieceShadow != null)
-            {
-                piece.TransformPieceShadow.gameObject.SetActive(state || Globals.options.PieceShadow);
-            }
+            if (piece.TransformPieceShadow != null) piece.TransformPieceShadow.gameObject.SetActive(state || Globals.options.PieceShadow);
         }
     }
 
     /// <summary>
     /// The faint picture on the puzzle's place shows with the preview option, or when state asks
-    /// for it; once finished it is the whole picture.
+    /// for it. Once finished it is the whole picture.
     /// </summary>
     public void SetPuzzlePreviewState(bool state)
     {
-        if (PuzzleState != PUZZLE_STATE.PLAYING)
-        {
-            return;
-        }
+        if (PuzzleState != PUZZLE_STATE.PLAYING) return;
         SpritePreview.color = new Color(1f, 1f, 1f, 0.3f);
         SpritePreview.gameObject.SetActive(state || Globals.options.PuzzlePreview);
     }
@@ -1338,45 +1003,33 @@ public class Puzzle : MonoBehaviour
 
     private bool IsInProgress(string id)
     {
-        return !string.IsNullOrEmpty(id) && ("|" + Globals.options.InProgress).Contains("|" + id + "|");
+        return id != "" && ("|" + Globals.options.InProgress).Contains("|" + id + "|");
     }
 
     /// <summary>
-    /// Writes the game under "s.s.(id).": state, time, size, rotation, progress (percent of the
-    /// joins made), pieces (type,x,y,rotation,locked;... by row), connections (groups of two or
-    /// more, as piece indices), pieceset and largearea. Only while the puzzle is in progress.
+    /// Writes the board's game under "s.s.(id).": state, time, size, rotation, progress (percent of the
+    /// joins made), pieces ("type,x,y,rotation,locked;" by rows), connections (groups of two or more
+    /// as "index.index.;"), pieceset and largearea; only while the puzzle is in progress.
     /// </summary>
     private void SaveProgress()
     {
-        if (PuzzleState != PUZZLE_STATE.PLAYING || isGenerating || isTutorial || ArrayPieces == null || CurrentPackDataItem == null || !IsInProgress(CurrentPackDataItem.ID))
-        {
-            return;
-        }
-        string key = "s.s." + CurrentPackDataItem.ID + ".";
+        if (PuzzleState != PUZZLE_STATE.PLAYING || isTutorial || boardItem == null || !IsInProgress(boardItem.ID)) return;
+        string key = "s.s." + boardItem.ID + ".";
         StringBuilder pieces = new StringBuilder();
-        for (int v = 0; v < puzzleHeight; v++)
+        for (int i = 0; i < puzzleWidth * puzzleHeight; i++)
         {
-            for (int h = 0; h < puzzleWidth; h++)
-            {
-                PuzzlePiece p = ArrayPieces[h, v];
-                Vector3 position = (p.TweenFly is TweenXYZ) ? (p.TweenFly as TweenXYZ).To : p.trans.localPosition;
-                pieces.Append(p.GetPieceTypeString()).Append(',')
-                    .Append(position.x.ToString("R", CultureInfo.InvariantCulture)).Append(',')
-                    .Append(position.y.ToString("R", CultureInfo.InvariantCulture)).Append(',')
-                    .Append(p.Rotation).Append(',').Append(p.IsLocked ? 1 : 0).Append(';');
-            }
+            PuzzlePiece p = ArrayPieces[i % puzzleWidth, i / puzzleWidth];
+            // A piece in flight is saved where it lands.
+            Vector3 position = (p.TweenFly is TweenXYZ) ? (p.TweenFly as TweenXYZ).To : p.trans.localPosition;
+            pieces.Append(p.GetPieceTypeString()).Append(',').Append(position.x.ToString("R", CultureInfo.InvariantCulture)).Append(',')
+                .Append(position.y.ToString("R", CultureInfo.InvariantCulture)).Append(',').Append(p.Rotation).Append(',').Append(p.IsLocked ? 1 : 0).Append(';');
         }
         StringBuilder connections = new StringBuilder();
         foreach (ConnectionsItem ci in listConnections)
         {
-            if (ci.ListPieces.Count > 1)
-            {
-                foreach (PuzzlePiece p in ci.ListPieces)
-                {
-                    connections.Append(p.ArrayX + p.ArrayY * puzzleWidth).Append('.');
-                }
-                connections.Append(';');
-            }
+            if (ci.ListPieces.Count < 2) continue;
+            foreach (PuzzlePiece p in ci.ListPieces) connections.Append(p.ArrayX + p.ArrayY * puzzleWidth).Append('.');
+            connections.Append(';');
         }
         int total = puzzleWidth * puzzleHeight;
         NorvitiaSave.SetInt(key + "state", (int)PuzzleState);
@@ -1395,17 +1048,14 @@ public class Puzzle : MonoBehaviour
         for (int i = 0; i < savedPieces.Length && i < puzzleWidth * puzzleHeight; i++)
         {
             string[] values = savedPieces[i].Split(',');
-            if (values.Length < 5)
-            {
-                continue;
-            }
+            if (values.Length < 5) continue;
             PuzzlePiece p = ArrayPieces[i % puzzleWidth, i / puzzleWidth];
             float x, y;
             float.TryParse(values[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x);
             float.TryParse(values[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
-            p.trans.localPosition = new Vector3(x, y, 0f);
-            p.Rotation = Globals.TryParseInt(values[3], 0) % 4;
             p.IsLocked = values[4] == "1";
+            p.trans.localPosition = new Vector3(x, y, p.IsLocked ? 1f : 0f);
+            p.Rotation = Globals.TryParseInt(values[3], 0) % 4;
             p.trans.localEulerAngles = p.GetRotationValue();
         }
         foreach (string group in NorvitiaSave.GetString(key + "connections", "").Split(';'))
@@ -1414,10 +1064,7 @@ public class Puzzle : MonoBehaviour
             foreach (string index in group.Split('.'))
             {
                 int i = Globals.TryParseInt(index, -1);
-                if (i < 0 || i >= puzzleWidth * puzzleHeight)
-                {
-                    continue;
-                }
+                if (i < 0 || i >= puzzleWidth * puzzleHeight) continue;
                 ConnectionsItem ci = FindConnectionsItem(ArrayPieces[i % puzzleWidth, i / puzzleWidth]);
                 if (joined == null)
                 {
@@ -1431,28 +1078,18 @@ public class Puzzle : MonoBehaviour
                 }
             }
         }
-        foreach (PuzzlePiece p in ArrayPieces)
-        {
-            if (p.IsLocked)
-            {
-                p.trans.localPosition = new Vector3(p.trans.localPosition.x, p.trans.localPosition.y, 1f);
-            }
-        }
     }
 
     #endregion
 
     /// <summary>
-    /// Finds the pixel rectangle that a sprite's uvs cover in a texture of the given size. The uvs
-    /// are first kept inside the texture. x runs from the left; y is a pixel row from the top, so
-    /// minY (from the lowest v) is the larger row and maxY the smaller.
+    /// Finds the pixel rectangle that a sprite's uvs cover in a texture of the given size; the uvs
+    /// are first kept inside the texture. x runs from the left and y is a pixel row from the top,
+    /// so minY (from the lowest v) is the larger row and maxY the smaller.
     /// </summary>
     public static void CalculateUvsPosition(ref Vector2[] uvs, ref int minX, ref int maxX, ref int minY, ref int maxY, int textureWidth, int textureHeight)
     {
-        if (uvs == null || uvs.Length == 0)
-        {
-            return;
-        }
+        if (uvs == null || uvs.Length == 0) return;
         float minU = 1f, maxU = 0f, minV = 1f, maxV = 0f;
         for (int i = 0; i < uvs.Length; i++)
         {

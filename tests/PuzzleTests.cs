@@ -33,6 +33,9 @@ public class PuzzleTests
 
     static void Do(string command) => Assert.Equal("", Game.Command(command));
 
+    // The board built (the loading panel gone) and still.
+    static void Loaded() => Until(() => !SceneMain.Instance.TheLoadingGameBehaviour.IsActive && Board.PuzzleState == State.PLAYING && Settled());
+
     static bool Settled() => Board.PuzzleState != State.NONE && !Board.scatteringPieces && Board.ListRotation.Count == 0 && Board.ArrayPieces.Cast<PuzzlePiece>().All(p => p.TweenFly == null);
 
     // The options of a pack's puzzle, opened by a tap on its tile.
@@ -49,7 +52,7 @@ public class PuzzleTests
         while (Packs.GetPuzzleSize() > size) Do("press PacksBehaviour.ButtonPiecesMinus");
         if (Packs.ToggleRotate.IsOn != rotation) { Packs.ToggleRotate.IsOn = rotation; Do("press PacksBehaviour.OnToggleRotation"); }
         Do("press PacksBehaviour.ButtonPlay");
-        Until(() => Board.PuzzleState == State.PLAYING && Settled());
+        Loaded();
     }
 
     static Vector3 Middle(PuzzlePiece p) => p.transform.TransformPoint(p.SpritePiece.CurrentSprite.boundsData[0]);
@@ -93,12 +96,12 @@ public class PuzzleTests
         Do("press PacksBehaviour.ButtonPlay");
         Assert.Contains("Continue", Game.Show());
         Do("press MessageBoxBehaviour.Button1");
-        Until(() => Board.PuzzleState == State.PLAYING && Settled());
+        Loaded();
         Assert.Equal(before, Board.ArrayPieces[3, 3].transform.localPosition);
         Choose("sample", 0);
         Do("press PacksBehaviour.ButtonPlay");
         Do("press MessageBoxBehaviour.Button2");
-        Until(() => Board.PuzzleState == State.PLAYING && Settled());
+        Loaded();
         Assert.NotEqual(before, Board.ArrayPieces[3, 3].transform.localPosition);
     }
 
@@ -117,6 +120,7 @@ public class PuzzleTests
         Assert.Matches("^00:0[0-9]$", SceneMain.Instance.TextTime.text);
         // a neighbour dropped where it belongs joins the piece, and the two move as one
         PuzzlePiece a = Board.ArrayPieces[1, 1], b = Board.ArrayPieces[2, 1];
+        Do(FormattableString.Invariant($"drag {Middle(a).x} {Middle(a).y} -50 -280"));
         Vector3 to = a.transform.TransformPoint(b.OriginalPosition - a.OriginalPosition + b.SpritePiece.CurrentSprite.boundsData[0]);
         Do(FormattableString.Invariant($"drag {Middle(b).x} {Middle(b).y} {to.x + 5} {to.y - 5}"));
         Assert.Same(Board.FindConnectionsItem(a), Board.FindConnectionsItem(b));
@@ -192,7 +196,7 @@ public class PuzzleTests
         Assert.Equal("sample-004|sample-005|", Globals.options.InProgress);
         Game.Quit();
         Start(false);
-        Until(() => Board.PuzzleState == State.PLAYING && Settled());
+        Loaded();
         Assert.Equal(("sample-005", true), (Board.CurrentPackDataItem.ID, Board.rotationEnabled));
         Assert.True(Board.ArrayPieces[0, 0].IsLocked);
         Assert.Equal(pieces, NorvitiaSave.GetString("s.s.sample-005.pieces", ""));
@@ -222,7 +226,7 @@ public class PuzzleTests
         Play(2);
         Solve();
         Do("press FinishedMenuBehaviour.ButtonNext");
-        Until(() => Board.PuzzleState == State.PLAYING && Settled());
+        Loaded();
         Assert.Equal(("sample-018", 2), (Board.CurrentPackDataItem.ID, Board.puzzleWidth));
         Assert.NotEqual(NorvitiaPanel.PANEL_STATE.SHOWING, SceneMain.Instance.TheFinishedMenuBehaviour.PanelState);
         Solve();
@@ -237,7 +241,7 @@ public class PuzzleTests
         Start();
         Assert.Contains("Welcome!", Game.Show());
         Do("press StartupBehaviour.ButtonPlay");
-        Until(() => Board.PuzzleState == State.PLAYING && Settled());
+        Loaded();
         Assert.Equal(("tutorial", 3, false), (Board.CurrentPackDataItem.ID, Board.puzzleWidth, Board.rotationEnabled));
         Assert.True(SceneMain.Instance.TheTutorial.IsActive);
         Assert.False(SceneMain.Instance.GoButtonPuzzleMenu.activeSelf);
