@@ -200,6 +200,8 @@ public class PuzzleTests
         Assert.Equal(("sample-005", true), (Board.CurrentPackDataItem.ID, Board.rotationEnabled));
         Assert.True(Board.ArrayPieces[0, 0].IsLocked);
         Assert.Equal(pieces, NorvitiaSave.GetString("s.s.sample-005.pieces", ""));
+        Do("key Space"); // Menu or Space opens the puzzle menu
+        Assert.Equal(NorvitiaPanel.PANEL_STATE.SHOWING, SceneMain.Instance.ThePuzzleMenuBehaviour.PanelState);
         // the progress list: one deleted, then all
         Do("press GameMenuBehaviour.ButtonPuzzles");
         Packs.ShowList(Packs.ProgressPackDataGroup);
