@@ -8,7 +8,7 @@
 //   set NAME VALUE      a scrollbar (by its object's name) dragged to VALUE (0 to 1)
 //   resize W H          the window's new size
 //   wait N              N seconds of frames
-//   show                the panels now showing and the texts of their active labels
+//   show                the panels now showing and the texts of their active labels; on a puzzle, its pieces
 //   quit
 using System;
 using System.Collections;
@@ -125,6 +125,17 @@ public static class Game
             sb.Append('[').Append(p.GetType().Name).Append("]\n");
             foreach (tk2dTextMesh label in t.GetComponentsInChildren<tk2dTextMesh>())
                 if (!string.IsNullOrEmpty(label.text)) sb.Append("  ").Append(label.name).Append(": ").Append(label.text.Replace("\n", " / ")).Append('\n');
+        }
+        // the board: each piece's middle and the middle of its place, in world units (drag one to the other)
+        Puzzle pz = SceneMain.Instance != null ? SceneMain.Instance.ThePuzzle : null;
+        if (pz != null && pz.ArrayPieces != null && pz.PuzzleState != Puzzle.PUZZLE_STATE.NONE && pz.gameObject.activeInHierarchy)
+        {
+            sb.Append("[Puzzle] ").Append(pz.PuzzleState).Append(' ').Append(pz.puzzleWidth).Append('x').Append(pz.puzzleHeight).Append('\n');
+            foreach (PuzzlePiece p in pz.ArrayPieces)
+            {
+                Vector3 c = p.SpritePiece.CurrentSprite.boundsData[0], at = p.transform.TransformPoint(c), place = pz.TransformPieces.TransformPoint(p.OriginalPosition + c);
+                sb.Append(FormattableString.Invariant($"  piece {p.ArrayX},{p.ArrayY} at {at.x:0.#} {at.y:0.#} place {place.x:0.#} {place.y:0.#} turn {p.Rotation}{(p.IsLocked ? " locked" : "")}{(p.gameObject.activeInHierarchy ? "" : " hidden")}\n"));
+            }
         }
         return sb.ToString();
     }

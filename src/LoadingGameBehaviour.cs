@@ -38,8 +38,15 @@ public class LoadingGameBehaviour : NorvitiaPanel
         SceneMain.Instance.SpriteLoadingBackground.gameObject.SetActive(isFromStartup);
         UpdateDownloadStatus(0f);
 
+        if (item == null)
+        {
+            // Nothing chosen to load: back to the puzzles.
+            packs.Activate();
+            return;
+        }
+
         // The bundled tutorial picture is found through the tutorial group's folder.
-        if (item != null && item == packs.TutorialPackDataItem && item.Parent == null)
+        if (item == packs.TutorialPackDataItem && item.Parent == null)
         {
             item.Parent = packs.TutorialPackDataGroup;
             item.ParentFolder = packs.TutorialPackDataGroup.ID;
@@ -51,7 +58,7 @@ public class LoadingGameBehaviour : NorvitiaPanel
             // The picture came while the puzzle's options were showing.
             DownloadFinished();
         }
-        else if (item != null && item.DownloadedTexture)
+        else if (item.DownloadedTexture)
         {
             // Played before in this session: the puzzle may still hold the picture, else it is
             // fetched again (from the cache).

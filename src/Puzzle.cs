@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using KxTween;
 
@@ -86,8 +87,7 @@ public class Puzzle : MonoBehaviour
     #region --------------- building ---------------
 
     /// <summary>
-    /// Builds the board for CurrentPackDataItem from TexturePuzzle: the saved game when it comes
-    /// through the progress group, else a new one. The loading panel calls it.
+    /// Builds the board from TexturePuzzle: the saved game through the progress group, else a new one.
     /// </summary>
     public void CreatePuzzle()
     {
@@ -99,6 +99,11 @@ public class Puzzle : MonoBehaviour
         string id = (CurrentPackDataItem != null) ? CurrentPackDataItem.ID : "";
         string key = "s.s." + id + ".";
         isTutorial = (CurrentPackDataItem == packs.TutorialPackDataItem) || (id == PacksBehaviour.ID_TUTORIAL);
+        if (isTutorial)
+        {
+            // The tutorial's group is no pack: "next" and "back to puzzles" go to the puzzles.
+            CurrentPackDataGroup = null;
+        }
         string saved = NorvitiaSave.GetString(key + "pieces", "");
         bool resume = !isTutorial && (CurrentPackDataGroup != null) && (CurrentPackDataGroup.GroupType == PackDataGroup.GROUP_TYPE.PROGRESS) && IsInProgress(id) && saved != "";
         if (resume)
@@ -138,11 +143,12 @@ public class Puzzle : MonoBehaviour
                 piece.ArrayY = v;
                 if (resume && savedPieces.Length > h + v * puzzleWidth)
                 {
+                    // GetPieceTypeString's letters, in the order of the SIDE_TYPE values
                     string type = savedPieces[h + v * puzzleWidth] + "wwww";
-                    piece.SideLeft = (PuzzlePiece.SIDE_TYPE)Mathf.Max(0, "nwah".IndexOf(type[0]));
-                    piece.SideTop = (PuzzlePiece.SIDE_TYPE)Mathf.Max(0, "nwah".IndexOf(type[1]));
-                    piece.SideRight = (PuzzlePiece.SIDE_TYPE)Mathf.Max(0, "nwah".IndexOf(type[2]));
-                    piece.SideBottom = (PuzzlePiece.SIDE_TYPE)Mathf.Max(0, "nwah".IndexOf(type[3]));
+                    piece.SideLeft = (PuzzlePiece.SIDE_TYPE)"nwah".IndexOf(type[0]);
+                    piece.SideTop = (PuzzlePiece.SIDE_TYPE)"nwah".IndexOf(type[1]);
+                    piece.SideRight = (PuzzlePiece.SIDE_TYPE)"nwah".IndexOf(type[2]);
+                    piece.SideBottom = (PuzzlePiece.SIDE_TYPE)"nwah".IndexOf(type[3]);
                 }
                 else
                 {
@@ -160,16 +166,10 @@ public class Puzzle : MonoBehaviour
         // Each piece starts in a group of its own at its place; a new game scatters when shown.
         foreach (PuzzlePiece piece in ArrayPieces)
         {
-            ConnectionsItem ci = new ConnectionsItem();
-            ci.ListPieces.Add(piece);
-            ci.NumberOfEdgePieces = piece.IsEdgePiece ? 1 : 0;
-            listConnections.Add(ci);
+            FindConnectionsItem(piece);
             piece.trans.localPosition = piece.OriginalPosition;
         }
-        if (resume)
-        {
-            LoadProgress(key, savedPieces);
-        }
+        if (resume) LoadProgress(key, savedPieces);
 
         // The board takes part of the screen, smaller until the pieces' cells fit around it.
         Rect screen = ScreenExtents();
@@ -182,6 +182,11 @@ public class Puzzle : MonoBehaviour
             TransformPieces.localScale = new Vector3(MaxZoomOut, MaxZoomOut, 1f);
         }
         TransformPieces.gameObject.SetActive(true);
+        foreach (ConnectionsItem ci in listConnections)
+        {
+            // A saved game on another screen size: the free groups come back onto the screen.
+            if (!ci.ListPieces[0].IsLocked) KeepOnScreen(new PieceDrag(-1, ci.ListPieces[0], ci.ListPieces));
+        }
 
         createdShadow = false;
         if (Globals.options.PieceShadow) CreatePieceShadow();
@@ -197,14 +202,12 @@ public class Puzzle : MonoBehaviour
         firstTimeRotation = resume;
         PuzzleState = PUZZLE_STATE.PLAYING;
         isGenerating = false;
-        SetPuzzlePreviewState(false);
         SaveProgress();
     }
 
     /// <summary>
-    /// Each piece gets a sprite definition cut from TexturePuzzle, its cell plus the arm margin,
-    /// measured in pixels through PieceSprite. The piece set's shape of its type (by
-    /// GetPieceTypeString) is kept in CollectionPieceSet; missing art is a blank placeholder.
+    /// Each piece's sprite is cut from TexturePuzzle (its cell plus the arm margin, in pixels through
+    /// PieceSprite); its type's shape in the piece set is CollectionPieceSet's (blank: art missing).
     /// </summary>
     private void CutPieces()
     {
@@ -280,14 +283,7 @@ public class Puzzle : MonoBehaviour
 
     private void ClearPuzzle()
     {
-        if (SceneMain.Instance.ThePuzzleMenuBehaviour.PanelState == NorvitiaPanel.PANEL_STATE.SHOWING)
-        {
-            SceneMain.Instance.ThePuzzleMenuBehaviour.Activate();
-        }
-        if (SceneMain.Instance.TheFinishedMenuBehaviour.PanelState == NorvitiaPanel.PANEL_STATE.SHOWING)
-        {
-            SceneMain.Instance.TheFinishedMenuBehaviour.Activate();
-        }
+        HideBars();
         if (TweenFinishedFade != null) TweenFinishedFade.Stop();
         TweenFinishedFade = null;
         foreach (PuzzlePiece piece in TransformPieces.GetComponentsInChildren<PuzzlePiece>(true))
@@ -311,17 +307,17 @@ public class Puzzle : MonoBehaviour
         UpdateMenuButtons();
     }
 
+    /// <summary>
+    /// Arm or hole; the rectangle set (2) has plain sides.
+    /// </summary>
     private PuzzlePiece.SIDE_TYPE GetRandomSide()
     {
-        if (pieceSet == 2) return PuzzlePiece.SIDE_TYPE.NONE;
-        return (Random.Range(0, 2) == 0) ? PuzzlePiece.SIDE_TYPE.ARM : PuzzlePiece.SIDE_TYPE.HOLE;
+        return (pieceSet == 2) ? PuzzlePiece.SIDE_TYPE.NONE : (Random.Range(0, 2) == 0) ? PuzzlePiece.SIDE_TYPE.ARM : PuzzlePiece.SIDE_TYPE.HOLE;
     }
 
     private PuzzlePiece.SIDE_TYPE GetOppositeSide(PuzzlePiece.SIDE_TYPE side)
     {
-        if (side == PuzzlePiece.SIDE_TYPE.ARM) return PuzzlePiece.SIDE_TYPE.HOLE;
-        if (side == PuzzlePiece.SIDE_TYPE.HOLE) return PuzzlePiece.SIDE_TYPE.ARM;
-        return side;
+        return (side == PuzzlePiece.SIDE_TYPE.ARM) ? PuzzlePiece.SIDE_TYPE.HOLE : (side == PuzzlePiece.SIDE_TYPE.HOLE) ? PuzzlePiece.SIDE_TYPE.ARM : side;
     }
 
     #endregion
@@ -329,13 +325,16 @@ public class Puzzle : MonoBehaviour
     #region --------------- showing ---------------
 
     /// <summary>
-    /// Shows the board again when the panel over it goes. flag is true right after building: a
-    /// new board then scatters, and the tutorial puzzle shows its message.
+    /// The board again when the panel over it goes; flag: just built (a new board scatters).
     /// </summary>
     public void Show(bool flag)
     {
         if (PuzzleState == PUZZLE_STATE.NONE || isGenerating) return;
         gameObject.SetActive(true);
+        if (PuzzleState == PUZZLE_STATE.FINISHED && !flag && SceneMain.Instance.TheFinishedMenuBehaviour.PanelState == NorvitiaPanel.PANEL_STATE.HIDING)
+        {
+            SceneMain.Instance.TheFinishedMenuBehaviour.Activate();
+        }
         if (flag && isTutorial)
         {
             SceneMain.Instance.TheTutorial.TutorialPlayMessage = true;
@@ -351,12 +350,13 @@ public class Puzzle : MonoBehaviour
         }
         if (flag && !isTutorial && !Globals.options.TutorialPuzzleMenuClicked)
         {
+            StopTweenPuzzleMenuButton();
             PulsePuzzleMenuButton();
         }
     }
 
     /// <summary>
-    /// Hides the board under a panel; the clock stops with it.
+    /// Hides the board, with its bars, under a panel; the clock stops with it.
     /// </summary>
     public void Hide()
     {
@@ -364,6 +364,15 @@ public class Puzzle : MonoBehaviour
         listDrags.Clear();
         gameObject.SetActive(false);
         UpdateMenuButtons();
+        HideBars();
+    }
+
+    private void HideBars()
+    {
+        foreach (NorvitiaPanel bar in new NorvitiaPanel[] { SceneMain.Instance.ThePuzzleMenuBehaviour, SceneMain.Instance.TheFinishedMenuBehaviour })
+        {
+            if (bar.PanelState == NorvitiaPanel.PANEL_STATE.SHOWING) bar.Activate();
+        }
     }
 
     private void UpdateMenuButtons()
@@ -380,13 +389,8 @@ public class Puzzle : MonoBehaviour
 
     private void PulsePuzzleMenuButton()
     {
-        StopTweenPuzzleMenuButton();
-        tweenPuzzleMenuButton = TweenSXYZ.Add(SceneMain.Instance.GoButtonPuzzleMenu, 0.5f, new Vector3(1.2f, 1.2f, 1f)).EaseOutSine().Then(PulsePuzzleMenuButtonBack);
-    }
-
-    private void PulsePuzzleMenuButtonBack()
-    {
-        tweenPuzzleMenuButton = TweenSXYZ.Add(SceneMain.Instance.GoButtonPuzzleMenu, 0.5f, Vector3.one).EaseOutSine().Then(PulsePuzzleMenuButton);
+        Vector3 scale = (SceneMain.Instance.GoButtonPuzzleMenu.transform.localScale.x > 1.1f) ? Vector3.one : new Vector3(1.2f, 1.2f, 1f);
+        tweenPuzzleMenuButton = TweenSXYZ.Add(SceneMain.Instance.GoButtonPuzzleMenu, 0.5f, scale).EaseOutSine().Then(PulsePuzzleMenuButton);
     }
 
     public void StopTweenPuzzleMenuButton()
@@ -411,9 +415,8 @@ public class Puzzle : MonoBehaviour
     }
 
     /// <summary>
-    /// Sends every free group (shown in the edges view) around the puzzle's place: onto a grid,
-    /// edge pieces first, with the organized scatter option, else at random. A group's middle stays
-    /// in GetExtentsArea and a single piece inside the screen (ClampPositionWithinScreen).
+    /// Free shown groups fly around the puzzle's place: organized onto a grid, edges first, or at
+    /// random; a group's middle stays in GetExtentsArea, a single piece inside the screen.
     /// </summary>
     private void Scatter(float delay)
     {
@@ -459,8 +462,7 @@ public class Puzzle : MonoBehaviour
     }
 
     /// <summary>
-    /// The middles of a grid of piece cells over the screen, off the puzzle's place, in rows from
-    /// the top; a piece there lies wholly inside the screen.
+    /// The middles of a grid of cells over the screen, off the puzzle's place, rows from the top.
     /// </summary>
     private List<Vector3> GetGridPlaces()
     {
@@ -498,9 +500,8 @@ public class Puzzle : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps a piece's position (TransformPieces' space, its unturned top-left corner) such that
-    /// the piece lies inside the screen, offsetMin and offsetMax (world units) further in from the
-    /// left/bottom and right/top edges.
+    /// Keeps a piece's position (its unturned top-left corner) so the piece lies inside the screen,
+    /// offsetMin/offsetMax (world units) in from the left-bottom/right-top edges.
     /// </summary>
     public void ClampPositionWithinScreen(ref Vector3 position, Vector2 offsetMin, Vector2 offsetMax)
     {
@@ -543,9 +544,8 @@ public class Puzzle : MonoBehaviour
     }
 
     /// <summary>
-    /// A drag picks the piece under the finger with its group, moves them (the group's middle kept
-    /// in GetExtentsArea) and drops them: next to a matching neighbour at the same rotation they
-    /// join; at their place, unturned, they lock.
+    /// A drag moves the piece under the finger with its group; dropped next to a matching neighbour
+    /// at the same rotation they join, and at their place, unturned, they lock.
     /// </summary>
     public void OnDrag(DragGesture gesture)
     {
@@ -588,6 +588,14 @@ public class Puzzle : MonoBehaviour
         Vector3 move = ScreenToLocal(gesture.Position) - ScreenToLocal(gesture.StartPosition);
         move.z = 0f;
         foreach (PuzzlePiece p in theDrag.ListMovePieces) p.trans.localPosition = p.DragStartPosition + move;
+        KeepOnScreen(theDrag);
+    }
+
+    /// <summary>
+    /// Moves the group's pieces so that its middle lies in GetExtentsArea.
+    /// </summary>
+    private void KeepOnScreen(PieceDrag theDrag)
+    {
         theDrag.CalculateSize(Vector3.zero, theDrag.ThePuzzlePiece.Rotation, MaxZoomOut);
         Rect area = theDrag.GetExtentsArea();
         Vector3 center = theDrag.PieceSize.center;
@@ -615,8 +623,7 @@ public class Puzzle : MonoBehaviour
     }
 
     /// <summary>
-    /// The frontmost free, shown piece under a screen point; one whose cell (not its arms' room)
-    /// holds the point comes first.
+    /// The frontmost free piece under a screen point, one whose cell holds it first.
     /// </summary>
     private PuzzlePiece FindPieceAt(Vector2 screen)
     {
@@ -645,6 +652,9 @@ public class Puzzle : MonoBehaviour
 
     #region --------------- groups ---------------
 
+    /// <summary>
+    /// The piece's group; a piece on its own is a group of one.
+    /// </summary>
     public ConnectionsItem FindConnectionsItem(PuzzlePiece piece)
     {
         ConnectionsItem found = listConnections.Find(ci => ci.ListPieces.Contains(piece));
@@ -672,8 +682,8 @@ public class Puzzle : MonoBehaviour
     }
 
     /// <summary>
-    /// Joins the group with each shown neighbour lying where it belongs (within the snap distance)
-    /// at the same rotation. The group moves onto the other one, unless it is the locked one.
+    /// Joins each shown neighbour lying where it belongs at the same rotation; the group moves onto
+    /// it unless the group is locked.
     /// </summary>
     private bool JoinNeighbours(ConnectionsItem ci)
     {
@@ -690,9 +700,7 @@ public class Puzzle : MonoBehaviour
                 if (p.IsLocked) MovePiecesIntoPlace(p, other.ListPieces);
                 else MovePiecesIntoPlace(q, ci.ListPieces);
                 bool locked = p.IsLocked || q.IsLocked;
-                ci.ListPieces.AddRange(other.ListPieces);
-                ci.NumberOfEdgePieces += other.NumberOfEdgePieces;
-                listConnections.Remove(other);
+                Merge(ci, other);
                 if (locked) LockGroup(ci);
                 foreach (PuzzlePiece r in ci.ListPieces)
                 {
@@ -704,6 +712,13 @@ public class Puzzle : MonoBehaviour
             }
         }
         return joined;
+    }
+
+    private void Merge(ConnectionsItem ci, ConnectionsItem other)
+    {
+        ci.ListPieces.AddRange(other.ListPieces);
+        ci.NumberOfEdgePieces += other.NumberOfEdgePieces;
+        listConnections.Remove(other);
     }
 
     private PuzzlePiece GetPiece(int h, int v)
@@ -759,8 +774,7 @@ public class Puzzle : MonoBehaviour
     }
 
     /// <summary>
-    /// Turns the queued pieces clockwise around their points over TimeLeft. A group done turning
-    /// is put exactly in shape and may join its neighbours.
+    /// Turns the queued pieces clockwise around their points; a group done turning may join.
     /// </summary>
     private void UpdateRotation()
     {
@@ -795,14 +809,7 @@ public class Puzzle : MonoBehaviour
 
     private bool IsAnyPieceFlying()
     {
-        if (ArrayPieces != null)
-        {
-            foreach (PuzzlePiece piece in ArrayPieces)
-            {
-                if (piece.TweenFly != null) return true;
-            }
-        }
-        return false;
+        return ArrayPieces != null && ArrayPieces.Cast<PuzzlePiece>().Any(p => p.TweenFly != null);
     }
 
     private void OnApplicationQuit()
@@ -828,8 +835,7 @@ public class Puzzle : MonoBehaviour
     }
 
     /// <summary>
-    /// Stars by size (and rotation), the new ones into the item and the stars count; the goals;
-    /// the progress cleared; the pieces fade into the picture; the finished bar.
+    /// New stars into the item and the count, goals, progress cleared, fade, the finished bar.
     /// </summary>
     private void FinishPuzzle()
     {
@@ -987,8 +993,7 @@ public class Puzzle : MonoBehaviour
     }
 
     /// <summary>
-    /// The faint picture on the puzzle's place shows with the preview option, or when state asks
-    /// for it. Once finished it is the whole picture.
+    /// The faint picture on the puzzle's place, with the preview option or when state asks.
     /// </summary>
     public void SetPuzzlePreviewState(bool state)
     {
@@ -1007,9 +1012,8 @@ public class Puzzle : MonoBehaviour
     }
 
     /// <summary>
-    /// Writes the board's game under "s.s.(id).": state, time, size, rotation, progress (percent of the
-    /// joins made), pieces ("type,x,y,rotation,locked;" by rows), connections (groups of two or more
-    /// as "index.index.;"), pieceset and largearea; only while the puzzle is in progress.
+    /// The board's game under "s.s.(id).": progress is the percent of joins made, pieces
+    /// "type,x,y,rotation,locked;" by rows, connections "index.index.;" per group.
     /// </summary>
     private void SaveProgress()
     {
@@ -1066,16 +1070,8 @@ public class Puzzle : MonoBehaviour
                 int i = Globals.TryParseInt(index, -1);
                 if (i < 0 || i >= puzzleWidth * puzzleHeight) continue;
                 ConnectionsItem ci = FindConnectionsItem(ArrayPieces[i % puzzleWidth, i / puzzleWidth]);
-                if (joined == null)
-                {
-                    joined = ci;
-                }
-                else if (ci != joined)
-                {
-                    joined.ListPieces.AddRange(ci.ListPieces);
-                    joined.NumberOfEdgePieces += ci.NumberOfEdgePieces;
-                    listConnections.Remove(ci);
-                }
+                if (joined == null) joined = ci;
+                else if (ci != joined) Merge(joined, ci);
             }
         }
     }
@@ -1083,9 +1079,8 @@ public class Puzzle : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Finds the pixel rectangle that a sprite's uvs cover in a texture of the given size; the uvs
-    /// are first kept inside the texture. x runs from the left and y is a pixel row from the top,
-    /// so minY (from the lowest v) is the larger row and maxY the smaller.
+    /// The pixel rectangle a sprite's uvs (kept inside the texture) cover; y is a row from the top,
+    /// so minY (from the lowest v) is the larger row.
     /// </summary>
     public static void CalculateUvsPosition(ref Vector2[] uvs, ref int minX, ref int maxX, ref int minY, ref int maxY, int textureWidth, int textureHeight)
     {

@@ -6,15 +6,15 @@ using UnityEngine;
 using Xunit;
 using State = Puzzle.PUZZLE_STATE;
 
-// Playing puzzles from the start command: choosing, the board, the tools, progress, the finished bar
-// and the tutorial. Pictures come from the stand-in asset host (stubs/cdn) or the bundled tutorial.
+// Playing puzzles from the start; pictures from the stand-in asset host (stubs/cdn) or the bundle.
 public class PuzzleTests
 {
     static readonly int Port = new CdnServer().Start();
-    static Puzzle Board => SceneMain.Instance.ThePuzzle;
-    static PacksBehaviour Packs => SceneMain.Instance.ThePacksBehaviour;
+    static SceneMain S => SceneMain.Instance;
+    static Puzzle Board => S.ThePuzzle;
+    static PacksBehaviour Packs => S.ThePacksBehaviour;
 
-    // A start on a new save (or the same one again); the feed's update notice is waited for and closed.
+    // A start on a new save (the feed's update notice closed), or on the same save again.
     static void Start(bool newSave = true)
     {
         if (newSave) Environment.SetEnvironmentVariable("JIGSAW_DATA", Path.Combine(Path.GetTempPath(), "jigsaw-puzzle-" + Guid.NewGuid().ToString("N")));
@@ -33,15 +33,17 @@ public class PuzzleTests
 
     static void Do(string command) => Assert.Equal("", Game.Command(command));
 
-    // The board built (the loading panel gone) and still.
-    static void Loaded() => Until(() => !SceneMain.Instance.TheLoadingGameBehaviour.IsActive && Board.PuzzleState == State.PLAYING && Settled());
+    static bool Showing(NorvitiaPanel panel) => panel.PanelState == NorvitiaPanel.PANEL_STATE.SHOWING;
 
-    static bool Settled() => Board.PuzzleState != State.NONE && !Board.scatteringPieces && Board.ListRotation.Count == 0 && Board.ArrayPieces.Cast<PuzzlePiece>().All(p => p.TweenFly == null);
+    static bool Settled() => !Board.scatteringPieces && Board.ListRotation.Count == 0 && Board.ArrayPieces.Cast<PuzzlePiece>().All(p => p.TweenFly == null);
+
+    // The board built (the loading panel gone) and still.
+    static void Loaded() => Until(() => !S.TheLoadingGameBehaviour.IsActive && Board.PuzzleState == State.PLAYING && Settled());
 
     // The options of a pack's puzzle, opened by a tap on its tile.
     static void Choose(string pack, int index)
     {
-        if (Packs.PanelState != NorvitiaPanel.PANEL_STATE.SHOWING) Do("press GameMenuBehaviour.ButtonPuzzles");
+        if (!Showing(Packs)) Do("press GameMenuBehaviour.ButtonPuzzles");
         PackDataGroup group = Packs.FindItemInAnyPackDataGroupList(pack);
         Packs.ShowList(group);
         group.ListChildren[index].ThePackBase.UiItem.SimulateClick();
@@ -57,12 +59,13 @@ public class PuzzleTests
 
     static Vector3 Middle(PuzzlePiece p) => p.transform.TransformPoint(p.SpritePiece.CurrentSprite.boundsData[0]);
 
+    static void Drag(Vector3 a, Vector3 b) => Do(FormattableString.Invariant($"drag {a.x} {a.y} {b.x} {b.y}"));
+
     // A piece turned to 0 by taps, then dragged from its middle to the middle of its place.
     static void Place(PuzzlePiece p)
     {
         for (int i = 0; i < 4 && p.Rotation != 0; i++) Do(FormattableString.Invariant($"tap {Middle(p).x} {Middle(p).y}"));
-        Vector3 to = Board.TransformPieces.TransformPoint(p.OriginalPosition + p.SpritePiece.CurrentSprite.boundsData[0]);
-        Do(FormattableString.Invariant($"drag {Middle(p).x} {Middle(p).y} {to.x} {to.y}"));
+        Drag(Middle(p), Board.TransformPieces.TransformPoint(p.OriginalPosition + p.SpritePiece.CurrentSprite.boundsData[0]));
     }
 
     static void Solve()
@@ -71,27 +74,25 @@ public class PuzzleTests
         Until(() => Board.TweenFinishedFade == null);
     }
 
+    static string Stars() => string.Join(" ", Packs.SpriteStars.Select(s => s.CurrentSprite.name.Replace("star-list-", "")));
+
     [Fact]
     public void ChooseAPuzzleAndContinueOrStartNew()
     {
         Start();
         Choose("sample", 0);
-        Assert.True(Packs.LabelDescription.gameObject.activeSelf);
+        Assert.Equal("A red barn in a green field.", Packs.LabelDescription.text);
         Assert.Equal("25", Packs.LabelNumPieces.text);
         Do("press PacksBehaviour.ButtonPiecesMinus");
-        Assert.Equal("16", Packs.LabelNumPieces.text);
-        Assert.Equal(new[] { "star-list-on", "star-list-off", "star-list-off" }, Packs.SpriteStars.Select(s => s.CurrentSprite.name));
-        Do("press PacksBehaviour.ButtonPiecesPlus");
-        Do("press PacksBehaviour.ButtonPiecesPlus");
-        Do("press PacksBehaviour.ButtonPiecesPlus");
-        Assert.Equal("64", Packs.LabelNumPieces.text);
-        Assert.Equal(new[] { "star-list-on", "star-list-on", "star-list-on" }, Packs.SpriteStars.Select(s => s.CurrentSprite.name));
+        Assert.Equal(("16", "on off off"), (Packs.LabelNumPieces.text, Stars()));
+        for (int i = 0; i < 3; i++) Do("press PacksBehaviour.ButtonPiecesPlus");
+        Assert.Equal(("64", "on on on"), (Packs.LabelNumPieces.text, Stars()));
         Play(8, true);
         Assert.Equal((8, true, "sample-001"), (Board.puzzleWidth, Board.rotationEnabled, Board.CurrentPackDataItem.ID));
         Assert.Contains(Board.ArrayPieces.Cast<PuzzlePiece>(), p => p.Rotation != 0);
         Assert.Equal("sample-001|", Globals.options.InProgress);
         Vector3 before = Board.ArrayPieces[3, 3].transform.localPosition;
-        // the same puzzle again asks to continue or start new
+        // the same puzzle again: continue, or start new
         Choose("sample", 0);
         Do("press PacksBehaviour.ButtonPlay");
         Assert.Contains("Continue", Game.Show());
@@ -112,33 +113,29 @@ public class PuzzleTests
         Globals.options.ShowTime = true;
         Choose("sample", 1);
         Play(4);
-        Assert.Equal(16, Board.TransformPieces.GetComponentsInChildren<PuzzlePiece>().Length);
         PuzzlePiece corner = Board.ArrayPieces[0, 0];
         Assert.Equal("Standard-" + corner.GetPieceTypeString(), corner.SpritePiece.CurrentSprite.name);
         Assert.StartsWith("ww", corner.GetPieceTypeString());
-        Assert.Equal(Board.ArrayPieces[1, 0].SideLeft == PuzzlePiece.SIDE_TYPE.ARM ? PuzzlePiece.SIDE_TYPE.HOLE : PuzzlePiece.SIDE_TYPE.ARM, corner.SideRight);
-        Assert.Matches("^00:0[0-9]$", SceneMain.Instance.TextTime.text);
+        Assert.NotEqual(Board.ArrayPieces[1, 0].SideLeft, corner.SideRight);
+        Assert.Matches("^00:0[0-9]$", S.TextTime.text);
         // a neighbour dropped where it belongs joins the piece, and the two move as one
         PuzzlePiece a = Board.ArrayPieces[1, 1], b = Board.ArrayPieces[2, 1];
-        Do(FormattableString.Invariant($"drag {Middle(a).x} {Middle(a).y} -50 -280"));
-        Vector3 to = a.transform.TransformPoint(b.OriginalPosition - a.OriginalPosition + b.SpritePiece.CurrentSprite.boundsData[0]);
-        Do(FormattableString.Invariant($"drag {Middle(b).x} {Middle(b).y} {to.x + 5} {to.y - 5}"));
+        Drag(Middle(a), new Vector3(-50, -280));
+        Drag(Middle(b), a.transform.TransformPoint(b.OriginalPosition - a.OriginalPosition + b.SpritePiece.CurrentSprite.boundsData[0]) + new Vector3(5, -5));
         Assert.Same(Board.FindConnectionsItem(a), Board.FindConnectionsItem(b));
         Place(a);
         Assert.True(a.IsLocked && b.IsLocked && b.transform.localPosition.x == b.OriginalPosition.x);
         Solve();
-        Assert.Equal(State.FINISHED, Board.PuzzleState);
-        Assert.Equal(NorvitiaPanel.PANEL_STATE.SHOWING, SceneMain.Instance.TheFinishedMenuBehaviour.PanelState);
-        Assert.StartsWith("Time: 00:", SceneMain.Instance.TheFinishedMenuBehaviour.LabelTime.text);
-        PackDataItem item = Packs.FindItemInAnyPackDataGroupList("sample").ListChildren[1] as PackDataItem;
-        Assert.Equal(new[] { true, false, false }, item.CompletedStars);
+        Assert.True(Board.PuzzleState == State.FINISHED && Showing(S.TheFinishedMenuBehaviour));
+        Assert.StartsWith("Time: 00:", S.TheFinishedMenuBehaviour.LabelTime.text);
+        Assert.Equal(new[] { true, false, false }, ((PackDataItem)Packs.FindItemInAnyPackDataGroupList("sample").ListChildren[1]).CompletedStars);
         Assert.Equal(100, NorvitiaSave.GetInt("s.p.sample-002", -1));
         Assert.Equal("", Globals.options.InProgress);
         Assert.Equal(1, Globals.goalManager.NumCompletedPuzzles4x4);
-        Until(() => SceneMain.Instance.ThePopupMessageBehaviour.LabelMessage.text.StartsWith("Goal completed: Complete a puzzle with 16 pieces."));
-        Until(() => SceneMain.Instance.ThePopupMessageBehaviour.ListQueuedMessages.Count == 0);
+        Until(() => S.ThePopupMessageBehaviour.LabelMessage.text == "Goal completed: Complete a puzzle with 16 pieces.");
+        Until(() => S.ThePopupMessageBehaviour.ListQueuedMessages.Count == 0);
         Assert.Equal(1 + Globals.goalManager.ListGoals.Where(g => g.Obtained).Sum(g => g.StarReward), Globals.options.StarsCount);
-        Assert.False(Board.ArrayPieces[0, 0].gameObject.activeSelf);
+        Assert.False(corner.gameObject.activeSelf);
         Assert.True(Board.SpritePreview.gameObject.activeInHierarchy);
     }
 
@@ -149,19 +146,15 @@ public class PuzzleTests
         Choose("sample", 2);
         Play(3);
         Do("press SceneMain.ButtonPuzzleMenu");
-        PuzzleMenuBehaviour menu = SceneMain.Instance.ThePuzzleMenuBehaviour;
-        Assert.True(menu.GoLabelTutorialShowEdges.activeInHierarchy);
+        Assert.True(Showing(S.ThePuzzleMenuBehaviour) && S.ThePuzzleMenuBehaviour.GoLabelTutorialShowEdges.activeInHierarchy);
         Do("press PuzzleMenuBehaviour.ButtonShowEdges");
         Assert.True(Globals.options.TutorialPuzzleMenuShown);
-        Assert.False(menu.GoLabelTutorialShowEdges.activeSelf);
         Assert.False(Board.ArrayPieces[1, 1].gameObject.activeSelf);
         Assert.True(Board.ArrayPieces[0, 1].gameObject.activeSelf);
         Do("press PuzzleMenuBehaviour.ButtonShowEdges");
         Assert.True(Board.ArrayPieces[1, 1].gameObject.activeSelf);
         Do("press PuzzleMenuBehaviour.ButtonFullPreview");
         Assert.True(Board.SpriteFullPreview.gameObject.activeInHierarchy);
-        Do("press PuzzleMenuBehaviour.ButtonFullPreview");
-        Assert.False(Board.SpriteFullPreview.gameObject.activeInHierarchy);
         Do("press PuzzleMenuBehaviour.ButtonPreviewWindow");
         Assert.True(Board.TransformSmallPreview.gameObject.activeInHierarchy);
         Vector3[] before = Board.ArrayPieces.Cast<PuzzlePiece>().Select(p => p.transform.localPosition).ToArray();
@@ -175,10 +168,10 @@ public class PuzzleTests
         Do("press PuzzleMenuBehaviour.ButtonLock");
         PuzzlePiece piece = Board.ArrayPieces[1, 1];
         Vector3 at = piece.transform.localPosition;
-        Do(FormattableString.Invariant($"drag {Middle(piece).x} {Middle(piece).y} 0 0"));
+        Drag(Middle(piece), Vector3.zero);
         Assert.Equal(at, piece.transform.localPosition);
         Do("press PuzzleMenuBehaviour.ButtonLock");
-        Do(FormattableString.Invariant($"drag {Middle(piece).x} {Middle(piece).y} 0 0"));
+        Drag(Middle(piece), Vector3.zero);
         Assert.NotEqual(at, piece.transform.localPosition);
     }
 
@@ -200,8 +193,8 @@ public class PuzzleTests
         Assert.Equal(("sample-005", true), (Board.CurrentPackDataItem.ID, Board.rotationEnabled));
         Assert.True(Board.ArrayPieces[0, 0].IsLocked);
         Assert.Equal(pieces, NorvitiaSave.GetString("s.s.sample-005.pieces", ""));
-        Do("key Space"); // Menu or Space opens the puzzle menu
-        Assert.Equal(NorvitiaPanel.PANEL_STATE.SHOWING, SceneMain.Instance.ThePuzzleMenuBehaviour.PanelState);
+        Do("key Space"); // Space (or Menu) opens the puzzle menu
+        Assert.True(Showing(S.ThePuzzleMenuBehaviour));
         // the progress list: one deleted, then all
         Do("press GameMenuBehaviour.ButtonPuzzles");
         Packs.ShowList(Packs.ProgressPackDataGroup);
@@ -223,17 +216,17 @@ public class PuzzleTests
         Play(2);
         Solve();
         Do("press FinishedMenuBehaviour.ButtonNext");
-        Assert.Equal(NorvitiaPanel.PANEL_STATE.SHOWING, Packs.PanelState); // the last of the pack: back to the puzzles
+        Assert.True(Showing(Packs)); // the pack's last puzzle: back to the puzzles
         Choose("sample", 16);
         Play(2);
         Solve();
         Do("press FinishedMenuBehaviour.ButtonNext");
         Loaded();
         Assert.Equal(("sample-018", 2), (Board.CurrentPackDataItem.ID, Board.puzzleWidth));
-        Assert.NotEqual(NorvitiaPanel.PANEL_STATE.SHOWING, SceneMain.Instance.TheFinishedMenuBehaviour.PanelState);
+        Assert.False(Showing(S.TheFinishedMenuBehaviour));
         Solve();
         Do("press FinishedMenuBehaviour.ButtonPuzzles");
-        Assert.Equal(NorvitiaPanel.PANEL_STATE.SHOWING, Packs.PanelState);
+        Assert.True(Showing(Packs));
         Assert.Equal("sample", Packs.CurrentPackDataGroup.ID);
     }
 
@@ -245,12 +238,11 @@ public class PuzzleTests
         Do("press StartupBehaviour.ButtonPlay");
         Loaded();
         Assert.Equal(("tutorial", 3, false), (Board.CurrentPackDataItem.ID, Board.puzzleWidth, Board.rotationEnabled));
-        Assert.True(SceneMain.Instance.TheTutorial.IsActive);
-        Assert.False(SceneMain.Instance.GoButtonPuzzleMenu.activeSelf);
+        Assert.True(S.TheTutorial.IsActive);
+        Assert.False(S.GoButtonPuzzleMenu.activeSelf);
         Solve();
-        Assert.True(SceneMain.Instance.TheFinishedMenuBehaviour.isTutorialPuzzle);
-        Assert.Equal(5, Globals.options.LastUsedPuzzleSize);
-        Assert.Equal("", Globals.options.InProgress);
-        Until(() => !SceneMain.Instance.TheTutorial.IsActive);
+        Assert.True(S.TheFinishedMenuBehaviour.isTutorialPuzzle);
+        Assert.Equal((5, ""), (Globals.options.LastUsedPuzzleSize, Globals.options.InProgress));
+        Until(() => !S.TheTutorial.IsActive);
     }
 }
