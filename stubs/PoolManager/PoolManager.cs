@@ -62,10 +62,5 @@ namespace PathologicalGames
 			if (!despawned.TryGetValue(prefab, out idle)) despawned[prefab] = idle = new List<Transform>();
 			idle.Add(instance);
 		}
-
-		public bool IsSpawned(Transform instance)
-		{
-			return instance != null && spawned.ContainsKey(instance);
-		}
 	}
 }

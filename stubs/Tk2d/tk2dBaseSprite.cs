@@ -20,7 +20,6 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 		}
 	}
 
-	public tk2dSpriteDefinition GetCurrentSpriteDef() { return CurrentSprite; }
 
 	public void SetSprite(int newSpriteId) { spriteId = newSpriteId; }
 

@@ -53,5 +53,4 @@ public class tk2dSpriteDefinition
 	public Material material;
 
 	public Bounds GetBounds() { return new Bounds(boundsData[0], boundsData[1]); }
-	public Bounds GetUntrimmedBounds() { return new Bounds(untrimmedBoundsData[0], untrimmedBoundsData[1]); }
 }

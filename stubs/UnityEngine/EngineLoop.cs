@@ -32,7 +32,6 @@ namespace UnityEngine
         internal bool done;
         public virtual bool isDone => done;
         public virtual float progress => isDone ? 1 : 0;
-        public bool allowSceneActivation = true;
     }
 
     public sealed class Coroutine : YieldInstruction

@@ -8,15 +8,11 @@ namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; protected set; }
         public virtual int height { get; protected set; }
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode;
     }
 
     public class Texture2D : Texture
@@ -83,12 +79,6 @@ namespace UnityEngine
             return ms.ToArray();
         }
 
-        public byte[] EncodeToPNG()
-        {
-            using var ms = new MemoryStream();
-            new StbImageWriteSharp.ImageWriter().WritePng(Flip(pixels, width, height), width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms);
-            return ms.ToArray();
-        }
     }
 
     public class Shader : Object
@@ -109,16 +99,7 @@ namespace UnityEngine
     {
         public Vector3[] vertices = new Vector3[0];
         public Vector2[] uv = new Vector2[0];
-        public int[] triangles = new int[0];
         public Bounds bounds;
-
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0) { bounds = new Bounds(); return; }
-            var b = new Bounds(vertices[0], Vector3.zero);
-            foreach (Vector3 v in vertices) b.Encapsulate(v);
-            bounds = b;
-        }
     }
 
     public class MeshFilter : Component
@@ -132,7 +113,6 @@ namespace UnityEngine
         public bool enabled = true;
         public Material sharedMaterial;
         public Material material { get => sharedMaterial; set => sharedMaterial = value; }
-        public Material[] sharedMaterials { get => new[] { sharedMaterial }; set => sharedMaterial = value.Length > 0 ? value[0] : null; }
 
         /// World bounds of the mesh on this object (a point at the position when there is none).
         public Bounds bounds
@@ -180,7 +160,6 @@ namespace UnityEngine
     {
         public bool orthographic = true;
         public float orthographicSize = 5;
-        public Color backgroundColor;
         public static Camera main => Object.FindObjectOfType<Camera>();
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
@@ -216,6 +195,5 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;
-        public void PlayOneShot(AudioClip c, float volumeScale = 1) { }
     }
 }

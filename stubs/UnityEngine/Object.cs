@@ -40,7 +40,6 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object other ? this == other : (o == null && destroyed);
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name;
-        public int GetInstanceID() => GetHashCode();
 
         /// Marks the object for destruction at the end of the frame (or after t seconds).
         public static void Destroy(Object obj, float t = 0)
@@ -284,7 +283,6 @@ namespace UnityEngine
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.finished = true; }
 
         public void Invoke(string methodName, float time) => invokes.Add((methodName, Time.time + time, -1));
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => invokes.Add((methodName, Time.time + time, repeatRate));
         public void CancelInvoke() => invokes.Clear();
         public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.method == methodName);
         public bool IsInvoking(string methodName) => invokes.Any(i => i.method == methodName);

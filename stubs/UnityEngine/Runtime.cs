@@ -48,9 +48,7 @@ namespace UnityEngine
 
         internal static void Reset() { queued.Clear(); down.Clear(); up.Clear(); mousePosition = Vector3.zero; }
 
-        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetKey(KeyCode key) => down.Contains(key);
     }
 
     public struct Resolution
@@ -141,7 +139,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Application.Log(message?.ToString(), LogType.Log);
-        public static void LogWarning(object message) => Application.Log(message?.ToString(), LogType.Warning);
         public static void LogError(object message) => Application.Log(message?.ToString(), LogType.Error);
         public static void LogException(Exception e) => Application.Log(e.ToString(), LogType.Exception);
     }

@@ -19,8 +19,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-        public void SetAsLastSibling() { if (parentTransform != null) { parentTransform.children.Remove(this); parentTransform.children.Add(this); } }
         public bool IsChildOf(Transform p) => this == p || (parentTransform != null && parentTransform.IsChildOf(p));
 
         public Transform Find(string path)
@@ -62,11 +60,6 @@ namespace UnityEngine
             parentTransform = null;
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform c in children.ToArray()) c.SetParent(null, true);
-        }
-
         public Matrix4x4 localToWorldMatrix
         {
             get
@@ -98,7 +91,6 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
         public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
@@ -113,7 +105,5 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRotation = localRotation * q;
             else rotation = q * rotation;
         }
-
-        public void Translate(Vector3 d) => localPosition += localRotation * d;
     }
 }
