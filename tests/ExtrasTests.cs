@@ -9,28 +9,14 @@ using Xunit;
 // from a fresh start with the game's hosts sent to the stand-in asset host (stubs/cdn).
 public class ExtrasTests
 {
-    static readonly int Port = new CdnServer().Start();
     static string data;
     static PacksBehaviour Packs => SceneMain.Instance.ThePacksBehaviour;
 
-    static void Start()
-    {
-        data = Path.Combine(Path.GetTempPath(), "jigsaw-extras-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("JIGSAW_DATA", data);
-        Environment.SetEnvironmentVariable("JIGSAW_HOST_MAP", "*=http://127.0.0.1:" + Port);
-        Game.Start();
-        Until(() => SceneMain.Instance.TheMessageBoxBehaviour.IsActive); // the feed's update notice
-        Do("press MessageBoxBehaviour.Button1");
-    }
+    static void Start() => data = Run.Online();
 
-    // Frames pass until the condition holds, the local server given real time to answer.
-    static void Until(Func<bool> done)
-    {
-        for (int i = 0; i < 300 && !done(); i++) { Game.Command("wait 0.1"); Thread.Sleep(5); }
-        Assert.True(done());
-    }
+    static void Until(Func<bool> done) => Run.Until(done);
 
-    static void Do(string command) => Assert.Equal("", Game.Command(command));
+    static void Do(string command) => Run.Do(command);
 
     static string Text(string id) => Globals.textManager.GetText(id, "");
 

@@ -8,23 +8,13 @@ using Xunit;
 // The packs' jobs from a fresh start, with the game's hosts sent to the stand-in asset host (stubs/cdn).
 public class PacksTests
 {
-    static readonly CdnServer Cdn = new CdnServer();
-    static readonly int Port = Cdn.Start();
+    static CdnServer Cdn => Run.Cdn;
     static string data;
     static PacksBehaviour Packs => SceneMain.Instance.ThePacksBehaviour;
     static string Today => DateTime.Now.ToString("yyyyMMdd");
 
     // A first launch on an empty save; the feed's update notice is waited for and closed.
-    static void Start(string cachedFile = null)
-    {
-        data = Path.Combine(Path.GetTempPath(), "jigsaw-packs-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("JIGSAW_DATA", data);
-        Environment.SetEnvironmentVariable("JIGSAW_HOST_MAP", "*=http://127.0.0.1:" + Port);
-        if (cachedFile != null) Cache(cachedFile);
-        Game.Start();
-        Until(() => Game.Show().Contains("A new version of the game is available."));
-        Do("press MessageBoxBehaviour.Button1");
-    }
+    static void Start(string cachedFile = null) => data = Run.Online(d => { data = d; if (cachedFile != null) Cache(cachedFile); });
 
     static void Cache(string file)
     {
@@ -32,14 +22,9 @@ public class PacksTests
         File.WriteAllBytes(Path.Combine(data, file), new byte[] { 1 });
     }
 
-    // Frames pass until the condition holds, the local server given up to 20 s of real time to answer.
-    static void Until(Func<bool> done)
-    {
-        for (DateTime end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; Thread.Sleep(5)) Game.Command("wait 0.1");
-        Assert.True(done());
-    }
+    static void Until(Func<bool> done) => Run.Until(done);
 
-    static void Do(string command) => Assert.Equal("", Game.Command(command));
+    static void Do(string command) => Run.Do(command);
 
     static T[] Spawned<T>() where T : Component =>
         Packs.SpawnedItems.Where(s => s.trans != null && s.trans.gameObject.activeInHierarchy).Select(s => s.trans.GetComponent<T>()).Where(c => c != null).ToArray();

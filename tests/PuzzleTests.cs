@@ -9,7 +9,6 @@ using State = Puzzle.PUZZLE_STATE;
 // Playing puzzles from the start; pictures from the stand-in asset host (stubs/cdn) or the bundle.
 public class PuzzleTests
 {
-    static readonly int Port = new CdnServer().Start();
     static SceneMain S => SceneMain.Instance;
     static Puzzle Board => S.ThePuzzle;
     static PacksBehaviour Packs => S.ThePacksBehaviour;
@@ -17,21 +16,13 @@ public class PuzzleTests
     // A start on a new save (the feed's update notice closed), or on the same save again.
     static void Start(bool newSave = true)
     {
-        if (newSave) Environment.SetEnvironmentVariable("JIGSAW_DATA", Path.Combine(Path.GetTempPath(), "jigsaw-puzzle-" + Guid.NewGuid().ToString("N")));
-        Environment.SetEnvironmentVariable("JIGSAW_HOST_MAP", "*=http://127.0.0.1:" + Port);
-        Game.Start();
-        if (!newSave) return;
-        Until(() => Game.Show().Contains("A new version of the game is available."));
-        Do("press MessageBoxBehaviour.Button1");
+        if (newSave) Run.Online();
+        else Game.Start();
     }
 
-    static void Until(Func<bool> done)
-    {
-        for (int i = 0; i < 300 && !done(); i++) { Game.Command("wait 0.1"); Thread.Sleep(5); }
-        Assert.True(done());
-    }
+    static void Until(Func<bool> done) => Run.Until(done);
 
-    static void Do(string command) => Assert.Equal("", Game.Command(command));
+    static void Do(string command) => Run.Do(command);
 
     static bool Showing(NorvitiaPanel panel) => panel.PanelState == NorvitiaPanel.PANEL_STATE.SHOWING;
 
