@@ -98,6 +98,14 @@ public class PuzzleTests
     }
 
     [Fact]
+    public void ADownloadFailureShowsItsMessage()
+    {
+        Run.Fresh(); // no web host
+        Choose("sample", 1);
+        Until(() => Game.Show().Contains("The puzzle could not be downloaded."));
+    }
+
+    [Fact]
     public void PlayToTheFinishWithStarsGoalsAndSave()
     {
         Start();

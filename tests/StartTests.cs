@@ -56,6 +56,10 @@ public class StartTests
         Assert.Contains(log, m => m.StartsWith("OpenURL http"));
         Run.Do("press OptionsBehaviour.ButtonHelp");
         Assert.Contains("[HelpBehaviour]", Game.Show());
+        PackDataItem done = (PackDataItem)SceneMain.Instance.ThePacksBehaviour.ListAvailablePackData[0].ListChildren[0];
+        done.CompletedStars[0] = true;
+        Run.Do("key Escape", "press OptionsBehaviour.ButtonResetPuzzles", "press MessageBoxBehaviour.Button1");
+        Assert.False(done.CompletedStars[0]);
 
         Run.Restart();
         Assert.Equal(0.3f, Globals.options.MusicVolume, 3);
