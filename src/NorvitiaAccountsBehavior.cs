@@ -1,13 +1,11 @@
-using System.Collections;
 using UnityEngine;
-using UnityEngine.Networking;
 
 /// <summary>
 /// The panel of the maker's account service (an outside server at OnlineOptions.krxaccaddress,
 /// not rebuilt): sign-in and the account's copy of the save. It stands on an active object of
-/// SceneMain's scene and registers itself in Globals on Awake. Sign-in succeeds only when the
-/// service answers; a refusal leaves hasAccount false and says so in the message box. The
-/// account's copy of the save is NorvitiaSave's NorvitiaAccounts save type.
+/// SceneMain's scene and registers itself in Globals on Awake. Sign-in is that server's: its
+/// stand-in here refuses, so hasAccount stays false and the message box says so. The account's
+/// copy of the save is NorvitiaSave's NorvitiaAccounts save type.
 /// </summary>
 public class NorvitiaAccountsBehavior : NorvitiaPanel
 {
@@ -51,7 +49,9 @@ public class NorvitiaAccountsBehavior : NorvitiaPanel
 
 	public void ButtonSignIn()
 	{
-		StartCoroutine(SignIn());
+		hasAccount = false;
+		// The service's messages have no text of their own in the language files.
+		SceneMain.Instance.TheMessageBoxBehaviour.Show(MessageBoxBehaviour.MSGBOX_TYPE.OK, "Signing in failed. Please try again later.", Globals.textManager.GetText("OK", ""));
 	}
 
 	public void ServerGetSave()
@@ -63,24 +63,6 @@ public class NorvitiaAccountsBehavior : NorvitiaPanel
 		if (CallbackGameplayHasBeenFetched != null)
 		{
 			CallbackGameplayHasBeenFetched(hasAccount);
-		}
-	}
-
-	private IEnumerator SignIn()
-	{
-		UnityWebRequest request = UnityWebRequest.Get(OnlineOptions.krxaccaddress);
-		yield return request.SendWebRequest();
-
-		hasAccount = (OnlineOptions.krxaccenabled == 1) && string.IsNullOrEmpty(request.error);
-		request.Dispose();
-		if (hasAccount)
-		{
-			ServerGetSave();
-		}
-		else
-		{
-			// The service's messages have no text of their own in the language files.
-			SceneMain.Instance.TheMessageBoxBehaviour.Show(MessageBoxBehaviour.MSGBOX_TYPE.OK, "Signing in failed. Please try again later.", Globals.textManager.GetText("OK", ""));
 		}
 	}
 }

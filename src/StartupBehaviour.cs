@@ -3,16 +3,14 @@ using UnityEngine;
 /// <summary>
 /// The start screen, shown whenever no puzzle is playing and no other main panel is open. Play
 /// opens the puzzles; on the first launch the tutorial message waits here for that touch, and Play
-/// starts the tutorial puzzle instead. Continue resumes the puzzle left in progress.
+/// starts the tutorial puzzle instead.
 /// </summary>
 public class StartupBehaviour : NorvitiaPanel
 {
 	public const int TUTORIAL_PUZZLE_SIZE = 3;
 
 	public tk2dTextMesh LabelTutorialMessage;
-	public GameObject GoButtonContinue;
 	public tk2dTextMesh LabelButtonPlay;
-	public tk2dTextMesh LabelButtonContinue;
 
 	public override Transform GetPanelTransform()
 	{
@@ -30,17 +28,11 @@ public class StartupBehaviour : NorvitiaPanel
 	}
 
 	/// <summary>
-	/// Texts in the current language, Continue only when there is a puzzle to continue, and the
-	/// tutorial message while it waits for its touch.
+	/// Texts in the current language, and the tutorial message while it waits for its touch.
 	/// </summary>
 	public void Setup()
 	{
 		SetLabel(LabelButtonPlay, Globals.textManager.GetText("PLAY PUZZLE", ""));
-		SetLabel(LabelButtonContinue, Globals.textManager.GetText("continue", ""));
-
-		bool canContinue = HasPuzzleInProgress();
-		GoButtonContinue.SetActive(canContinue);
-		LabelButtonContinue.gameObject.SetActive(canContinue);
 
 		LabelTutorialMessage.gameObject.SetActive(SceneMain.Instance.TheTutorial.TutorialTouchMessage);
 	}
@@ -60,15 +52,6 @@ public class StartupBehaviour : NorvitiaPanel
 		label.Commit();
 	}
 
-	/// <summary>
-	/// The same test SceneMain uses to resume a puzzle on start.
-	/// </summary>
-	private bool HasPuzzleInProgress()
-	{
-		return !string.IsNullOrEmpty(Globals.options.PreviousProgress) &&
-			Globals.options.InProgress.Contains(Globals.options.PreviousProgress + "|");
-	}
-
 	public void ButtonPlay()
 	{
 		if (SceneMain.Instance.TheTutorial.TutorialTouchMessage)
@@ -79,34 +62,6 @@ public class StartupBehaviour : NorvitiaPanel
 		{
 			SceneMain.Instance.ButtonPuzzles();
 		}
-	}
-
-	/// <summary>
-	/// Resumes the last puzzle as SceneMain.LateStart does on start.
-	/// </summary>
-	public void ButtonContinue()
-	{
-		PacksBehaviour packs = SceneMain.Instance.ThePacksBehaviour;
-
-		if (HasPuzzleInProgress())
-		{
-			packs.UpdateCustomPhotoGroup();
-			packs.UpdateProgressGroup();
-			packs.CurrentPackDataGroup = packs.ProgressPackDataGroup;
-			packs.CurrentPackDataItem = packs.FindItemInPackDataBaseList(packs.ProgressPackDataGroup.ListChildren, Globals.options.PreviousProgress) as PackDataItem;
-
-			if (packs.CurrentPackDataItem != null)
-			{
-				packs.DownloadTextureMain();
-				packs.StartGame(true);
-				packs.CurrentPackDataGroup = null;
-				return;
-			}
-
-			packs.CurrentPackDataGroup = null;
-		}
-
-		Setup();
 	}
 
 	/// <summary>
