@@ -1,6 +1,6 @@
 // The host's typed commands, the stand-in for mouse and keyboard (one a line):
 //   press Type.Method   a button handler of a scene component, as its tk2dUIItem would call it
-//   tap NAME | tap X Y  a tk2dUIItem by its object's name, or a tap at a world point
+//   tap NAME | tap X Y  a tk2dUIItem by its object's name (or by a label beside it), or a tap at a world point
 //   drag X1 Y1 X2 Y2    a drag in world units
 //   key NAME            a key (Escape, Space, Menu)
 //   type TEXT           text into the focused text input
@@ -108,7 +108,15 @@ public static class Game
         m.Invoke(c, m.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue : null).ToArray());
     }
 
-    static void Tap(string name) => Find<tk2dUIItem>(name).SimulateClick();
+    /// A button by its object's name, else by a label on the same tile (as it is seen).
+    static void Tap(string name)
+    {
+        tk2dUIItem item = UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().FirstOrDefault(i => i.name == name || i.transform.parent?.name == name)
+            ?? UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>().Where(l => l.text == name && l.transform.parent != null)
+                .Select(l => l.transform.parent.GetComponentInChildren<tk2dUIItem>()).FirstOrDefault(i => i != null)
+            ?? throw new ArgumentException("no " + name + " showing");
+        item.SimulateClick();
+    }
 
     /// The active T on the object of that name (or on its child).
     static T Find<T>(string name) where T : Component =>

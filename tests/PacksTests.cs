@@ -42,7 +42,7 @@ public class PacksTests
         foreach (string label in new[] { "My collection", "Premium daily", "Today's puzzle", "Sample", "Shop", "My photos", "Manage packs" })
             Assert.Contains(label, shown);
         Until(() => Tile("sample").SpritePreview.material.mainTexture != null);
-        Tile("sample").UiItem.SimulateClick();
+        Do("tap Sample"); // the tile, by its label
         Assert.Equal("sample", Packs.CurrentPackDataGroup.ID);
         Until(() => Spawned<PackItem>().Count(p => p.TexturePreview != null) >= 6);
         Assert.True(File.Exists(Path.Combine(data, "puzzles/sample/sample-001-preview-2x.bin")));
