@@ -135,9 +135,10 @@ public static class SceneBuilder
         t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
          .Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField)));
 
-    /// Fills the component's serialized reference fields as the scene would.
+    /// The types being filled: a field of one of them (a cycle) stays empty.
     static readonly Stack<Type> filling = new Stack<Type>();
 
+    /// Fills the component's serialized reference fields as the scene would.
     static void Fill(Component c)
     {
         Type type = c.GetType();
