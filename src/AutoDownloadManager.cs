@@ -1,77 +1,34 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
-using UnityEngine.Networking;
 
 /// <summary>
-/// Downloads every puzzle picture of the packs it is given into the cache, one picture at a time
-/// and one pack after another, so that they play without the internet. Pictures already cached
-/// are skipped; a main picture of the wrong size is not kept.
+/// Downloads every puzzle picture of a pack into the cache, so that they play without the
+/// internet. Each picture goes through PackDownloadManager as a download-only request, which skips
+/// cached pictures, checks the size of a main picture and retries; onCompleted runs when every
+/// picture of the pack is done or has failed.
 /// </summary>
 public class AutoDownloadManager : MonoBehaviour
 {
-    private Queue<IEnumerator> jobs = new Queue<IEnumerator>();
-    private bool isRunning = false;
-
     public void DownloadAllItems(PackDataGroup group, bool includePreviews, Action onCompleted)
     {
-        jobs.Enqueue(ThreadDownloadGroup(group, includePreviews, onCompleted));
-        if (!isRunning)
+        int left = 1;
+        Action done = () =>
         {
-            isRunning = true;
-            StartCoroutine(ThreadRunJobs());
-        }
-    }
-
-    private IEnumerator ThreadRunJobs()
-    {
-        while (jobs.Count > 0)
-        {
-            yield return jobs.Dequeue();
-        }
-        isRunning = false;
-    }
-
-    private IEnumerator ThreadDownloadGroup(PackDataGroup group, bool includePreviews, Action onCompleted)
-    {
-        foreach (PackDataBase item in group.ListChildren.ToArray())
-        {
-            yield return ThreadDownloadItem(item.GetDownloadUrl(false, false), true);
-            if (includePreviews)
+            left--;
+            if (left == 0 && onCompleted != null)
             {
-                yield return ThreadDownloadItem(item.GetDownloadUrl(true, false), false);
+                onCompleted();
+            }
+        };
+        foreach (PackDataBase item in group.ListChildren)
+        {
+            for (int i = 0; i < (includePreviews ? 2 : 1); i++)
+            {
+                bool isPreview = (i == 1);
+                left++;
+                Globals.packDownloadManager.DownloadItem(item.GetDownloadUrl(isPreview, false), item, null, isPreview, false, false, true, false, pdb => done(), done, null, null, false);
             }
         }
-        if (onCompleted != null)
-        {
-            onCompleted();
-        }
-    }
-
-    private IEnumerator ThreadDownloadItem(string url, bool isMain)
-    {
-        string cachedPath = PackDownloadManager.GetCachedPath(url);
-        if (string.IsNullOrEmpty(url) || PackDownloadManager.IsCached(cachedPath) || Application.internetReachability == NetworkReachability.NotReachable)
-        {
-            yield break;
-        }
-        using (UnityWebRequest www = UnityWebRequestTexture.GetTexture(Globals.GetHttpsUrl(url)))
-        {
-            yield return www.SendWebRequest();
-            Texture2D t = string.IsNullOrEmpty(www.error) ? DownloadHandlerTexture.GetContent(www) : null;
-            if (t != null && (!isMain || PackDownloadManager.CheckMainTextureSize(t)))
-            {
-                try
-                {
-                    Directory.CreateDirectory(Path.GetDirectoryName(cachedPath));
-                    File.WriteAllBytes(cachedPath, www.downloadHandler.data);
-                }
-                catch (Exception)
-                {
-                }
-            }
-        }
+        done();
     }
 }
