@@ -45,14 +45,6 @@ public class LoadingGameBehaviour : NorvitiaPanel
             return;
         }
 
-        // The bundled tutorial picture is found through the tutorial group's folder.
-        if (item == packs.TutorialPackDataItem && item.Parent == null)
-        {
-            item.Parent = packs.TutorialPackDataGroup;
-            item.ParentFolder = packs.TutorialPackDataGroup.ID;
-            packs.DownloadTextureMain();
-        }
-
         if (packs.isLoadingGame && puzzle.TexturePuzzle != null)
         {
             // The picture came while the puzzle's options were showing.
