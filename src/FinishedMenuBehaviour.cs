@@ -85,17 +85,12 @@ public class FinishedMenuBehaviour : NorvitiaPanel
             }
         }
 
-        // Tutorial overrides the choice above and resets the next puzzle to size 5 without
-        // rotation, so the player's first real puzzle starts easy.
+        // Tutorial overrides the choice above.
         if ( isTutorialPuzzle )
         {
             GoButtonSavePuzzleDesktop.SetActive( false );
             GoButtonSavePuzzle.SetActive( false );
             GoButtonSharePuzzle.SetActive( false );
-
-            Globals.options.LastUsedPuzzleSize = 5;
-            Globals.options.LastUsedRotation = false;
-            SceneMain.Instance.ThePacksBehaviour.SetPuzzleOptions();
         }
     }
 
@@ -242,6 +237,15 @@ public class FinishedMenuBehaviour : NorvitiaPanel
         GoRecommended.SetActive( false );
 
         isTutorialPuzzle = setIsTutorialPuzzle;
+
+        // The bar's first showing after the tutorial resets the next puzzle to size 5 without
+        // rotation, so the player's first real puzzle starts easy.
+        if ( isTutorialPuzzle )
+        {
+            Globals.options.LastUsedPuzzleSize = 5;
+            Globals.options.LastUsedRotation = false;
+            SceneMain.Instance.ThePacksBehaviour.SetPuzzleOptions();
+        }
 
         if ( Globals.options.ShowTime )
         {

@@ -36,6 +36,11 @@ public class LoadingGameBehaviour : NorvitiaPanel
         // Started from the start screen (the tutorial, or the puzzle resumed at launch) there is no
         // menu behind, so the loading background covers the screen.
         SceneMain.Instance.SpriteLoadingBackground.gameObject.SetActive(isFromStartup);
+        if (!isFromStartup)
+        {
+            // The back bar goes back to the puzzle's options while the picture downloads.
+            SceneMain.Instance.OnPanelBarBackClicked = packs.CancelDownloadTextureMain;
+        }
         UpdateDownloadStatus(0f);
 
         if (item == null)
@@ -45,7 +50,9 @@ public class LoadingGameBehaviour : NorvitiaPanel
             return;
         }
 
-        if (packs.isLoadingGame && puzzle.TexturePuzzle != null)
+        // A picture that came for another puzzle's options is not this one's: its own is waited for.
+        packs.isLoadingGame = packs.isLoadingGame && puzzle.TexturePuzzle != null && puzzle.TexturePuzzle.name == item.ID;
+        if (packs.isLoadingGame)
         {
             // The picture came while the puzzle's options were showing.
             DownloadFinished();

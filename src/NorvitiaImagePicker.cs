@@ -84,7 +84,7 @@ public class NorvitiaImagePicker : MonoBehaviour
     public void SavePuzzle()
     {
         Puzzle puzzle = SceneMain.Instance.ThePuzzle;
-        if (puzzle.TexturePuzzle == null)
+        if (puzzle.TextureBoard == null)
         {
             return;
         }
@@ -92,7 +92,7 @@ public class NorvitiaImagePicker : MonoBehaviour
         Directory.CreateDirectory(folder);
         string name = (puzzle.CurrentPackDataItem != null) ? puzzle.CurrentPackDataItem.ID : "puzzle";
         string path = folder + "/" + name + ".jpg";
-        File.WriteAllBytes(path, puzzle.TexturePuzzle.EncodeToJPG(90));
+        File.WriteAllBytes(path, puzzle.TextureBoard.EncodeToJPG(90));
         SceneMain.Instance.ThePopupMessageBehaviour.Show(Globals.textManager.GetText("SAVE PICTURE", "") + ": " + path, "star-list-on", false, false, null, 3f);
     }
 

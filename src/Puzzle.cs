@@ -34,6 +34,10 @@ public class Puzzle : MonoBehaviour
     public PuzzlePiece[,] ArrayPieces;
     public Transform TransformPieces;
     public Texture2D TexturePuzzle;
+    /// <summary>
+    /// The picture the board was cut from; TexturePuzzle takes each picture downloaded for a puzzle's options.
+    /// </summary>
+    public Texture2D TextureBoard;
     public float MaxZoomOut = 1f;
     public List<RotationItem> ListRotation = new List<RotationItem>();
     public bool rotationEnabled = false;
@@ -94,6 +98,7 @@ public class Puzzle : MonoBehaviour
         isGenerating = true;
         ClearPuzzle();
         boardItem = CurrentPackDataItem;
+        TextureBoard = TexturePuzzle;
 
         PacksBehaviour packs = SceneMain.Instance.ThePacksBehaviour;
         string id = (CurrentPackDataItem != null) ? CurrentPackDataItem.ID : "";
@@ -299,6 +304,11 @@ public class Puzzle : MonoBehaviour
         ListRotation.Clear();
         PuzzleState = PUZZLE_STATE.NONE;
         scatteringPieces = savePending = showEdges = showFullPreview = showPreviewWindow = isPaused = isLockedBoard = false;
+        PuzzleMenuBehaviour menu = SceneMain.Instance.ThePuzzleMenuBehaviour;
+        foreach (tk2dBaseSprite sprite in new tk2dBaseSprite[] { menu.SpriteButtonShowEdges, menu.SpriteButtonFullPreview, menu.SpriteButtonWindowPreview, menu.SpriteButtonPause, menu.SpriteButtonLock })
+        {
+            SetMenuButtonColor(sprite, false);
+        }
         topOrder = 0;
         SpritePreview.gameObject.SetActive(false);
         SpriteFullPreview.gameObject.SetActive(false);
@@ -339,6 +349,11 @@ public class Puzzle : MonoBehaviour
         {
             SceneMain.Instance.TheTutorial.TutorialPlayMessage = true;
             SceneMain.Instance.TheTutorial.StartTutorialPlayMessage();
+        }
+        else if (flag)
+        {
+            // A tutorial left before its end is closed by the next board.
+            SceneMain.Instance.TheTutorial.CloseTutorial();
         }
         UpdateMenuButtons();
         SetPuzzlePreviewState(false);
@@ -489,8 +504,8 @@ public class Puzzle : MonoBehaviour
     /// </summary>
     private Rect GetBoardRect()
     {
-        Vector3 min = TransformPieces.TransformPoint(new Vector3(-TexturePuzzle.width / 2f, -TexturePuzzle.height / 2f, 0f));
-        Vector3 max = TransformPieces.TransformPoint(new Vector3(TexturePuzzle.width / 2f, TexturePuzzle.height / 2f, 0f));
+        Vector3 min = TransformPieces.TransformPoint(new Vector3(-TextureBoard.width / 2f, -TextureBoard.height / 2f, 0f));
+        Vector3 max = TransformPieces.TransformPoint(new Vector3(TextureBoard.width / 2f, TextureBoard.height / 2f, 0f));
         return new Rect(min.x, min.y, max.x - min.x, max.y - min.y);
     }
 
@@ -637,7 +652,7 @@ public class Puzzle : MonoBehaviour
             Vector3 local = piece.trans.InverseTransformPoint(world);
             Vector3 size = piece.SpritePiece.CurrentSprite.boundsData[1];
             if (local.x < 0f || local.x > size.x || local.y > 0f || local.y < -size.y) continue;
-            Vector3 cell = new Vector3(piece.ArrayX * cellWidth - TexturePuzzle.width / 2f, TexturePuzzle.height / 2f - piece.ArrayY * cellHeight, 0f) - piece.OriginalPosition;
+            Vector3 cell = new Vector3(piece.ArrayX * cellWidth - TextureBoard.width / 2f, TextureBoard.height / 2f - piece.ArrayY * cellHeight, 0f) - piece.OriginalPosition;
             bool inCell = local.x >= cell.x && local.x <= cell.x + cellWidth && local.y <= cell.y && local.y >= cell.y - cellHeight;
             if (found == null || (inCell && !foundInCell) || (inCell == foundInCell && piece.trans.localPosition.z < found.trans.localPosition.z))
             {

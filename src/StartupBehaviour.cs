@@ -79,7 +79,7 @@ public class StartupBehaviour : NorvitiaPanel
 		PacksBehaviour packs = SceneMain.Instance.ThePacksBehaviour;
 		packs.TutorialPackDataItem.Parent = packs.TutorialPackDataGroup;
 		packs.TutorialPackDataItem.ParentFolder = packs.TutorialPackDataGroup.ID;
-		packs.CurrentPackDataGroup = packs.TutorialPackDataGroup;
+		packs.CurrentPackDataGroup = null;
 		packs.CurrentPackDataItem = packs.TutorialPackDataItem;
 
 		Globals.options.LastUsedPuzzleSize = TUTORIAL_PUZZLE_SIZE;

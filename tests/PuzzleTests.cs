@@ -172,6 +172,10 @@ public class PuzzleTests
         Do("press PuzzleMenuBehaviour.ButtonLock");
         Drag(Middle(piece), Vector3.zero);
         Assert.NotEqual(at, piece.transform.localPosition);
+        // the next board starts with every tool off, and its button shows it
+        Choose("sample", 3);
+        Play(2);
+        Assert.Equal(PuzzleMenuBehaviour.COLOR_NOTACTIVE, S.ThePuzzleMenuBehaviour.SpriteButtonFullPreview.color);
     }
 
     [Fact]
@@ -230,6 +234,29 @@ public class PuzzleTests
     }
 
     [Fact]
+    public void TheFinishedBarSavesAndFollowsTheBoardsOwnPicture()
+    {
+        // sample-002's picture is red in the cache; the others come grey from the asset host
+        var red = new MemoryStream();
+        new StbImageWriteSharp.ImageWriter().WriteJpg(Enumerable.Range(0, 1200 * 1200 * 3).Select(i => (byte)(i % 3 == 0 ? 255 : 0)).ToArray(), 1200, 1200, StbImageWriteSharp.ColorComponents.RedGreenBlue, red, 90);
+        string data = Run.Online(d => { Directory.CreateDirectory(d + "/puzzles/sample"); File.WriteAllBytes(d + "/puzzles/sample/sample-002-2x.bin", red.ToArray()); });
+        Choose("sample", 16);
+        Play(2);
+        Choose("sample", 1); // another puzzle's options, then back to the board
+        Until(() => Board.TexturePuzzle.name == "sample-002");
+        for (int i = 0; i < 5 && S.CurrentMainPanel != null; i++) Do("key Escape");
+        Solve();
+        Assert.Equal(State.FINISHED, Board.PuzzleState);
+        Do("press FinishedMenuBehaviour.ButtonSave");
+        Texture2D saved = new Texture2D(1, 1);
+        saved.LoadImage(File.ReadAllBytes(data + "/Pictures/sample-017.jpg"));
+        Assert.True(saved.GetPixel(600, 600).g > 0.4f);
+        Do("press FinishedMenuBehaviour.ButtonNext");
+        Loaded();
+        Assert.Equal("sample-018", Board.CollectionPieces.materials[0].mainTexture.name); // the picture the pieces are cut from
+    }
+
+    [Fact]
     public void TheTutorialPuzzleFromTheStartScreen()
     {
         Start();
@@ -243,5 +270,38 @@ public class PuzzleTests
         Assert.True(S.TheFinishedMenuBehaviour.isTutorialPuzzle);
         Assert.Equal((5, ""), (Globals.options.LastUsedPuzzleSize, Globals.options.InProgress));
         Until(() => !S.TheTutorial.IsActive);
+        // the size chosen next is the size played
+        Do("press FinishedMenuBehaviour.ButtonPuzzles");
+        Choose("sample", 0);
+        Play(3);
+        Assert.Equal(3, Board.puzzleWidth);
+    }
+
+    [Fact]
+    public void ATutorialLeftEarlyIsClosedByTheNextBoard()
+    {
+        Start();
+        Do("press StartupBehaviour.ButtonPlay");
+        Loaded();
+        Do("key Escape");
+        Choose("sample", 0);
+        Play(2);
+        Assert.False(S.TheTutorial.IsActive);
+        Do("key Space");
+        Assert.True(Showing(S.ThePuzzleMenuBehaviour));
+    }
+
+    [Fact]
+    public void TheBackBarLeavesTheLoadingPanelForThePuzzlesOptions()
+    {
+        Start();
+        Do("press SceneMain.ButtonMenu");
+        Do("press GameMenuBehaviour.ButtonOptions");
+        Do("press OptionsBehaviour.ButtonDownloadPuzzles"); // a long queue of downloads
+        Choose("sample", 3);
+        Do("press PacksBehaviour.ButtonPlay");
+        Assert.True(Showing(S.TheLoadingGameBehaviour));
+        Do("press SceneMain.ButtonPanelBarBack");
+        Assert.True(Showing(Packs) && Packs.GoGameOptions.activeSelf && !Showing(S.TheLoadingGameBehaviour));
     }
 }
