@@ -26,8 +26,9 @@ public class NorvitiaImagePicker : MonoBehaviour
     }
 
     /// <summary>
-    /// The system picker hands the chosen file; its centre square becomes a new photo. IDs are a
-    /// time stamp, so the newest photo comes first in the list.
+    /// The system picker hands the chosen file; its centre square becomes a new photo. IDs are
+    /// "custom-" (the mark of a photo's puzzle in progress and goals) and a time stamp, so the
+    /// newest photo comes first in the list.
     /// </summary>
     public void SelectImageAlbum()
     {
@@ -44,7 +45,7 @@ public class NorvitiaImagePicker : MonoBehaviour
         }
         int side = Mathf.Min(picture.width, picture.height);
         Texture2D main = Scale(picture, (picture.width - side) / 2, (picture.height - side) / 2, side, MAIN_SIZE * 2);
-        WritePhoto("photo" + System.DateTime.Now.ToString("yyyyMMddHHmmssfff"), main);
+        WritePhoto("custom-" + System.DateTime.Now.ToString("yyyyMMddHHmmssfff"), main);
 
         PacksBehaviour packs = SceneMain.Instance.ThePacksBehaviour;
         packs.UpdateCustomPhotoGroup();

@@ -33,6 +33,7 @@ public class StartupBehaviour : NorvitiaPanel
 	public void Setup()
 	{
 		SetLabel(LabelButtonPlay, Globals.textManager.GetText("PLAY PUZZLE", ""));
+		SetLabel(LabelTutorialMessage, Globals.textManager.GetText("TUTORIAL START", ""));
 
 		LabelTutorialMessage.gameObject.SetActive(SceneMain.Instance.TheTutorial.TutorialTouchMessage);
 	}

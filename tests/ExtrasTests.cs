@@ -11,6 +11,7 @@ public class ExtrasTests
 {
     static string data;
     static PacksBehaviour Packs => SceneMain.Instance.ThePacksBehaviour;
+    static Puzzle Board => SceneMain.Instance.ThePuzzle;
 
     static void Start() => data = Run.Online();
 
@@ -68,6 +69,32 @@ public class ExtrasTests
         Do("press MessageBoxBehaviour.Button1");
         Assert.Empty(Directory.GetFiles(Path.Combine(data, "puzzles/custom")));
         Assert.Empty(Packs.CustomPhotoPackDataGroup.ListChildren);
+    }
+
+    [Fact]
+    public void APhotoPuzzleLeftUnfinishedIsInProgressResumedAndGivesItsGoal()
+    {
+        Start();
+        string file = Path.Combine(data, "photo.jpg");
+        File.WriteAllBytes(file, new Texture2D(300, 300).EncodeToJPG(90));
+        Do("press GameMenuBehaviour.ButtonPuzzles");
+        Tile("custom").UiItem.SimulateClick();
+        Do("pick " + file);
+        Tile("customadd").UiItem.SimulateClick();
+        Globals.options.KulKar = true; // premium comes only from a purchase or a code
+        Packs.CustomPhotoPackDataGroup.ListChildren[0].ThePackBase.UiItem.SimulateClick();
+        while (Packs.GetPuzzleSize() > 2) Do("press PacksBehaviour.ButtonPiecesMinus");
+        Do("press PacksBehaviour.ButtonPlay");
+        Until(() => Board.PuzzleState == Puzzle.PUZZLE_STATE.PLAYING);
+        string id = Board.CurrentPackDataItem.ID;
+        Do("press SceneMain.ButtonMenu");
+        Packs.ShowList(Packs.ProgressPackDataGroup);
+        Assert.Equal(id, Packs.ProgressPackDataGroup.ListChildren.Single().ID);
+        Run.Restart();
+        Until(() => Board.PuzzleState == Puzzle.PUZZLE_STATE.PLAYING && !SceneMain.Instance.TheLoadingGameBehaviour.IsActive && !Board.scatteringPieces);
+        Assert.Equal(id, Board.CurrentPackDataItem.ID);
+        PuzzleTests.Solve();
+        Assert.True(Globals.goalManager.GoalCustomPhoto.Obtained);
     }
 
     [Fact]

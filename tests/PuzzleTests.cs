@@ -59,7 +59,7 @@ public class PuzzleTests
         Drag(Middle(p), Board.TransformPieces.TransformPoint(p.OriginalPosition + p.SpritePiece.CurrentSprite.boundsData[0]));
     }
 
-    static void Solve()
+    internal static void Solve()
     {
         foreach (PuzzlePiece p in Board.ArrayPieces) if (!p.IsLocked) Place(p);
         Until(() => Board.TweenFinishedFade == null);
