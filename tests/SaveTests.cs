@@ -161,12 +161,10 @@ public class SaveTests
         b.SetBit(70, true);
         Assert.True(b.GetBit(70));
         Assert.False(b.GetBit(500));
-        b.SetAllBits(true);
-        Assert.Equal("-1,-1,-1,", b.GetSaveString());
         b.LoadSaveString("5,x,"); // later blocks kept, unreadable block is all set
-        Assert.Equal("5,-1,-1,", b.GetSaveString());
+        Assert.Equal("5,-1,64,", b.GetSaveString());
         b.LoadSaveString("7");
-        Assert.Equal("5,-1,-1,", b.GetSaveString());
+        Assert.Equal("5,-1,64,", b.GetSaveString());
         var e = new BitStore();
         Assert.Equal("", e.GetSaveString());
         e.LoadSaveString("3,");

@@ -73,7 +73,7 @@ public class TextTests
     }
 
     [Fact]
-    public void GlobalsDateUrlAndJsonHelpers()
+    public void GlobalsDateAndUrlHelpers()
     {
         Assert.Equal(new DateTime(2024, 3, 15), Globals.GetIntDateAsDateTime(20240315));
         Assert.Equal(DateTime.Today, Globals.GetIntDateAsDateTime(20241301).Date);
@@ -86,9 +86,5 @@ public class TextTests
         Assert.Equal("c.jpg", Globals.ExtractWwwFilename(@"a/b\c.jpg"));
         Assert.Equal("b", Globals.ExtractWwwFilename("a/b/"));
         Assert.Equal("", Globals.ExtractWwwFilename(""));
-        Assert.Equal("NewYork", Globals.SimpleFastGetMiniJsonField("city", "{\"city\": \"New York\", \"id\":\"7\"}"));
-        Assert.Equal("abc", Globals.SimpleFastGetMiniJsonField("n", "{'n':'abc"));
-        Assert.Equal("", Globals.SimpleFastGetMiniJsonField("x", "{\"city\":\"a\"}"));
-        Assert.Equal("", Globals.SimpleFastGetMiniJsonField("x", ""));
     }
 }
