@@ -5,7 +5,7 @@ using UnityEngine;
 /// not rebuilt): sign-in and the account's copy of the save. It stands on an active object of
 /// SceneMain's scene and registers itself in Globals on Awake. Sign-in is that server's: its
 /// stand-in here refuses, so hasAccount stays false and the message box says so. The account's
-/// copy of the save is NorvitiaSave's NorvitiaAccounts save type.
+/// save is not rebuilt (see NorvitiaSave).
 /// </summary>
 public class NorvitiaAccountsBehavior : NorvitiaPanel
 {

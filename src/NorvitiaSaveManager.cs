@@ -6,8 +6,8 @@ using UnityEngine;
 public class NorvitiaSaveManager
 {
     /// <summary>
-    /// Reads the options, goals and packs from saveType (merged with the local save, see
-    /// NorvitiaSave), then the feed's options, which are always local.
+    /// Reads the options, goals and packs (every saveType gives the local save, see NorvitiaSave),
+    /// then the feed's options.
     /// </summary>
     public void Load(NorvitiaSave.SaveType saveType)
     {
@@ -28,9 +28,7 @@ public class NorvitiaSaveManager
 
     /// <summary>
     /// saveLocal writes the options, goals and packs to the local save and flushes it to disk.
-    /// saveCloud then sends what changed to the cloud and account copies: the callers ask for it
-    /// when the player changed settings or reset the puzzles, so those changes are not merged back
-    /// from an older copy; routine saves (pause, quit, menus, purchases) stay local.
+    /// saveCloud calls NorvitiaSave.Upload, which sends nothing (the cloud save is not rebuilt).
     /// </summary>
     public void Save(bool saveCloud, bool saveLocal)
     {
