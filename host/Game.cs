@@ -69,7 +69,7 @@ public static class Game
             switch (w[0])
             {
                 case "press": Press(rest); break;
-                case "tap" when w.Length == 3: FingerGestures.SimulateTap(ToScreen(F(w[1]), F(w[2]))); break;
+                case "tap" when w.Length == 3 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out _) && float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out _): FingerGestures.SimulateTap(ToScreen(F(w[1]), F(w[2]))); break;
                 case "tap": Tap(rest); break;
                 case "drag": FingerGestures.SimulateDrag(ToScreen(F(w[1]), F(w[2])), ToScreen(F(w[3]), F(w[4])), 10); break;
                 case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
