@@ -71,6 +71,15 @@ public static class SceneBuilder
         ["PacksBehaviour.SpriteStars"] = 3,
     };
 
+    /// The checkboxes' messages to their panel, by "Type.field".
+    static readonly Dictionary<string, string> ToggleMessages = new Dictionary<string, string>
+    {
+        ["OptionsBehaviour.ToggleFullscreen"] = "CheckedFullscreen",
+        ["OptionsBehaviour.ToggleLargePuzzleArea"] = "CheckedPuzzleArea",
+        ["OptionsBehaviour.TogglePieceShadow"] = "OnTogglePieceShadow",
+        ["PacksBehaviour.ToggleRotate"] = "OnToggleRotation",
+    };
+
     /// The options' bundled backgrounds and the piece-set rows (the scene's data).
     static readonly string[] Backgrounds = { "ScBackground-01", "ScBackground-02", "ScBackground-03" };
     /// The options' backgrounds that are downloaded from the asset host (stubs/cdn) when chosen.
@@ -202,7 +211,12 @@ public static class SceneBuilder
         if (t == typeof(tk2dBaseSprite)) t = typeof(tk2dSprite);
         if (t.IsAbstract || filling.Contains(t)) return null;
         Component made = Make(owner.transform, name, t);
-        if (made is tk2dUIToggleControl) made.gameObject.AddComponent<tk2dUIItem>();
+        if (made is tk2dUIToggleControl toggle)
+        {
+            made.gameObject.AddComponent<tk2dUIItem>();
+            toggle.sendMessageTarget = owner.gameObject;
+            ToggleMessages.TryGetValue(owner.GetType().Name + "." + name, out toggle.SendMessageOnToggleMethodName);
+        }
         if (made is tk2dUIScrollableArea area)
             area.contentContainer = Make(area.transform, "Content", typeof(Transform)).gameObject;
         if (t.Assembly == typeof(SceneMain).Assembly) Fill(made);

@@ -43,7 +43,7 @@ public class PuzzleTests
     static void Play(int size, bool rotation = false)
     {
         while (Packs.GetPuzzleSize() > size) Do("press PacksBehaviour.ButtonPiecesMinus");
-        if (Packs.ToggleRotate.IsOn != rotation) { Packs.ToggleRotate.IsOn = rotation; Do("press PacksBehaviour.OnToggleRotation"); }
+        if (Packs.ToggleRotate.IsOn != rotation) Do("tap ToggleRotate");
         Do("press PacksBehaviour.ButtonPlay");
         Loaded();
     }

@@ -42,7 +42,9 @@ public class StartTests
         var log = new List<string>();
         Application.logMessageReceived += (m, s, t) => log.Add(m);
         bool showTime = Globals.options.ShowTime;
-        Run.Do("press SceneMain.ButtonMenu", "press GameMenuBehaviour.ButtonOptions", "set ScollBarMusic 0.3", "set ScollBarSound 0.02", "tap ToggleTime",
+        Run.Do("press SceneMain.ButtonMenu", "press GameMenuBehaviour.ButtonOptions", "tap ToggleLargePuzzleArea");
+        Assert.Contains("Start a new puzzle to see puzzle area size changes.", Game.Show());
+        Run.Do("press MessageBoxBehaviour.Button1", "set ScollBarMusic 0.3", "set ScollBarSound 0.02", "tap ToggleTime",
                "tap PieceSet2", "tap ScBackground-02", "press SceneMain.ButtonMenu", "press GameMenuBehaviour.ButtonOptions", "press OptionsBehaviour.ButtonLanguage");
         Assert.Contains("[MessageBoxBehaviour]", Game.Show());
         Run.Do("press MessageBoxBehaviour.Button1", "press OptionsBehaviour.ButtonPrivacyPolicy", "key Escape");
