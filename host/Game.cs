@@ -8,7 +8,8 @@
 //   set NAME VALUE      a scrollbar (by its object's name) dragged to VALUE (0 to 1)
 //   resize W H          the window's new size
 //   wait N              N seconds of frames
-//   show                the panels now showing and the texts of their active labels; on a puzzle, its pieces
+//   show                the panels, popup message and stars count now showing and the texts of their active labels;
+//                       on a puzzle, its pieces
 //   quit
 using System;
 using System.Collections;
@@ -126,10 +127,11 @@ public static class Game
     public static string Show()
     {
         var sb = new StringBuilder();
-        foreach (NorvitiaPanel p in UnityEngine.Object.FindObjectsOfType<NorvitiaPanel>())
+        IEnumerable<NorvitiaMonoBehaviour> panels = UnityEngine.Object.FindObjectsOfType<NorvitiaPanel>().Where(p => p.IsActive);
+        foreach (NorvitiaMonoBehaviour p in panels.Concat(UnityEngine.Object.FindObjectsOfType<PopupMessageBehaviour>()).Concat(UnityEngine.Object.FindObjectsOfType<StarsBehaviour>()))
         {
-            Transform t = p.GetPanelTransform();
-            if (!p.IsActive || t == null || !t.gameObject.activeInHierarchy) continue;
+            Transform t = p is NorvitiaPanel panel ? panel.GetPanelTransform() : p.transform;
+            if (t == null || !t.gameObject.activeInHierarchy) continue;
             sb.Append('[').Append(p.GetType().Name).Append("]\n");
             foreach (tk2dTextMesh label in t.GetComponentsInChildren<tk2dTextMesh>())
                 if (!string.IsNullOrEmpty(label.text)) sb.Append("  ").Append(label.name).Append(": ").Append(label.text.Replace("\n", " / ")).Append('\n');

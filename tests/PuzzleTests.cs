@@ -131,7 +131,7 @@ public class PuzzleTests
         Assert.Equal(100, NorvitiaSave.GetInt("s.p.sample-002", -1));
         Assert.Equal("", Globals.options.InProgress);
         Assert.Equal(1, Globals.goalManager.NumCompletedPuzzles4x4);
-        Until(() => S.ThePopupMessageBehaviour.LabelMessage.text == "Goal completed: Complete a puzzle with 16 pieces.");
+        Until(() => Game.Show().Contains("LabelMessage: Goal completed: Complete a puzzle with 16 pieces."));
         Until(() => S.ThePopupMessageBehaviour.ListQueuedMessages.Count == 0);
         Assert.Equal(1 + Globals.goalManager.ListGoals.Where(g => g.Obtained).Sum(g => g.StarReward), Globals.options.StarsCount);
         Assert.False(corner.gameObject.activeSelf);
