@@ -54,6 +54,15 @@ public static class SceneBuilder
         ["SceneMain.TransformPanelNorvitiaAdInterstitial"] = "TheNorvitiaAdInterstitial",
     };
 
+    /// Objects the code shows and hides, by "Type.field", and the fields built inside them.
+    static readonly Dictionary<string, string> Inside = new Dictionary<string, string>
+    {
+        ["PackGroup.GoBanner"] = "LabelBanner SpriteBanner",
+        ["PackItem.TextProgress"] = "TextProgressShadow",
+        ["PackGroupHeader.GoButtonBuy"] = "LabelButtonBuy",
+        ["PacksBehaviour.GoGameOptions"] = "LabelNumPieces LabelSize LabelMessage LabelButtonPlay LabelDescription LabelPremiumPuzzle Label2ndStar Label3rdStar ToggleRotate",
+    };
+
     /// Fields the scene leaves empty (the code sets them while it runs).
     static readonly HashSet<string> Empty = new HashSet<string>
     {
@@ -154,6 +163,9 @@ public static class SceneBuilder
         filling.Push(type);
         try { FillFields(c, type); }
         finally { filling.Pop(); }
+        foreach (var inside in Inside.Where(i => i.Key.StartsWith(type.Name + ".")))
+            foreach (string part in inside.Value.Split(' '))
+                Get(c, part).transform.SetParent(Get(c, inside.Key.Substring(type.Name.Length + 1)).transform, false);
         if (c is OptionsBehaviour ob) FillOptions(ob);
     }
 

@@ -129,6 +129,7 @@ public class PacksTests
         Assert.DoesNotContain("desert", Groups());
         Tile("manage").UiItem.SimulateClick();
         Tile("desert").UiItem.SimulateClick();
+        Assert.DoesNotContain("LabelBanner: Hidden", Game.Show());
         Do("press PacksBehaviour.ButtonBack");
         Assert.Contains("desert", Groups());
     }
