@@ -100,7 +100,7 @@ public class PuzzleTests
     [Fact]
     public void ADownloadFailureShowsItsMessage()
     {
-        Run.Fresh(); // no web host
+        Run.Fresh(); // no internet
         Choose("sample", 1);
         Until(() => Game.Show().Contains("The puzzle could not be downloaded."));
     }

@@ -18,11 +18,12 @@ static class Run
         return data;
     }
 
-    /// A first launch on an empty data folder, without the game's web hosts.
+    /// A first launch on an empty data folder, on a machine without internet (stubs/cdn not reached).
     public static void Fresh()
     {
         NewData();
-        Environment.SetEnvironmentVariable("JIGSAW_HOST_MAP", null);
+        Environment.SetEnvironmentVariable("JIGSAW_NETWORK", "none");
+        Environment.SetEnvironmentVariable("JIGSAW_HOST_MAP", "*=http://127.0.0.1:" + Port);
         Game.Start();
     }
 
@@ -32,6 +33,7 @@ static class Run
     {
         string data = NewData();
         before?.Invoke(data);
+        Environment.SetEnvironmentVariable("JIGSAW_NETWORK", null);
         Environment.SetEnvironmentVariable("JIGSAW_HOST_MAP", "*=http://127.0.0.1:" + Port);
         Game.Start();
         Until(() => SceneMain.Instance.TheMessageBoxBehaviour.IsActive);

@@ -1,6 +1,7 @@
 // Stands in for the network's name lookup behind UnityEngine.Networking.UnityWebRequest: the game's hosts are sent to
 // local servers named by the environment variable JIGSAW_HOST_MAP ("host1=http://127.0.0.1:PORT,host2=..." or
-// "*=http://127.0.0.1:PORT"). A host with no mapping, or a mapping to a non-local address, does not resolve.
+// "*=http://127.0.0.1:PORT"). A host with no mapping, or a mapping to a non-local address, does not resolve; with
+// JIGSAW_NETWORK=none (a machine without internet) no host resolves.
 using System;
 
 namespace UnityEngine.Networking
@@ -41,7 +42,7 @@ namespace UnityEngine.Networking
         private static string Lookup(string host)
         {
             string map = Environment.GetEnvironmentVariable(EnvironmentVariable);
-            if (string.IsNullOrEmpty(map))
+            if (string.IsNullOrEmpty(map) || Environment.GetEnvironmentVariable("JIGSAW_NETWORK") == "none")
             {
                 return null;
             }
