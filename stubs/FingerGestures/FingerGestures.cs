@@ -1,6 +1,6 @@
 // Stand-in for the FingerGestures library's manager: ScreenDPI, and the host's input entry points.
 // SimulateDrag plays a one-finger drag over frames (Started, Updated each step, Ended) to every enabled
-// DragRecognizer; SimulateTap hands a tap to every enabled TapRecognizer waiting for that many taps.
+// DragRecognizer; SimulateTap hands a tap to every enabled TapRecognizer.
 // Positions are screen pixels (Camera.WorldToScreenPoint turns world units into them).
 using System.Collections;
 using System.Collections.Generic;
@@ -11,11 +11,10 @@ public class FingerGestures : MonoBehaviour
 	public class Finger
 	{
 		public int Index;
-		public Vector2 Position;
 	}
 
-	/// Dots per inch of the screen, for physical sizes (96 when the screen does not say).
-	public static float ScreenDPI { get { return Screen.dpi > 0f ? Screen.dpi : 96f; } }
+	/// Dots per inch of the screen, for physical sizes: 96, as the screen does not say.
+	public static float ScreenDPI { get { return 96f; } }
 
 	private static FingerGestures instance;
 
@@ -40,25 +39,20 @@ public class FingerGestures : MonoBehaviour
 		return Instance.StartCoroutine(Instance.PlayDrag(fromScreen, toScreen, Mathf.Max(1, steps)));
 	}
 
-	/// Taps finger 0 at a screen point, taps times in a row; returns the number of recognizers reached.
-	public static int SimulateTap(Vector2 screen, int taps = 1)
+	/// Taps finger 0 at a screen point.
+	public static void SimulateTap(Vector2 screen)
 	{
-		int reached = 0;
 		foreach (TapRecognizer r in Recognizers<TapRecognizer>())
 		{
-			if (r.RequiredTaps != taps) continue;
-			var gesture = new TapGesture { Taps = taps, StartPosition = screen, Position = screen, State = GestureRecognitionState.Ended };
-			gesture.Fingers.Add(new Finger { Index = 0, Position = screen });
+			var gesture = new TapGesture { StartPosition = screen, Position = screen, State = GestureRecognitionState.Ended };
+			gesture.Fingers.Add(new Finger { Index = 0 });
 			r.Send(gesture);
-			reached++;
 		}
-		return reached;
 	}
 
 	private IEnumerator PlayDrag(Vector2 from, Vector2 to, int steps)
 	{
-		float startTime = Time.time;
-		var finger = new Finger { Index = 0, Position = from };
+		var finger = new Finger { Index = 0 };
 		var drags = new Dictionary<DragRecognizer, DragGesture>();
 		foreach (DragRecognizer r in Recognizers<DragRecognizer>())
 		{
@@ -66,16 +60,16 @@ public class FingerGestures : MonoBehaviour
 			gesture.Fingers.Add(finger);
 			drags[r] = gesture;
 		}
-		Raise(drags, from, startTime);
+		Raise(drags, from);
 		for (int i = 1; i <= steps; i++)
 		{
 			yield return null;
 			SetState(drags, GestureRecognitionState.InProgress);
-			Raise(drags, from + (to - from) * ((float)i / steps), startTime);
+			Raise(drags, from + (to - from) * ((float)i / steps));
 		}
 		yield return null;
 		SetState(drags, GestureRecognitionState.Ended);
-		Raise(drags, to, startTime);
+		Raise(drags, to);
 	}
 
 	private static void SetState(Dictionary<DragRecognizer, DragGesture> drags, GestureRecognitionState state)
@@ -83,18 +77,13 @@ public class FingerGestures : MonoBehaviour
 		foreach (DragGesture g in drags.Values) g.State = state;
 	}
 
-	private static void Raise(Dictionary<DragRecognizer, DragGesture> drags, Vector2 position, float startTime)
+	private static void Raise(Dictionary<DragRecognizer, DragGesture> drags, Vector2 position)
 	{
 		foreach (KeyValuePair<DragRecognizer, DragGesture> pair in drags)
 		{
 			if (pair.Key == null || !pair.Key.isActiveAndEnabled) continue;
-			DragGesture g = pair.Value;
-			g.DeltaMove = position - g.Position;
-			g.TotalMove = position - g.StartPosition;
-			g.Position = position;
-			g.Fingers[0].Position = position;
-			g.ElapsedTime = Time.time - startTime;
-			pair.Key.Send(g);
+			pair.Value.Position = position;
+			pair.Key.Send(pair.Value);
 		}
 	}
 

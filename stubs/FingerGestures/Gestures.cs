@@ -14,8 +14,6 @@ public class Gesture
 	public Vector2 StartPosition;
 	public Vector2 Position;
 	public List<FingerGestures.Finger> Fingers = new List<FingerGestures.Finger>();
-	/// Seconds since the gesture started.
-	public float ElapsedTime;
 }
 
 /// A gesture that lasts over frames: Started, then Updated each frame, then Ended.
@@ -38,15 +36,10 @@ public class ContinuousGesture : Gesture
 
 public class DragGesture : ContinuousGesture
 {
-	/// Movement since the previous event.
-	public Vector2 DeltaMove;
-	/// Movement since StartPosition.
-	public Vector2 TotalMove;
 }
 
 public class TapGesture : Gesture
 {
-	public int Taps;
 }
 
 /// Two-finger pinch; the host has one finger, so none is ever raised.

@@ -1,15 +1,12 @@
 // Stand-in for the FingerGestures library's recognizers (DragRecognizer, TapRecognizer): components that,
-// while enabled, receive the gestures FingerGestures plays and send each to their GameObject (or
-// EventMessageTarget) by SendMessage, as "OnDrag" / "OnTap" unless EventMessageName says otherwise.
+// while enabled, receive the gestures FingerGestures plays and send each to their GameObject by SendMessage,
+// as "OnDrag" / "OnTap".
 using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class GestureRecognizer : MonoBehaviour
 {
 	internal static readonly List<GestureRecognizer> Enabled = new List<GestureRecognizer>();
-
-	public string EventMessageName = "";
-	public GameObject EventMessageTarget;
 
 	protected abstract string DefaultEventMessageName { get; }
 
@@ -18,9 +15,7 @@ public abstract class GestureRecognizer : MonoBehaviour
 
 	internal void Send(Gesture gesture)
 	{
-		GameObject target = EventMessageTarget != null ? EventMessageTarget : gameObject;
-		string method = string.IsNullOrEmpty(EventMessageName) ? DefaultEventMessageName : EventMessageName;
-		target.SendMessage(method, gesture, SendMessageOptions.DontRequireReceiver);
+		gameObject.SendMessage(DefaultEventMessageName, gesture, SendMessageOptions.DontRequireReceiver);
 	}
 }
 
@@ -31,8 +26,5 @@ public class DragRecognizer : GestureRecognizer
 
 public class TapRecognizer : GestureRecognizer
 {
-	/// Taps in a row this recognizer waits for (2 for a double tap sent as "OnDoubleTap").
-	public int RequiredTaps = 1;
-
 	protected override string DefaultEventMessageName { get { return "OnTap"; } }
 }

@@ -21,8 +21,6 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 	}
 
 
-	public void SetSprite(int newSpriteId) { spriteId = newSpriteId; }
-
 	public void SetSprite(tk2dSpriteCollectionData newCollection, int newSpriteId)
 	{
 		Collection = newCollection;

@@ -70,7 +70,6 @@ public class tk2dCamera : MonoBehaviour
 	{
 		Camera cam = GetComponent<Camera>();
 		if (cam == null) return;
-		cam.orthographic = true;
 		cam.orthographicSize = ScreenExtents.height / 2f;
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for 2D Toolkit's tk2dTextMesh and tk2dFontData: a label keeps its text, colour, scale, anchor
-// and wrap width so the host can print it (FormattedText is what the glyph buffer would show); no mesh is
-// built, and sizes are estimated from the font's line height.
+// and wrap width so the host can print it; no mesh is built, and sizes are estimated from a default line
+// height.
 using UnityEngine;
 
 // A text mesh draws through a MeshRenderer; callers read its bounds.
@@ -13,23 +13,12 @@ public class tk2dTextMesh : MonoBehaviour
 	public Color color = Color.white;
 	public Vector3 scale = Vector3.one;
 	public TextAnchor anchor = TextAnchor.LowerLeft;
-	public tk2dFontData font;
 	/// Wrap width in world units; 0 means no wrapping.
 	public int wordWrapWidth;
-
-	public string FormattedText
-	{
-		get
-		{
-			string t = text ?? "";
-			return t.Length > maxChars ? t.Substring(0, Mathf.Max(0, maxChars)) : t;
-		}
-	}
 
 	/// The maker's shorthand: sets the colour and commits.
 	public Color colorCommit
 	{
-		get { return color; }
 		set { color = value; Commit(); }
 	}
 
@@ -41,7 +30,7 @@ public class tk2dTextMesh : MonoBehaviour
 	/// Size of the string as it would be laid out: half a line height per glyph, wrapped at wordWrapWidth.
 	public Bounds GetEstimatedMeshBoundsForString(string str)
 	{
-		float lineHeight = font != null ? font.lineHeight : tk2dFontData.DefaultLineHeight;
+		float lineHeight = tk2dFontData.DefaultLineHeight;
 		float glyph = lineHeight * 0.5f;
 		float width = 0f;
 		int lines = 0;
@@ -63,7 +52,6 @@ public class tk2dTextMesh : MonoBehaviour
 
 public class tk2dFontData : MonoBehaviour
 {
-	public const float DefaultLineHeight = 32f;
 	/// Line height in world units.
-	public float lineHeight = DefaultLineHeight;
+	public const float DefaultLineHeight = 32f;
 }

@@ -1,7 +1,6 @@
 // Stand-in for 2D Toolkit's tk2dUIScrollableArea with the maker's additions (ActiveSwipeList, sorted
 // children, snapping): a scrolled list whose Value 0..1 moves contentContainer by Value * (ContentLength -
-// VisibleAreaLength) along its axis, kept in step with its scrollBar, raising OnScroll and the message.
-using System;
+// VisibleAreaLength) along its axis.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,10 +13,6 @@ public class tk2dUIScrollableArea : MonoBehaviour
 
 	public Axes scrollAxes = Axes.YAxis;
 	public GameObject contentContainer;
-	public tk2dUIScrollbar scrollBar;
-	public GameObject sendMessageTarget;
-	public string SendMessageOnScrollMethodName = "";
-	public event Action<tk2dUIScrollableArea> OnScroll;
 	/// Active children of contentContainer in scroll order, filled by SortChildrenList.
 	public List<Transform> SortedChildren = new List<Transform>();
 
@@ -33,40 +28,20 @@ public class tk2dUIScrollableArea : MonoBehaviour
 
 	public float VisibleAreaLength
 	{
-		get { return visibleAreaLength; }
 		set { visibleAreaLength = value; UpdateScrollbarPosition(); }
 	}
 
 	public float Value
 	{
-		get { return percent; }
-		set
-		{
-			percent = Mathf.Clamp01(value);
-			UpdateScrollbarPosition();
-			if (OnScroll != null) OnScroll(this);
-			if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnScrollMethodName))
-				sendMessageTarget.SendMessage(SendMessageOnScrollMethodName, this, SendMessageOptions.DontRequireReceiver);
-		}
-	}
-
-	private void OnEnable()
-	{
-		if (scrollBar != null) scrollBar.OnScroll += ScrollbarMoved;
+		set { percent = Mathf.Clamp01(value); UpdateScrollbarPosition(); }
 	}
 
 	private void OnDisable()
 	{
-		if (scrollBar != null) scrollBar.OnScroll -= ScrollbarMoved;
 		if (ActiveSwipeList == this) ActiveSwipeList = null;
 	}
 
-	private void ScrollbarMoved(tk2dUIScrollbar bar)
-	{
-		Value = bar.Value;
-	}
-
-	/// Puts the content where Value says and the scrollbar in step with it.
+	/// Puts the content where Value says.
 	public void UpdateScrollbarPosition()
 	{
 		if (contentContainer != null)
@@ -76,7 +51,6 @@ public class tk2dUIScrollableArea : MonoBehaviour
 			if (scrollAxes == Axes.YAxis) p.y = offset; else p.x = -offset;
 			contentContainer.transform.localPosition = p;
 		}
-		if (scrollBar != null) scrollBar.SetScrollPercentWithoutEvent(percent);
 	}
 
 	/// Ends a swipe on this list (there is no fling to stop here).

@@ -1,5 +1,5 @@
 // Stand-in for 2D Toolkit's tk2dUIScrollbar (also used as a slider): keeps its value 0..1 and raises
-// OnScroll, and the message to sendMessageTarget, whenever it is set.
+// OnScroll whenever it is set.
 using System;
 using UnityEngine;
 
@@ -12,8 +12,6 @@ public class tk2dUIScrollbar : MonoBehaviour
 	public float scrollBarLength;
 	/// The maker's fixed mouse-wheel step as a fraction of the content; kept (the host has no wheel).
 	public float WITHOUT_SCROLLBAR_FIXED_SCROLL_WHEEL_PERCENT = 0.1f;
-	public GameObject sendMessageTarget;
-	public string SendMessageOnScrollMethodName = "";
 	public event Action<tk2dUIScrollbar> OnScroll;
 
 	private float percent;
@@ -25,14 +23,6 @@ public class tk2dUIScrollbar : MonoBehaviour
 		{
 			percent = Mathf.Clamp01(value);
 			if (OnScroll != null) OnScroll(this);
-			if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnScrollMethodName))
-				sendMessageTarget.SendMessage(SendMessageOnScrollMethodName, this, SendMessageOptions.DontRequireReceiver);
 		}
-	}
-
-	/// Moves the bar to follow its scrollable area without raising events back.
-	public void SetScrollPercentWithoutEvent(float value)
-	{
-		percent = Mathf.Clamp01(value);
 	}
 }

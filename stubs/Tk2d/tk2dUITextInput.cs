@@ -1,17 +1,14 @@
-// Stand-in for 2D Toolkit's tk2dUITextInput: a one-line text field shown in inputLabel, focused by a tap on
-// selectionBtn or SetFocus(); one field holds the focus. There is no keyboard: the host types into the
+// Stand-in for 2D Toolkit's tk2dUITextInput: a one-line text field shown in inputLabel, focused by
+// SetFocus(); one field holds the focus. There is no keyboard: the host types into the
 // focused field with SimulateTyping ('\b' deletes, '\n' ends editing).
-using System;
 using UnityEngine;
 
 public class tk2dUITextInput : MonoBehaviour
 {
-	public tk2dUIItem selectionBtn;
 	public tk2dTextMesh inputLabel;
 	public GameObject cursor;
 	public int maxCharacterLength = 30;
 	public bool isSelected;
-	public event Action<tk2dUITextInput> OnTextChange;
 
 	[SerializeField] protected string text = "";
 
@@ -32,14 +29,8 @@ public class tk2dUITextInput : MonoBehaviour
 		}
 	}
 
-	private void OnEnable()
-	{
-		if (selectionBtn != null) selectionBtn.OnClick += SetFocus;
-	}
-
 	private void OnDisable()
 	{
-		if (selectionBtn != null) selectionBtn.OnClick -= SetFocus;
 		if (isSelected) SetFocus(false);
 	}
 
@@ -87,11 +78,7 @@ public class tk2dUITextInput : MonoBehaviour
 			else if (c == '\n' || c == '\r') { done = true; break; }
 			else if (t.Length < input.maxCharacterLength) t += c;
 		}
-		if (t != input.text)
-		{
-			input.Text = t;
-			if (input.OnTextChange != null) input.OnTextChange(input);
-		}
+		if (t != input.text) input.Text = t;
 		if (done) input.SetFocus(false);
 		return true;
 	}

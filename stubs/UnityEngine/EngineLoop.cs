@@ -19,37 +19,24 @@ namespace UnityEngine
 
     public class WaitForEndOfFrame : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal bool done;
         public virtual bool isDone => done;
-        public virtual float progress => isDone ? 1 : 0;
     }
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal readonly MonoBehaviour owner;
         internal readonly string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal IEnumerator Root;
         internal bool finished;
         private object waitingOn;
         private float waitUntil;
         private int yieldFrame;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(IEnumerator routine, string methodName)
         {
-            this.owner = owner;
             this.methodName = methodName;
-            Root = routine;
             stack.Push(routine);
         }
 
@@ -143,12 +130,12 @@ namespace UnityEngine
         {
             if (deferred != null) { deferred.Add(mb); return; }
             if (!mb.awoken) { mb.awoken = true; Call(mb, "Awake"); }
-            if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable");
+            if (!mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable");
         }
 
         internal static void Deactivate(MonoBehaviour mb, bool wasActive, bool destroying)
         {
-            if (wasActive && mb.awoken && mb.enabled) Call(mb, "OnDisable");
+            if (wasActive && mb.awoken) Call(mb, "OnDisable");
             if (wasActive || destroying)
             {
                 foreach (Coroutine c in mb.coroutines) c.finished = true;
@@ -178,7 +165,7 @@ namespace UnityEngine
             foreach (GameObject go in GameObject.all.ToArray())
                 if (go.activeInHierarchy)
                     foreach (Component c in go.components.ToArray())
-                        if (c is MonoBehaviour mb && mb.enabled && !mb.destroyed && mb.awoken && mb.gameObject.activeInHierarchy) yield return mb;
+                        if (c is MonoBehaviour mb && !mb.destroyed && mb.awoken && mb.gameObject.activeInHierarchy) yield return mb;
         }
 
         /// One frame of dt seconds.

@@ -19,13 +19,11 @@ namespace UnityEngine
     {
         /// RGBA, rows from the bottom up as Unity keeps them.
         private byte[] pixels;
-        public TextureFormat format { get; private set; }
 
         public Texture2D(int width, int height, TextureFormat format = TextureFormat.RGBA32, bool mipChain = true)
         {
             this.width = width;
             this.height = height;
-            this.format = format;
             pixels = new byte[width * height * 4];
         }
 
@@ -89,28 +87,21 @@ namespace UnityEngine
     public class Material : Object
     {
         public Texture mainTexture;
-        public Color color = Color.white;
-        public Shader shader;
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { name = source.name; mainTexture = source.mainTexture; color = source.color; shader = source.shader; }
+        public Material(Shader shader) { }
     }
 
     public class Mesh : Object
     {
-        public Vector3[] vertices = new Vector3[0];
-        public Vector2[] uv = new Vector2[0];
         public Bounds bounds;
     }
 
     public class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        public Mesh mesh { get => sharedMesh ??= new Mesh(); set => sharedMesh = value; }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial;
         public Material material { get => sharedMaterial; set => sharedMaterial = value; }
 
@@ -130,24 +121,12 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class Collider : Component
-    {
-        public bool enabled = true;
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
-    }
+    public class Collider : Component { }
 
     public class BoxCollider : Collider
     {
         public Vector3 size = Vector3.one;
         public Vector3 center;
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return new Bounds(transform.TransformPoint(center), new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z)));
-            }
-        }
     }
 
     public class SphereCollider : Collider
@@ -158,12 +137,9 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
-        public static Camera main => Object.FindObjectOfType<Camera>();
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
-        public float aspect => (float)pixelWidth / pixelHeight;
 
         /// Orthographic: the screen's middle is the camera's position, its height 2 * orthographicSize.
         public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -181,10 +157,7 @@ namespace UnityEngine
         }
     }
 
-    public class AudioClip : Object
-    {
-        public float length;
-    }
+    public class AudioClip : Object { }
 
     public class AudioSource : Behaviour
     {

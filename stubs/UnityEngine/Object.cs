@@ -66,13 +66,6 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            T copy = Instantiate(original);
-            GameObject go = copy as GameObject ?? (copy as Component)?.gameObject;
-            go.transform.SetParent(parent, false);
-            return copy;
-        }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             Object copy = Instantiate(original);
@@ -103,7 +96,7 @@ namespace UnityEngine
                 if (!go.activeInHierarchy && (!includeInactive || go.isPrefab)) continue;
                 if (type.IsInstanceOfType(go)) found.Add(go);
                 foreach (Component c in go.components)
-                    if (type.IsInstanceOfType(c) && (includeInactive || !(c is Behaviour b) || b.enabled)) found.Add(c);
+                    if (type.IsInstanceOfType(c)) found.Add(c);
             }
             return found.ToArray();
         }
@@ -129,10 +122,6 @@ namespace UnityEngine
             transform.gameObject = this;
             components.Add(transform);
             all.Add(this);
-        }
-        public GameObject(string name, params Type[] types) : this(name)
-        {
-            foreach (Type t in types) AddComponent(t);
         }
 
         public GameObject gameObject => this;
@@ -162,7 +151,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
-        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -177,8 +165,6 @@ namespace UnityEngine
             list.AddRange(go.GetComponents<T>());
             foreach (Transform child in go.transform) Collect(child.gameObject, includeInactive, list);
         }
-
-        public static GameObject Find(string name) => all.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.name == name);
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
@@ -195,7 +181,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         internal void DestroyNow()
         {
@@ -216,15 +201,10 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject?.transform;
         public override string name { get => gameObject?.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            gameObject.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, null, options);
 
         internal void DestroyComponent()
         {
@@ -237,19 +217,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        private bool isEnabled = true;
-        public bool enabled
-        {
-            get => isEnabled;
-            set
-            {
-                if (isEnabled == value) return;
-                isEnabled = value;
-                if (this is MonoBehaviour mb && gameObject != null && gameObject.activeInHierarchy && mb.awoken)
-                    EngineLoop.Call(mb, value ? "OnEnable" : "OnDisable");
-            }
-        }
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
+        public bool isActiveAndEnabled => gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -272,22 +240,15 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine(this, routine, methodName);
+            var co = new Coroutine(routine, methodName);
             coroutines.Add(co);
             co.Step();
             return co;
         }
-        public void StopCoroutine(Coroutine co) { if (co != null) co.finished = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines) if (c.Root == routine) c.finished = true; }
         public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines) if (c.methodName == methodName) c.finished = true; }
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.finished = true; }
 
         public void Invoke(string methodName, float time) => invokes.Add((methodName, Time.time + time, -1));
-        public void CancelInvoke() => invokes.Clear();
         public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.method == methodName);
-        public bool IsInvoking(string methodName) => invokes.Any(i => i.method == methodName);
-        public bool IsInvoking() => invokes.Count > 0;
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

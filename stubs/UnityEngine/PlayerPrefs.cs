@@ -39,7 +39,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => S.Strings.TryGetValue(key, out string v) ? v : defaultValue;
         public static bool HasKey(string key) => S.Ints.ContainsKey(key) || S.Floats.ContainsKey(key) || S.Strings.ContainsKey(key);
         public static void DeleteKey(string key) { S.Ints.Remove(key); S.Floats.Remove(key); S.Strings.Remove(key); }
-        public static void DeleteAll() { store = new Store(); }
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(S));
     }
 }

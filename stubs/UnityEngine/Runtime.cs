@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale = 1;
@@ -18,13 +17,12 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
             realtimeSinceStartup += dt;
         }
 
-        internal static void Reset() { time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
+        internal static void Reset() { time = deltaTime = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
     }
 
     public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Delete = 127, Menu = 319 }
@@ -53,7 +51,7 @@ namespace UnityEngine
 
     public struct Resolution
     {
-        public int width, height, refreshRate;
+        public int width, height;
         public override string ToString() => width + " x " + height;
     }
 
@@ -62,9 +60,8 @@ namespace UnityEngine
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
         public static bool fullScreen;
-        public static float dpi = 96;
-        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
-        public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, currentResolution };
+        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080 };
+        public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720 }, currentResolution };
 
         /// Also the host's window resize.
         public static void SetResolution(int w, int h, bool full)
@@ -76,7 +73,6 @@ namespace UnityEngine
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { WindowsPlayer = 2, LinuxPlayer = 13 }
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public enum SystemLanguage
@@ -93,8 +89,6 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
         public static bool runInBackground;
         public static bool isEditor => false;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static string version => "1.0";
 
         /// The data folder: JIGSAW_DATA, or a folder under the user's home.
         public static string persistentDataPath
@@ -156,7 +150,6 @@ namespace UnityEngine
         public static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type type)
         {
             string file = Find(path, type == typeof(Texture2D) ? new[] { ".png", ".jpg" } : new[] { ".txt", ".bytes", ".png", ".jpg", "" });

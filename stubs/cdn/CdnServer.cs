@@ -19,22 +19,14 @@ public class CdnServer
     /// The paths asked for, in order.
     public readonly List<string> Requests = new List<string>();
     private readonly Dictionary<string, byte[]> blanks = new Dictionary<string, byte[]>();
-    private TcpListener listener;
 
     /// Starts listening on a free port of 127.0.0.1 and returns it.
     public int Start()
     {
-        listener = new TcpListener(IPAddress.Loopback, 0);
+        var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
-        TcpListener l = listener;
-        new Thread(() => Accept(l)) { IsBackground = true, Name = "cdn" }.Start();
+        new Thread(() => Accept(listener)) { IsBackground = true, Name = "cdn" }.Start();
         return ((IPEndPoint)listener.LocalEndpoint).Port;
-    }
-
-    public void Stop()
-    {
-        listener?.Stop();
-        listener = null;
     }
 
     private void Accept(TcpListener l)

@@ -13,12 +13,10 @@ namespace GoogleMobileAds.Ump.Api
 
     public class FormError
     {
-        public int ErrorCode { get; }
         public string Message { get; }
 
-        public FormError(int errorCode, string message)
+        public FormError(string message)
         {
-            ErrorCode = errorCode;
             Message = message;
         }
 
@@ -51,7 +49,7 @@ namespace GoogleMobileAds.Ump.Api
         {
             if (ConsentInformation.PrivacyOptionsRequirementStatus != PrivacyOptionsRequirementStatus.Required)
             {
-                onDismissed?.Invoke(new FormError(1, "Privacy options form is not required."));
+                onDismissed?.Invoke(new FormError("Privacy options form is not required."));
                 return;
             }
             onDismissed?.Invoke(null);

@@ -22,7 +22,6 @@ namespace UnityEngine.Networking
         private UnityWebRequestAsyncOperation operation;
 
         public string url { get; set; }
-        public string method { get; set; } = "GET";
         public DownloadHandler downloadHandler { get; set; }
 
         public bool isDone => done;
@@ -76,7 +75,7 @@ namespace UnityEngine.Networking
                 }
                 else if (target != null)
                 {
-                    using var message = new HttpRequestMessage(new HttpMethod(method), target);
+                    using var message = new HttpRequestMessage(HttpMethod.Get, target);
                     using HttpResponseMessage response = await client.SendAsync(message, HttpCompletionOption.ResponseHeadersRead, token);
                     Interlocked.Exchange(ref expected, response.Content.Headers.ContentLength ?? -1);
                     using Stream stream = await response.Content.ReadAsStreamAsync(token);
@@ -138,8 +137,6 @@ namespace UnityEngine.Networking
         }
 
         public override bool isDone => webRequest.isDone;
-
-        public override float progress => webRequest.downloadProgress;
     }
 
     public static class UnityWebRequestTexture
@@ -210,11 +207,6 @@ namespace UnityEngine.Networking
                 }
                 return decoded;
             }
-        }
-
-        public static Texture2D GetContent(UnityWebRequest www)
-        {
-            return (www.downloadHandler as DownloadHandlerTexture)?.texture;
         }
     }
 }

@@ -37,12 +37,10 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; }
-        public ProductType type { get; }
 
-        public ProductDefinition(string id, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
     }
 
@@ -81,27 +79,19 @@ namespace UnityEngine.Purchasing
         }
     }
 
+    /// <summary>Nothing is ever bought, so no product comes with it.</summary>
     public class PurchaseEventArgs
     {
         public Product purchasedProduct { get; }
-
-        public PurchaseEventArgs(Product purchasedProduct)
-        {
-            this.purchasedProduct = purchasedProduct;
-        }
     }
 
     public class PurchaseFailureDescription
     {
-        public string productId { get; }
         public PurchaseFailureReason reason { get; }
-        public string message { get; }
 
-        public PurchaseFailureDescription(string productId, PurchaseFailureReason reason, string message)
+        public PurchaseFailureDescription(PurchaseFailureReason reason)
         {
-            this.productId = productId;
             this.reason = reason;
-            this.message = message;
         }
     }
 
@@ -126,9 +116,7 @@ namespace UnityEngine.Purchasing
     public interface IStoreListener
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
         void OnInitializeFailed(InitializationFailureReason error, string message);
-        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs purchaseEvent);
         void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason);
     }
 
@@ -182,7 +170,7 @@ namespace UnityEngine.Purchasing
         {
             if (products.Find(p => p.id == id) == null)
             {
-                products.Add(new ProductDefinition(id, type));
+                products.Add(new ProductDefinition(id));
             }
             return this;
         }
@@ -219,10 +207,10 @@ namespace UnityEngine.Purchasing
         {
             Product product = products.WithID(productId);
             PurchaseFailureReason reason = product != null ? PurchaseFailureReason.PurchasingUnavailable : PurchaseFailureReason.ProductUnavailable;
-            product ??= new Product(new ProductDefinition(productId, ProductType.NonConsumable));
+            product ??= new Product(new ProductDefinition(productId));
             if (listener is IDetailedStoreListener detailed)
             {
-                detailed.OnPurchaseFailed(product, new PurchaseFailureDescription(productId, reason, "No store here: purchases are not available."));
+                detailed.OnPurchaseFailed(product, new PurchaseFailureDescription(reason));
             }
             else
             {

@@ -15,23 +15,10 @@ namespace VoxelBusters.EssentialKit
 
     public class BillingProductDefinition
     {
-        public string Id { get; }
-        public string PlatformId { get; }
-        public RuntimePlatformConstantSet PlatformIdOverrides { get; }
-        public BillingProductType ProductType { get; }
-        public string Title { get; }
-        public string Description { get; }
-
-        /// <summary>The last three (store-specific extras) are not used by this stand-in.</summary>
+        /// <summary>No store is asked for the products, so the stand-in keeps none of this.</summary>
         public BillingProductDefinition(string id, string platformId, RuntimePlatformConstantSet platformIdOverrides,
             BillingProductType productType, string title, string description, object extra1, object extra2, object extra3)
         {
-            Id = id;
-            PlatformId = platformId;
-            PlatformIdOverrides = platformIdOverrides;
-            ProductType = productType;
-            Title = title;
-            Description = description;
         }
     }
 
@@ -45,7 +32,6 @@ namespace VoxelBusters.EssentialKit
     public interface IBillingPayment
     {
         string ProductId { get; }
-        int Quantity { get; }
     }
 
     public interface IBillingTransaction
@@ -111,7 +97,7 @@ namespace VoxelBusters.EssentialKit
 
         public static void BuyProduct(string productId, int quantity)
         {
-            var failed = new Transaction(new Payment(productId, quantity), new Error(NotAvailable));
+            var failed = new Transaction(new Payment(productId), new Error(NotAvailable));
             OnTransactionStateChange?.Invoke(new BillingServicesTransactionStateChangeResult(new IBillingTransaction[] { failed }));
         }
 
@@ -123,12 +109,10 @@ namespace VoxelBusters.EssentialKit
         private class Payment : IBillingPayment
         {
             public string ProductId { get; }
-            public int Quantity { get; }
 
-            public Payment(string productId, int quantity)
+            public Payment(string productId)
             {
                 ProductId = productId;
-                Quantity = quantity;
             }
         }
 

@@ -21,18 +21,11 @@ namespace VoxelBusters.CoreLibrary
         }
     }
 
-    /// <summary>One value per mobile platform.</summary>
+    /// <summary>One value per mobile platform; nothing reads them here, so none is kept.</summary>
     public class RuntimePlatformConstantSet
     {
-        public string Ios { get; }
-        public string Tvos { get; }
-        public string Android { get; }
-
         public RuntimePlatformConstantSet(string ios = null, string tvos = null, string android = null)
         {
-            Ios = ios;
-            Tvos = tvos;
-            Android = android;
         }
     }
 }
