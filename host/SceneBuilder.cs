@@ -54,6 +54,15 @@ public static class SceneBuilder
         ["SceneMain.TransformPanelNorvitiaAdInterstitial"] = "TheNorvitiaAdInterstitial",
     };
 
+    /// Objects the code shows and hides, by "Type.field", and the fields built inside them.
+    static readonly Dictionary<string, string> Inside = new Dictionary<string, string>
+    {
+        ["PackGroup.GoBanner"] = "LabelBanner SpriteBanner",
+        ["PackItem.TextProgress"] = "TextProgressShadow",
+        ["PackGroupHeader.GoButtonBuy"] = "LabelButtonBuy",
+        ["PacksBehaviour.GoGameOptions"] = "LabelNumPieces LabelSize LabelMessage LabelButtonPlay LabelDescription LabelPremiumPuzzle Label2ndStar Label3rdStar ToggleRotate",
+    };
+
     /// Fields the scene leaves empty (the code sets them while it runs).
     static readonly HashSet<string> Empty = new HashSet<string>
     {
@@ -69,6 +78,15 @@ public static class SceneBuilder
     static readonly Dictionary<string, int> ArrayLengths = new Dictionary<string, int>
     {
         ["PacksBehaviour.SpriteStars"] = 3,
+    };
+
+    /// The checkboxes' messages to their panel, by "Type.field".
+    static readonly Dictionary<string, string> ToggleMessages = new Dictionary<string, string>
+    {
+        ["OptionsBehaviour.ToggleFullscreen"] = "CheckedFullscreen",
+        ["OptionsBehaviour.ToggleLargePuzzleArea"] = "CheckedPuzzleArea",
+        ["OptionsBehaviour.TogglePieceShadow"] = "OnTogglePieceShadow",
+        ["PacksBehaviour.ToggleRotate"] = "OnToggleRotation",
     };
 
     /// The options' bundled backgrounds and the piece-set rows (the scene's data).
@@ -145,6 +163,9 @@ public static class SceneBuilder
         filling.Push(type);
         try { FillFields(c, type); }
         finally { filling.Pop(); }
+        foreach (var inside in Inside.Where(i => i.Key.StartsWith(type.Name + ".")))
+            foreach (string part in inside.Value.Split(' '))
+                Get(c, part).transform.SetParent(Get(c, inside.Key.Substring(type.Name.Length + 1)).transform, false);
         if (c is OptionsBehaviour ob) FillOptions(ob);
     }
 
@@ -202,7 +223,12 @@ public static class SceneBuilder
         if (t == typeof(tk2dBaseSprite)) t = typeof(tk2dSprite);
         if (t.IsAbstract || filling.Contains(t)) return null;
         Component made = Make(owner.transform, name, t);
-        if (made is tk2dUIToggleControl) made.gameObject.AddComponent<tk2dUIItem>();
+        if (made is tk2dUIToggleControl toggle)
+        {
+            made.gameObject.AddComponent<tk2dUIItem>();
+            toggle.sendMessageTarget = owner.gameObject;
+            ToggleMessages.TryGetValue(owner.GetType().Name + "." + name, out toggle.SendMessageOnToggleMethodName);
+        }
         if (made is tk2dUIScrollableArea area)
             area.contentContainer = Make(area.transform, "Content", typeof(Transform)).gameObject;
         if (t.Assembly == typeof(SceneMain).Assembly) Fill(made);

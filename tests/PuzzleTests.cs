@@ -43,7 +43,7 @@ public class PuzzleTests
     static void Play(int size, bool rotation = false)
     {
         while (Packs.GetPuzzleSize() > size) Do("press PacksBehaviour.ButtonPiecesMinus");
-        if (Packs.ToggleRotate.IsOn != rotation) { Packs.ToggleRotate.IsOn = rotation; Do("press PacksBehaviour.OnToggleRotation"); }
+        if (Packs.ToggleRotate.IsOn != rotation) Do("tap ToggleRotate");
         Do("press PacksBehaviour.ButtonPlay");
         Loaded();
     }
@@ -100,7 +100,7 @@ public class PuzzleTests
     [Fact]
     public void ADownloadFailureShowsItsMessage()
     {
-        Run.Fresh(); // no web host
+        Run.Fresh(); // no internet
         Choose("sample", 1);
         Until(() => Game.Show().Contains("The puzzle could not be downloaded."));
     }
@@ -131,7 +131,7 @@ public class PuzzleTests
         Assert.Equal(100, NorvitiaSave.GetInt("s.p.sample-002", -1));
         Assert.Equal("", Globals.options.InProgress);
         Assert.Equal(1, Globals.goalManager.NumCompletedPuzzles4x4);
-        Until(() => S.ThePopupMessageBehaviour.LabelMessage.text == "Goal completed: Complete a puzzle with 16 pieces.");
+        Until(() => Game.Show().Contains("LabelMessage: Goal completed: Complete a puzzle with 16 pieces."));
         Until(() => S.ThePopupMessageBehaviour.ListQueuedMessages.Count == 0);
         Assert.Equal(1 + Globals.goalManager.ListGoals.Where(g => g.Obtained).Sum(g => g.StarReward), Globals.options.StarsCount);
         Assert.False(corner.gameObject.activeSelf);
