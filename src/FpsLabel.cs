@@ -20,7 +20,7 @@ public class FpsLabel : MonoBehaviour
     private void Update()
     {
         // Sums instantaneous frame rates, scaled by timeScale so a paused game reads as zero.
-        accum += Time.timeScale / Time.deltaTime;
+        accum += Time.deltaTime > 0 ? Time.timeScale / Time.deltaTime : 0;
         ++frames;
     }
 
@@ -33,7 +33,7 @@ public class FpsLabel : MonoBehaviour
         while ( true )
         {
             //Get the framerate
-            var frameRate = accum / frames;
+            var frameRate = frames > 0 ? accum / frames : 0;
             theFrameRate = frameRate;
             sFPS = frameRate.ToString( "f" + Mathf.Clamp( nbDecimal, 0, 10 ) );
 

@@ -276,11 +276,9 @@ public class GuiAnchor : MonoBehaviour
 			{
 				newLength = tk2dCamera.ScreenExtents.width - tk2dUIScrollableAreaVisibleAreaLengthSubtract;
 			}
-			// Height here is not passed through Abs, unlike the other blocks, so its sign follows
-			// the camera's extents.
 			if(tk2dUIScrollableArea.scrollAxes == tk2dUIScrollableArea.Axes.YAxis)
 			{
-				newLength = tk2dCamera.ScreenExtents.height - tk2dUIScrollableAreaVisibleAreaLengthSubtract;
+				newLength = Mathf.Abs(tk2dCamera.ScreenExtents.height) - tk2dUIScrollableAreaVisibleAreaLengthSubtract;
 			}
 			tk2dUIScrollableArea.VisibleAreaLength = newLength;
 		}

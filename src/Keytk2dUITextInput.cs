@@ -31,7 +31,7 @@ public class Keytk2dUITextInput : tk2dUITextInput
 
 					FormatTextForDisplay (text);
 				}
-				else if (isName)
+				else // names, and any other text
 				{
 					if (text.Length > maxCharacterLength)
 						text = text.Substring (0, maxCharacterLength);

@@ -50,8 +50,8 @@ public class NorvitiaNetwork : MonoBehaviour
 
             if (Globals.options.RateAskCount >= ASKRATE_COUNT && OnlineOptions.showrating >= 1 && showMessage)
             {
-                StopAllCoroutines();
-                StartCoroutine(ThreadShowMessageBox());
+                StopCoroutine("ThreadShowMessageBox");
+                StartCoroutine("ThreadShowMessageBox");
             }
         }
     }
@@ -246,6 +246,7 @@ public class NorvitiaNetwork : MonoBehaviour
     private bool isStartupCheck;
     IEnumerator DownloadFile(string file)
     {
+        if (downloadingFile != null) downloadingFile.Dispose();
         downloadingFile = UnityEngine.Networking.UnityWebRequest.Get(Globals.GetHttpsUrl(file));
         yield return downloadingFile.SendWebRequest();
     }
@@ -264,6 +265,7 @@ public class NorvitiaNetwork : MonoBehaviour
                     string sContent = String.IsNullOrEmpty(err) ? downloadingFile.downloadHandler.text : "";
 
                     finished = true;
+                    downloadingFile.Dispose();
                     downloadingFile = null;
 
                     if (err == null && sContent != null && !sContent.ToLower().Contains("internal server error"))
@@ -294,6 +296,7 @@ public class NorvitiaNetwork : MonoBehaviour
                     string sContent2 = String.IsNullOrEmpty(err2) ? downloadingFile.downloadHandler.text : "";
 
                     finished = true;
+                    downloadingFile.Dispose();
                     downloadingFile = null;
 
                     if (err2 == null && sContent2 != null && !sContent2.ToLower().Contains("internal server error"))
@@ -321,6 +324,7 @@ public class NorvitiaNetwork : MonoBehaviour
                     string sourceUrl = downloadingFile.url;
 
                     finished = true;
+                    downloadingFile.Dispose();
                     downloadingFile = null;
 
                     if (err == null && sContent != null && sContent.Length > 1000 * 1000)

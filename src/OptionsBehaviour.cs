@@ -406,7 +406,7 @@ public class OptionsBehaviour : NorvitiaPanel
 	{
 		Globals.options.SoundVolume = ((scrollbar.Value >= 0.05F) ? scrollbar.Value : 0F);
  
-        tk2dUIAudioManager.Instance.audioSrc.volume = scrollbar.Value;
+        tk2dUIAudioManager.Instance.audioSrc.volume = Globals.options.SoundVolume;
 	}
 
 	public void ClickedCheckbox()

@@ -127,7 +127,7 @@ public class PackDataGroup : PackDataBase{
 			
 			// CODE_IDS is a "|"-joined registry shared by every group built, so a duplicate code
 			// ID is logged instead of registered a second time.
-			if (PacksBehaviour.CODE_IDS.Contains("|" + theCodeID)){
+			if ((PacksBehaviour.CODE_IDS + "|").Contains("|" + theCodeID + "|")){
 				if (theCodeID != "10" && theCodeID != "20" && theCodeID != "21" && theCodeID != "50" && theCodeID != "30"
 				    && theCodeID != "40" && theCodeID != "60"
 				    && theCodeID != "11"){ // only error with real products
@@ -323,7 +323,7 @@ public class PackDataGroup : PackDataBase{
 	
 	/// <summary>
 	/// Each puzzle counts for three stars, for example 4 stars out of 2 puzzles gives 4/6 = 66,
-	/// truncated. No children gives 0/0, which is NaN in float before the cast.
+	/// truncated. No children gives 0.
 	/// </summary>
 	public int CalculateProgressPercentage(){
 		int finished = 0;
@@ -338,7 +338,7 @@ public class PackDataGroup : PackDataBase{
 			}
 		}
 		
-		finished = (int)(((float)finished / (float)(ListChildren.Count * 3)) * 100);
+		finished = (ListChildren.Count == 0) ? 0 : (int)(((float)finished / (float)(ListChildren.Count * 3)) * 100);
 		return finished;
 	}
 }

@@ -64,10 +64,9 @@ public class PackDataItem : PackDataBase{
 			return;
 		}
 		
-		// Padding on the right restores the digit layout only when star 1 is set. For example 11
-		// (stars 2 and 3) becomes "110000000", which reads as stars 1 and 2. Parse failures leave
-		// the previous state.
-		string theValueAdjusted = theValue.ToString().PadRight(9, '0');
+		// Padding on the left restores the three digits, for example 11 (stars 2 and 3) becomes
+		// "011". Parse failures leave the previous state.
+		string theValueAdjusted = theValue.ToString().PadLeft(3, '0');
 		try{
 			CompletedStars[2] = int.Parse(theValueAdjusted[2].ToString()) == 1;
 			CompletedStars[1] = int.Parse(theValueAdjusted[1].ToString()) == 1;

@@ -86,7 +86,16 @@ public class PackDownloadManager : MonoBehaviour
                                 {
                                     byte[] data = File.ReadAllBytes(cachedPath);
                                     Texture2D texture = new Texture2D(1, 1, TextureFormat.RGB24, false);
-                                    texture.LoadImage(data);
+                                    if (!texture.LoadImage(data))
+                                    {
+                                        // A cache file that does not decode (cut short or corrupt)
+                                        // is deleted and the request queued again, so it is
+                                        // fetched anew.
+                                        DeleteCachedFile(cachedPath);
+                                        listDownloads.Insert(0, currentItem);
+                                        currentItem = null;
+                                        return;
+                                    }
                                     data = null;
                                     if (currentItem.isFeatured || currentItem.isPreview)
                                     {

@@ -50,7 +50,7 @@ public class PopupMessageBehaviour : NorvitiaMonoBehaviour{
 			LabelMessage.Commit();
 
 			SpriteIcon.SetSprite(pmi.Icon);
-			TransformIcon.localRotation = new Quaternion(0,0,0,0);
+			TransformIcon.localRotation = Quaternion.identity;
 			rotateIcon = pmi.RotateIcon;
 
 			Vector3 positionShow = new Vector3(0, 0, SceneMain.Instance.TransformPanelPopupMessage.localPosition.z);

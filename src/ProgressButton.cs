@@ -27,7 +27,8 @@ public class ProgressButton : NorvitiaMonoBehaviour{
 			doSnapOnFinish = snapOnFinish;
 			transProgressSprite.gameObject.SetActive(true);
 			isRotating = true;
-			StartCoroutine(Rotate());
+			StopCoroutine("Rotate");
+			StartCoroutine("Rotate");
 		}
 	}
 	
@@ -45,8 +46,7 @@ public class ProgressButton : NorvitiaMonoBehaviour{
 			yield return null;
 		}
 		if (doSnapOnFinish){
-			// An all-zero quaternion is used as the reset rotation here.
-			transProgressSprite.localRotation = new Quaternion(0,0,0,0);
+			transProgressSprite.localRotation = Quaternion.identity;
 			doSnapOnFinish = false;
 		}
 	}

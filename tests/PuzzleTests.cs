@@ -108,10 +108,12 @@ public class PuzzleTests
     [Fact]
     public void PlayToTheFinishWithStarsGoalsAndSave()
     {
-        Start();
+        string cached = null; // the picture's cache file, cut short: it is fetched anew
+        Run.Online(data => File.WriteAllBytes(cached = Directory.CreateDirectory(Path.Combine(data, "puzzles/sample")).FullName + "/sample-002-2x.bin", new byte[] { 0xFF, 0xD8, 0xFF }));
         Globals.options.ShowTime = true;
         Choose("sample", 1);
         Play(4);
+        Assert.True(new FileInfo(cached).Length > 3);
         PuzzlePiece corner = Board.ArrayPieces[0, 0];
         Assert.Equal("Standard-" + corner.GetPieceTypeString(), corner.SpritePiece.CurrentSprite.name);
         Assert.StartsWith("ww", corner.GetPieceTypeString());

@@ -38,6 +38,8 @@ public class SaveTests
         Assert.Equal(101, p.GetSaveInt());
         p.SetSaveInt(110);
         Assert.Equal(new[] { true, true, false }, p.CompletedStars);
+        p.SetSaveInt(11); // stars 2 and 3 without star 1
+        Assert.Equal(new[] { false, true, true }, p.CompletedStars);
         Assert.True(p.Completed);
         p.SetSaveInt(0);
         Assert.True(p.Completed);
