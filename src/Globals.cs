@@ -702,7 +702,7 @@ public static class Globals {
 			// about 2.67.
 			thetk2dCamera.resolutionOverride[0].scale = (float)theCamera.pixelHeight / (float)768;
 
-		} else if (((float)theCamera.pixelHeight / (float)theCamera.pixelWidth) == ((float)3.0f / (float)4.0f)) {
+		} else if (((float)theCamera.pixelHeight / (float)theCamera.pixelWidth) == (3.0f / 4.0f)) {
 			thetk2dCamera.resolutionOverride[0].autoScaleMode = tk2dCameraResolutionOverride.AutoScaleMode.None;
 			thetk2dCamera.resolutionOverride[0].scale = (float)theCamera.pixelHeight / (float)768;
 		} else if (theCamera.pixelWidth == 1024 && theCamera.pixelHeight == 720) {

@@ -249,7 +249,7 @@ public class PacksBehaviour : NorvitiaPanel
 	
 	private void PreparePremiumDaily()
 	{
-		TextAsset txt = (TextAsset)Resources.Load<TextAsset>("text/premiumdaily");
+		TextAsset txt = Resources.Load<TextAsset>("text/premiumdaily");
 		listPremiumDaily = txt.text.Split(new string[] { "\r\n" }, System.StringSplitOptions.None);
 	}
 	
@@ -263,7 +263,7 @@ public class PacksBehaviour : NorvitiaPanel
 		// Days since the fixed start date plus the offset, folded into the daily range. For
 		// example, 1330 days plus 1 gives 1331 % 1330 = 1. A remainder of 0 maps to item 665, so
 		// the result is always 1..1329 or 665. Negative offsets walk back to earlier days.
-		System.TimeSpan diff = (System.DateTime.Now - new System.DateTime(2017, 9, 21)) + new System.TimeSpan((int)(offsetDay + dailyAddExtra), 0, 0, 0);
+		System.TimeSpan diff = (System.DateTime.Now - new System.DateTime(2017, 9, 21)) + new System.TimeSpan(offsetDay + dailyAddExtra, 0, 0, 0);
 		int numItem = ((int)diff.TotalDays + 1) % NUM_DAILY;
 		numItem = Mathf.Clamp(numItem, 0, NUM_DAILY);
 		if (numItem == 0) numItem = 665;
@@ -274,7 +274,7 @@ public class PacksBehaviour : NorvitiaPanel
 	{
 		// Same day arithmetic as the free daily, folded over 2000 entries. A remainder of 0 maps
 		// to entry 1000, so index 0 of the premium list is never used.
-		System.TimeSpan diff = (System.DateTime.Now - new System.DateTime(2017, 9, 21)) + new System.TimeSpan((int)(offsetDay + dailyAddExtra), 0, 0, 0);
+		System.TimeSpan diff = (System.DateTime.Now - new System.DateTime(2017, 9, 21)) + new System.TimeSpan(offsetDay + dailyAddExtra, 0, 0, 0);
 		int numItem = ((int)diff.TotalDays + 1) % NUM_PREMIUMDAILY;
 		numItem = Mathf.Clamp(numItem, 0, NUM_PREMIUMDAILY);
 		if (numItem == 0) numItem = 1000;
@@ -289,7 +289,7 @@ public class PacksBehaviour : NorvitiaPanel
 			// Builds the yyyyMMdd key that daily override entries are matched against. For
 			// example, 2024-03-05 becomes "20240305". The extra day shift applies here too, so
 			// override lookups stay in step with GetDailyItem.
-			System.DateTime today = System.DateTime.Now.AddDays((int)(offsetDay + dailyAddExtra));
+			System.DateTime today = System.DateTime.Now.AddDays(offsetDay + dailyAddExtra);
 			currentDate = today.Year.ToString().PadLeft(4, '0') + today.Month.ToString().PadLeft(2, '0') + today.Day.ToString().PadLeft(2, '0');
 		}
 		else
@@ -571,7 +571,7 @@ public class PacksBehaviour : NorvitiaPanel
 					PackDataBase item = CustomPhotoPackDataGroup.ListChildren[j];
 					if ((item != null) && (item is PackDataItem) && (item.ID == list[i]))
 					{
-						ProgressPackDataGroup.ListChildren.Add((item as PackDataItem));					
+						ProgressPackDataGroup.ListChildren.Add(item);					
 					}
 				}
 			}
