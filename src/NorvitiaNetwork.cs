@@ -470,7 +470,7 @@ public class NorvitiaNetwork : MonoBehaviour
                 SceneMain.Instance.ThePacksBehaviour.ProcessTextFileDaily(textDaily);
             }
 
-            if (OnlineOptions.updatecheck > 1 && 126 < OnlineOptions.updatecheck && (Globals.options.LastUpdateCheck != OnlineOptions.updatecheck))
+            if (OnlineOptions.updatecheck > 1 && Globals.VERSIONCODE < OnlineOptions.updatecheck && (Globals.options.LastUpdateCheck != OnlineOptions.updatecheck))
             {
                 Globals.options.LastUpdateCheck = OnlineOptions.updatecheck;
 

@@ -25,7 +25,7 @@ public class OnlineOptions {
 	public static int numsecsadnewgame = 360;
 	public static int numgamesadnewgame = 5;
 
-	public static string krxaccaddress = "https://accounts.puzzlestudio.example/api/Accounts";
+	public static string krxaccaddress = Globals.NORVITIA_ACC_URL;
 
 	public static int krxaccenabled = 1;
 	public static string clearpuzzlecache = "";

@@ -211,7 +211,7 @@ public class Options
         PuzzlePreview = NorvitiaSave.GetBool("s.o.PuzzlePreview", false, saveType);
         ShowTime = NorvitiaSave.GetBool("s.o.ShowTime", false, saveType);
         PieceSet = NorvitiaSave.GetInt("s.o.PieceSet", 0, saveType);
-        Background = NorvitiaSave.GetString("s.o.Background", "ScBackground-01", saveType);
+        Background = NorvitiaSave.GetString("s.o.Background", Globals.OPTION_DEFAULT_BACKGROUND, saveType);
         InProgress = NorvitiaSave.GetString("s.o.InProgress", "", NorvitiaSave.SaveType.Local);
         PreviousProgress = NorvitiaSave.GetString("s.o.PreviousProgress", "", NorvitiaSave.SaveType.Local);
         OrganizedScatter = NorvitiaSave.GetBool("s.o.OrganizedScatter", true, saveType);
@@ -231,7 +231,7 @@ public class Options
         LastShownFullscreenAd = NorvitiaSave.GetFloat("s.o.LastShownFullscreenAd", Globals.GetDateTimeNowAsSecs(), NorvitiaSave.SaveType.Local);
         UseGameSocial = NorvitiaSave.GetBool("s.o.UseGameSocial", false, NorvitiaSave.SaveType.Local);
         ResetFullscreen = NorvitiaSave.GetBool("s.o.ResetFullscreen", false, NorvitiaSave.SaveType.Local);
-        LastUpdateCheck = NorvitiaSave.GetInt("s.o.LastUpdateCheck", 126, NorvitiaSave.SaveType.Local);
+        LastUpdateCheck = NorvitiaSave.GetInt("s.o.LastUpdateCheck", Globals.VERSIONCODE, NorvitiaSave.SaveType.Local);
         LastSaleMessage = NorvitiaSave.GetString("s.o.LastSaleMessage", "", NorvitiaSave.SaveType.Local);
         CurrentCustomDailys = NorvitiaSave.GetString("s.o.CurrentCustomDailys", "", NorvitiaSave.SaveType.Local);
         LastUpdatedPuzzlesText = NorvitiaSave.GetString("s.o.LastUpdatedPuzzlesText", "", NorvitiaSave.SaveType.Local);

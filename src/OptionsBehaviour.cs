@@ -556,7 +556,7 @@ public class OptionsBehaviour : NorvitiaPanel
 
     public void ButtonPrivacyPolicy()
     {
-		Application.OpenURL("https://www.puzzlestudio.example/privacy/");
+		Application.OpenURL(Globals.URL_PRIVACY);
 
         SceneMain.Instance.AnalyticsLogEvent("Tapped Options", "Privacy Policy");
     }

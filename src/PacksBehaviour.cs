@@ -2359,7 +2359,7 @@ public class PacksBehaviour : NorvitiaPanel
 			}
 			// The rate and secret packs are inserted after "sample" (secret after "rate" if
 			// present) to keep a stable order.
-			PackDataGroup newgroup = new PackDataGroup("rate", "sm", (-1), "FREE", 18, setIsNew, "free");
+			PackDataGroup newgroup = new PackDataGroup("rate", "sm", (-1), "FREE", NUM_RATE, setIsNew, "free");
 			if (idxFound != -1)
 			{
 				ListAvailablePackData.Insert(idxFound + 1, newgroup);
@@ -2390,7 +2390,7 @@ public class PacksBehaviour : NorvitiaPanel
 			{
 				idxFound = ListAvailablePackData.IndexOf(indexSample);
 			}
-			PackDataGroup newgroup = new PackDataGroup("secret", "ka", (-1), "FREE", 18, setIsNew, "free");
+			PackDataGroup newgroup = new PackDataGroup("secret", "ka", (-1), "FREE", NUM_SECRET, setIsNew, "free");
 			if (idxFound != -1)
 			{
 				ListAvailablePackData.Insert(idxFound + 1, newgroup);

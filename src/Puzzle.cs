@@ -25,7 +25,6 @@ public class Puzzle : MonoBehaviour
     public const float SNAP_DISTANCE = 0.2f;
     public const float BOARD_SIZE = 0.8f;
     public const float BOARD_SIZE_LARGE_AREA = 0.6f;
-    public const int TUTORIAL_SIZE = 3;
 
     public PUZZLE_STATE PuzzleState = PUZZLE_STATE.NONE;
     public bool isGenerating = false;
@@ -122,7 +121,7 @@ public class Puzzle : MonoBehaviour
         else
         {
             if (!isTutorial) packs.ClearPackDataItemSaveProgress(id);
-            puzzleWidth = isTutorial ? TUTORIAL_SIZE : Globals.options.LastUsedPuzzleSize;
+            puzzleWidth = isTutorial ? StartupBehaviour.TUTORIAL_PUZZLE_SIZE : Globals.options.LastUsedPuzzleSize;
             rotationEnabled = !isTutorial && Globals.options.LastUsedRotation;
             pieceSet = Globals.options.PieceSet;
             largeArea = Globals.options.LargePuzzleArea;

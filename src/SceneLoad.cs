@@ -35,7 +35,7 @@ public class SceneLoad : MonoBehaviour
         desktopResolution = UnityEngine.Screen.currentResolution;
         // Skips setup on a reload or when SceneMain is already active. dontStart also stops
         // StartScene from loading it again.
-        if (Globals.HasRunInit || SceneManager.GetActiveScene().name == "SceneMain")
+        if (Globals.HasRunInit || SceneManager.GetActiveScene().name == Globals.SCENE_MAIN)
         {
             dontStart = true;
             return;
@@ -112,7 +112,7 @@ public class SceneLoad : MonoBehaviour
         }
         if (!dontStart)
         {
-            SceneManager.LoadSceneAsync("SceneMain");
+            SceneManager.LoadSceneAsync(Globals.SCENE_MAIN);
         }
     }
     void Update()

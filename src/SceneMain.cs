@@ -375,16 +375,16 @@
 			wasFullscreen = Screen.fullScreen;
 						
 			// The update message is shown at most once, and never on the first launch. In every
-			// branch ShownUpdateMessage is set to "y", so it will not be shown later either.
-			if (Globals.HasUpdateMessage() && !string.IsNullOrEmpty("y") && !Globals.options.FirstLaunch && Globals.options.ShownUpdateMessage != "y")
+			// branch ShownUpdateMessage is set to Globals.UPDATE_VERSION, so it will not be shown later either.
+			if (Globals.HasUpdateMessage() && !string.IsNullOrEmpty(Globals.UPDATE_VERSION) && !Globals.options.FirstLaunch && Globals.options.ShownUpdateMessage != Globals.UPDATE_VERSION)
 			{
-				Globals.options.ShownUpdateMessage = "y";
+				Globals.options.ShownUpdateMessage = Globals.UPDATE_VERSION;
 				
 				showUpdateMessage = true;				
 			}
 			else
 			{
-				Globals.options.ShownUpdateMessage = "y";
+				Globals.options.ShownUpdateMessage = Globals.UPDATE_VERSION;
 			}
 			
 			// FirstLaunch is cleared only after every first-launch check above has read it. Moving
@@ -662,7 +662,7 @@
 				// below.
 				if (theBackgroundFile.IsDownloadable && !theBackgroundFile.IsFileCached())
 				{
-					LoadBackground("ScBackground-01");
+					LoadBackground(Globals.OPTION_DEFAULT_BACKGROUND);
 				}
 			}
 			
