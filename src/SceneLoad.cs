@@ -54,11 +54,10 @@ public class SceneLoad : MonoBehaviour
         {
         }
         
-        string curPlatform = "2x";
         Globals.Is2x = true;
         // Selects the 2x tk2d sprite collections before scaling and before any scene content
         // loads.
-        tk2dSystem.CurrentPlatform = curPlatform;
+        tk2dSystem.CurrentPlatform = Globals.TK2DSYSTEM_2X;
         Globals.SetGameResolutionScale(CameraGame, tk2dCameraGame);
         Init();
     }
