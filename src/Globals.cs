@@ -590,8 +590,8 @@ public static class Globals {
 		// The diagonal in pixels, turned into inches below with the gesture library's DPI.
 		float x = Screen.width*Screen.width;
 		float y = Screen.height*Screen.height;
-		float num = x + y;
-		num = Mathf.Sqrt(num);
+		float diagonal = x + y;
+		diagonal = Mathf.Sqrt(diagonal);
 
 		// Contains("iPhone") already matches every model listed after it, so any iPhone counts as
 		// a phone.
@@ -608,7 +608,7 @@ public static class Globals {
 			return false;
 		}
 
-		float inches = num / FingerGestures.ScreenDPI;
+		float inches = diagonal / FingerGestures.ScreenDPI;
 		// A tablet has width/height at most 4:3, or a diagonal of at least 6 inches. Needs
 		// CameraGame to be set.
 		return ((float)Globals.CameraGame.pixelWidth / (float)Globals.CameraGame.pixelHeight) <= 1.3333334f || inches >= 6;

@@ -49,7 +49,7 @@ public class GoalList : NorvitiaPanel
 			return;
 		}
 		SpawnPool thePool = PoolManager.Pools ["PoolMain"];
-		float num = 0f;
+		float rowY = 0f;
 		for (int i = 0; i < Globals.goalManager.ListGoals.Count; i++) {
 			Goal goal = Globals.goalManager.ListGoals [i];
 			// The custom photo goal gets a row only when Options.KulKar is set. Other goals always
@@ -61,20 +61,20 @@ public class GoalList : NorvitiaPanel
 				// 999 items, for example "Item-007".
 				t.name = "Item-" + i.ToString ().PadLeft (3, '0');
 				// Rows stack downward from zero, so the third shown row sits at -240.
-				t.localPosition = new Vector3 (0f, num, 0f);
-				GoalItem component = t.GetComponent <GoalItem> ();
+				t.localPosition = new Vector3 (0f, rowY, 0f);
+				GoalItem goalItem = t.GetComponent <GoalItem> ();
 				// Linking the row back to the goal lets OnShow find it. Goals without a row keep a
 				// null GoalItem.
-				goal.GoalItem = component;
-				component.LabelGoalDescription.text = goal.Description;
+				goal.GoalItem = goalItem;
+				goalItem.LabelGoalDescription.text = goal.Description;
 				// maxChars is set to the exact text length so the mesh can hold the whole string
 				// before Commit rebuilds it.
-				component.LabelGoalDescription.maxChars = component.LabelGoalDescription.text.Length;
-				component.LabelGoalDescription.Commit ();
-				component.LabelGoalReward.text = Globals.textManager.GetText ("reward", " ") + goal.StarReward.ToString ();
-				component.LabelGoalReward.maxChars = component.LabelGoalReward.text.Length;
-				component.LabelGoalReward.Commit ();
-				num -= ITEM_HEIGHT;
+				goalItem.LabelGoalDescription.maxChars = goalItem.LabelGoalDescription.text.Length;
+				goalItem.LabelGoalDescription.Commit ();
+				goalItem.LabelGoalReward.text = Globals.textManager.GetText ("reward", " ") + goal.StarReward.ToString ();
+				goalItem.LabelGoalReward.maxChars = goalItem.LabelGoalReward.text.Length;
+				goalItem.LabelGoalReward.Commit ();
+				rowY -= ITEM_HEIGHT;
 			}
 		}
 		// The length counts every goal plus one extra row, even a hidden one, and adds 47. With 30

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// The message box over every panel: OK, yes/no, text entry and rating boxes. The answer goes to
 /// the callback, CONFIRM for the first button and CANCEL for the others; a callback that sets
 /// CancelClose keeps the box open, and one that shows another box leaves that box showing. A box
-/// asked for with option false waits until the box now showing has closed, so notices from the
+/// asked for with showAtOnce false waits until the box now showing has closed, so notices from the
 /// feed or the rate question do not replace a question the player has not answered yet.
 /// </summary>
 public class MessageBoxBehaviour : NorvitiaPanel
@@ -37,7 +37,7 @@ public class MessageBoxBehaviour : NorvitiaPanel
 		public string Button2;
 		public string Button3;
 		public MessageBoxCallback Callback;
-		public bool Option;
+		public bool ShowAtOnce;
 	}
 
 	public MessageBoxItem CurrentItem = null;
@@ -67,7 +67,7 @@ public class MessageBoxBehaviour : NorvitiaPanel
 		return PANEL_TYPE.MAIN;
 	}
 
-	public void Show(MSGBOX_TYPE type, string message, string button1, string button2 = "", string button3 = "", MessageBoxCallback callback = null, bool option = true)
+	public void Show(MSGBOX_TYPE type, string message, string button1, string button2 = "", string button3 = "", MessageBoxCallback callback = null, bool showAtOnce = true)
 	{
 		MessageBoxItem item = new MessageBoxItem();
 		item.Type = type;
@@ -76,9 +76,9 @@ public class MessageBoxBehaviour : NorvitiaPanel
 		item.Button2 = button2;
 		item.Button3 = button3;
 		item.Callback = callback;
-		item.Option = option;
+		item.ShowAtOnce = showAtOnce;
 
-		if (CurrentItem != null && !option)
+		if (CurrentItem != null && !showAtOnce)
 		{
 			ListQueuedItems.Add(item);
 			return;

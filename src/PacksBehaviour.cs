@@ -2352,10 +2352,10 @@ public class PacksBehaviour : NorvitiaPanel
 		if (Globals.options.DidRate)
 		{
 			int idxFound = -1;
-			PackDataGroup index = FindItemInAnyPackDataGroupList("sample");
-			if (index != null)
+			PackDataGroup sampleGroup = FindItemInAnyPackDataGroupList("sample");
+			if (sampleGroup != null)
 			{
-				idxFound = ListAvailablePackData.IndexOf(index);
+				idxFound = ListAvailablePackData.IndexOf(sampleGroup);
 			}
 			// The rate and secret packs are inserted after "sample" (secret after "rate" if
 			// present) to keep a stable order.
@@ -2380,15 +2380,15 @@ public class PacksBehaviour : NorvitiaPanel
 		if (Globals.options.foundSecret)
 		{
 			int idxFound = -1;
-			PackDataGroup indexSample = FindItemInAnyPackDataGroupList("sample");
-			PackDataGroup indexRate = FindItemInAnyPackDataGroupList("rate");
-			if (indexRate != null)
+			PackDataGroup sampleGroup = FindItemInAnyPackDataGroupList("sample");
+			PackDataGroup rateGroup = FindItemInAnyPackDataGroupList("rate");
+			if (rateGroup != null)
 			{
-				idxFound = ListAvailablePackData.IndexOf(indexRate);
+				idxFound = ListAvailablePackData.IndexOf(rateGroup);
 			}
-			else if (indexSample != null)
+			else if (sampleGroup != null)
 			{
-				idxFound = ListAvailablePackData.IndexOf(indexSample);
+				idxFound = ListAvailablePackData.IndexOf(sampleGroup);
 			}
 			PackDataGroup newgroup = new PackDataGroup("secret", "ka", (-1), "FREE", NUM_SECRET, setIsNew, "free");
 			if (idxFound != -1)
@@ -2894,13 +2894,13 @@ public class PacksBehaviour : NorvitiaPanel
 		if (string.IsNullOrEmpty(text)) return;
 		// Each line is "packID=flag". The "sale2,<pct>" flag sets a sale with a percentage, and on
 		// PC it also overrides the price.
-		string[] bolder = text.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);		
+		string[] lines = text.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);		
 		ListFeaturedPackData.Clear();
 		// Marks are cleared first so packs dropped from the file lose their banners.
 		RemoveShopMarkGroup();
-		for (int i = 0; i < bolder.GetUpperBound(0) + 1; i++)
+		for (int i = 0; i < lines.GetUpperBound(0) + 1; i++)
 		{
-			string[] items = bolder[i].Split(new string[] { "=" }, System.StringSplitOptions.RemoveEmptyEntries);
+			string[] items = lines[i].Split(new string[] { "=" }, System.StringSplitOptions.RemoveEmptyEntries);
 			if (items.GetUpperBound(0) >= 1)
 			{
 				PackDataGroup old = FindItemInPackDataGroupList(ListShopPackData, items[0]);
@@ -2967,14 +2967,14 @@ public class PacksBehaviour : NorvitiaPanel
 	public void ProcessTextFilePackOrder(string text)
 	{
 		if (string.IsNullOrEmpty(text)) return;
-		string[] bolder = text.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+		string[] lines = text.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
 		List<PackDataGroup> tempPack = new List<PackDataGroup>();
 		// Listed packs come first in file order. Unlisted ones keep their old order after them,
 		// and unknown names are ignored.
 		List<PackDataGroup> copyTempPack = new List<PackDataGroup>(ListShopPackData);
-		for (int i = 0; i <= bolder.GetUpperBound(0); i++)
+		for (int i = 0; i <= lines.GetUpperBound(0); i++)
 		{
-			PackDataGroup found = FindItemInPackDataGroupList(ListShopPackData, bolder[i].Trim().ToLower());
+			PackDataGroup found = FindItemInPackDataGroupList(ListShopPackData, lines[i].Trim().ToLower());
 			if (found != null)
 			{
 				tempPack.Add(found);
@@ -3000,11 +3000,11 @@ public class PacksBehaviour : NorvitiaPanel
 		// file still keeps the old override list in memory.
 		Globals.options.CurrentCustomDailys = text;
 		if (string.IsNullOrEmpty(text)) return;
-		string[] bolder = text.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+		string[] lines = text.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
 		ListDailyCustom.Clear();
-		for (int i = 0; i < bolder.GetUpperBound(0) + 1; i++)
+		for (int i = 0; i < lines.GetUpperBound(0) + 1; i++)
 		{
-			string[] items = bolder[i].Split(new string[] { "=" }, System.StringSplitOptions.RemoveEmptyEntries);
+			string[] items = lines[i].Split(new string[] { "=" }, System.StringSplitOptions.RemoveEmptyEntries);
 			if (items.GetUpperBound(0) >= 1)
 			{
 				ListDailyCustom.Add(new DailyCustomItem(items[0].ToLower().Trim(), items[1].Trim()));

@@ -334,22 +334,22 @@ public class Puzzle : MonoBehaviour
     #region --------------- showing ---------------
 
     /// <summary>
-    /// The board again when the panel over it goes; flag: just built (a new board scatters).
+    /// The board again when the panel over it goes; justCreated: the board was just built (a new board scatters).
     /// </summary>
-    public void Show(bool flag)
+    public void Show(bool justCreated)
     {
         if (PuzzleState == PUZZLE_STATE.NONE || isGenerating) return;
         gameObject.SetActive(true);
-        if (PuzzleState == PUZZLE_STATE.FINISHED && !flag && SceneMain.Instance.TheFinishedMenuBehaviour.PanelState == NorvitiaPanel.PANEL_STATE.HIDING)
+        if (PuzzleState == PUZZLE_STATE.FINISHED && !justCreated && SceneMain.Instance.TheFinishedMenuBehaviour.PanelState == NorvitiaPanel.PANEL_STATE.HIDING)
         {
             SceneMain.Instance.TheFinishedMenuBehaviour.Activate();
         }
-        if (flag && isTutorial)
+        if (justCreated && isTutorial)
         {
             SceneMain.Instance.TheTutorial.TutorialPlayMessage = true;
             SceneMain.Instance.TheTutorial.StartTutorialPlayMessage();
         }
-        else if (flag)
+        else if (justCreated)
         {
             // A tutorial left before its end is closed by the next board.
             SceneMain.Instance.TheTutorial.CloseTutorial();
@@ -357,12 +357,12 @@ public class Puzzle : MonoBehaviour
         UpdateMenuButtons();
         SetPuzzlePreviewState(false);
         SetPieceShadowState(false);
-        if (flag && scatterOnShow)
+        if (justCreated && scatterOnShow)
         {
             scatterOnShow = false;
             Scatter(0.5f);
         }
-        if (flag && !isTutorial && !Globals.options.TutorialPuzzleMenuClicked)
+        if (justCreated && !isTutorial && !Globals.options.TutorialPuzzleMenuClicked)
         {
             StopTweenPuzzleMenuButton();
             PulsePuzzleMenuButton();
