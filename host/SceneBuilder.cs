@@ -89,7 +89,7 @@ public static class SceneBuilder
         ["PacksBehaviour.ToggleRotate"] = "OnToggleRotation",
     };
 
-    /// The options' bundled backgrounds and the piece-set rows (the scene's data).
+    /// The options' bundled backgrounds (the scene's data).
     static readonly string[] Backgrounds = { "ScBackground-01", "ScBackground-02", "ScBackground-03" };
     /// The options' backgrounds that are downloaded from the asset host (stubs/cdn) when chosen.
     static readonly string[] DownloadableBackgrounds = { "ScBackground-04" };

@@ -5,7 +5,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// The packs' jobs from a fresh start, with the game's hosts sent to the stand-in asset host (stubs/cdn).
+// The packs screen from a fresh start, with the game's hosts sent to the stand-in asset host (stubs/cdn).
 public class PacksTests
 {
     static CdnServer Cdn => Run.Cdn;
